@@ -1,0 +1,11 @@
+using System;
+
+namespace Assets.Scripts.Game.DailyReward.Domain.status {
+    public class ClaimedDailyReward : DailyRewardStatus {
+        public readonly DateTime ClaimedDate;
+
+        public ClaimedDailyReward(DateTime claimedDate) {
+            ClaimedDate = claimedDate;
+        }
+    }
+}

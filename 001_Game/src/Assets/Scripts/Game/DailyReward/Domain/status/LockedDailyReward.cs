@@ -1,0 +1,4 @@
+namespace Assets.Scripts.Game.DailyReward.Domain.status {
+    public class LockedDailyReward : DailyRewardStatus {
+    }
+}

@@ -1,0 +1,32 @@
+using Game.GameData;
+using Game.Utils.Http;
+using SimpleJSON;
+
+namespace Game.Api.Blueprints
+{
+    public class GetPersonalBlueprintCommand : Command<BlueprintDefinition>
+    {
+        private readonly string blueprintId;
+
+        public GetPersonalBlueprintCommand(string blueprintId)
+        {
+            this.blueprintId = blueprintId;
+        }
+
+        public override bool WaitForResponse
+        {
+            get { return false; }
+        }
+
+        public override IHttpRequest CreateRequest()
+        {
+            string url = GetUrl("users/{userId}/blueprint/{0}", blueprintId);
+            return HttpRequestFactory.Get(url);
+        }
+
+        protected override BlueprintDefinition MapResponse(JSONNode response)
+        {
+            return new BlueprintDefinition(response);
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using Garvotor.Utils;
+
+namespace Game.Logic {
+    public abstract class GameStateLogic : StateLogic<GameState, GameStateLogic> { }
+}

@@ -1,0 +1,30 @@
+using Game.Data.Player.Inventory;
+using Game.Data.Server.Spaceship;
+using Game.LocalData.State.MetaGame;
+using Game.LocalData.State.Spaceship;
+using Game.Utils.Collections;
+using UnityEngine;
+
+namespace Game.PlayerData
+{
+    public class InventoryItem
+    {
+        public string ModelId { get; set; }
+        public string BlueprintId { get; set; }
+        
+        public int BlueprintVersion { get; protected set;}
+        public ModelRarity Rarity { get; protected set; }
+        public ModelType Type { get; protected set; } 
+        
+        public string DisplayName;
+        
+        public int Quantity;
+        
+        public int Index;
+
+        public void IncrementVersion()
+        {
+            BlueprintVersion++;
+        }
+    }
+}

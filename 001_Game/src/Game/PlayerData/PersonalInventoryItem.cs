@@ -1,0 +1,32 @@
+using Game.Data.Player.Inventory;
+using Game.Data.Server.Spaceship;
+using Game.LocalData.State.MetaGame;
+using Game.LocalData.State.Spaceship;
+using Game.Utils.Collections;
+using SimpleJSON;
+using UnityEngine;
+
+namespace Game.PlayerData
+{
+    public class PersonalInventoryItem : InventoryItem
+    {
+        public PersonalInventoryItem(JSONNode data) : this(
+            data["blueprintId"].Value,
+            data["blueprintVersion"].AsInt,
+            string.Empty,
+            data["available"].AsBool ? 1 : 0)
+        {
+        }
+
+        public PersonalInventoryItem(string blueprintId, int blueprintVersion, string displayName, int quantity)
+        {
+            this.ModelId = blueprintId;
+            this.BlueprintId = blueprintId;
+            this.DisplayName = displayName;
+            this.BlueprintVersion = blueprintVersion;
+            Rarity = ModelRarity.PERSONAL;
+            Quantity = quantity;
+            Type = ModelType.PERSONAL;
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Collections;
+
+using UnityEngine;
+using Game.Utils;
+
+namespace Game.Tasks.Effects
+{
+	public class ThrowObjectTask : Garvotor.Tasks.AbstractSubTask
+	{
+		public ThrowObjectTask(Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> parameters) : base(parameters) {}
+		
+		public override IEnumerator Update()
+		{
+			Vector3 targetPosition = TryGetParameterValue("targetPos", Vector3.zero);
+			Vector3 sourcePosition = GetParameterValue<Vector3>("sourcePos");
+			float totalTime = GetParameterValue<float>("duration");
+			float maxHeight = GetParameterValue<float>("maxHeight");
+			object target = GetParameterValue<object>("target");
+			bool orient = TryGetParameterValue("orient", true);
+			bool destroy = TryGetParameterValue("destroy", false);
+
+			Transform instanceTransform = null;
+
+			if( target != null )
+			{	
+				if( target is Transform )
+				{
+					instanceTransform = target as Transform;
+				}
+				else if (target is Component)
+				{
+					instanceTransform = (target as Component).transform;
+				}
+				else if (target is GameObject)
+				{
+					instanceTransform = (target as GameObject).transform;
+				}
+			}
+
+			Vector3 prevPosition = sourcePosition;
+			instanceTransform.position = sourcePosition;
+
+			float elapsedTime = 0;
+
+			while(elapsedTime < totalTime)
+			{
+				Transform targetAnchor = TryGetParameterValue<Transform>("targetAnchor");
+				targetPosition = (targetAnchor != null)? targetAnchor.position: targetPosition;
+
+				float t = Mathf.Min(elapsedTime / totalTime, 1f);
+
+				Vector3 currentPosition =  Vector3.Lerp(sourcePosition, targetPosition, t);
+				float currentHeight; 
+				if(t < 0.5f)
+				{
+					currentHeight = EasingUtils.Tween(0, maxHeight, 2* t, EasingUtils.Float.EaseOutQuad);
+				}
+				else
+				{
+					currentHeight = EasingUtils.Tween(0, maxHeight, 2*(1-t), EasingUtils.Float.EaseOutQuad);
+				}
+
+				Vector3 normal = (targetPosition - sourcePosition);
+				Vector3 up = normal + Vector3.up;
+				Vector3.OrthoNormalize(ref normal, ref up);
+
+
+				currentPosition += up * currentHeight;
+
+				if(orient && !currentPosition.Approximately(prevPosition))
+				{
+					instanceTransform.forward = Vector3.Normalize(currentPosition - prevPosition);
+				}
+				instanceTransform.position = currentPosition;
+				prevPosition = currentPosition;
+
+				elapsedTime += Time.deltaTime;
+				yield return null;
+			}
+
+			instanceTransform.position = targetPosition;
+
+			if( destroy )
+			{	
+				UnityEngine.Object.Destroy(instanceTransform.gameObject);
+			}
+		}	
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Garvotor.Ads.Framework.Exceptions
+{
+	public class AlreadyDisposedAdException: Exception
+	{
+		public AlreadyDisposedAdException()
+		{}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Garvotor.AppRater.Domain.Errors
+{
+    public class InvalidAppRaterData : Exception
+    {
+        public InvalidAppRaterData(string message) : base(message)
+        {
+        }
+    }
+}

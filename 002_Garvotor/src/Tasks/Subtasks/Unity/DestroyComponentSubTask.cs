@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+using Garvotor.Tasks.Parameter;
+using System.Collections.Generic;
+using System;
+
+
+namespace Garvotor.Tasks.Subtasks.Unity
+{
+	public class DestroyComponentSubTask : AbstractSubTask
+	{
+		public DestroyComponentSubTask (Dictionary<string, ITaskParameter> parameters) : base (parameters) {}
+
+
+		public override bool AtOnce()
+		{
+			return true;
+		}
+
+
+		public override IEnumerator Update()
+		{
+			object source = GetParameterValue<object>("source");
+			string componentName = GetParameterValue<string>("componentName");
+			Component component = null;
+			Type componentType = Type.GetType(componentName);
+
+			if (source is GameObject)
+			{
+				component = (source as GameObject).GetComponentInChildren(componentType);
+			}
+			else
+			{
+				component = (source as Component).GetComponentInChildren(componentType);
+			}
+
+			if (component != null)
+			{
+				GameObject.Destroy(component);
+			}
+
+			yield return null;
+		}
+	}
+}
