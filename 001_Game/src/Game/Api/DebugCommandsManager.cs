@@ -9,7 +9,6 @@ using Game.Api.States;
 using Game.Api.Worlds;
 using Game.Data.Challenge;
 using Game.DailyReward.Action;
-using Game.DailyReward.Actions;
 using Game.Data.Player.Collections;
 using Game.Data.Player.Inventory;
 using Game.GameData;

@@ -1,6 +1,4 @@
-using G;
 using Game.PlayerData;
-using Game.Store.Statistics;
 using UnityEngine;
 
 namespace Game.Facades

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Game.Api.Effects;
 using Game.Facades;
-using Game.Facades.Commons;
 using Game.Logic;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.GameRules;
@@ -9,7 +8,6 @@ using Game.Metrics;
 using Game.UI;
 using Game.UI.Screens.MainScreen.map.Buttons;
 using Game.Utils;
-using Game.Utils.Logging;
 using UnityEngine;
 using Garvotor.UI;
 using Garvotor.Utils;

@@ -1,7 +1,6 @@
 using Game.Logic;
 using Game.Logic.Gameplay.GameRules;
 using Game.UI;
-using Game.UI.Screens.PopUpStage;
 using Garvotor.UI;
 using Garvotor.Utils;
 

@@ -6,7 +6,6 @@ using Garvotor.Tasks;
 using Garvotor.UI;
 using Garvotor.Utils;
 using Game.Api;
-using Game.Api.GameModes;
 using Game.Blueprints;
 using Game.Data.Challenge;
 using Game.DailyReward.Domain;

@@ -5,7 +5,6 @@ using Game.GameData;
 using Game.Map;
 using Game.Metrics;
 using Game.Facades;
-using Game.UI.Alembics;
 using Game.UI.Home;
 using UnityEngine;
 using Garvotor.UI;
@@ -15,9 +14,6 @@ using UnityEngine.Video;
 using UnityEngine.SceneManagement;
 using Garvotor.TaskTriggers;
 using Game.UI;
-using Game.UI.Home.first_time_tutorial;
-using Game.UI.Screens.MainScreen.CameraMovements;
-using Game.UI.Screens.MainScreen.Map;
 using Game.UI.Screens.MainScreen.map.matchingView;
 
 namespace Game.Logic

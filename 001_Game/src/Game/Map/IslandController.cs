@@ -10,7 +10,6 @@ using Game.Metrics;
 using Game.PlayerData;
 using Game.Settings;
 using Game.Utils;
-using Stages.Islands;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,10 +3,7 @@ using Garvotor.Utils;
 using Game.Localization;
 using UnityEngine;
 using System;
-using Garvotor.AppRater.Data.Infrastructure;
 using Garvotor.Analytics;
-using Garvotor.AppRater.Data.Repository;
-using Garvotor.Analytics.Domain;
 using Garvotor.Analytics.Data;
 
 namespace Game.NativeAlert

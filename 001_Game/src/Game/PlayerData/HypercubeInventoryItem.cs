@@ -1,8 +1,4 @@
 using Game.Data.Player.Inventory;
-using Game.Data.Server.Spaceship;
-using Game.LocalData.State.MetaGame;
-using Game.LocalData.State.Spaceship;
-using Game.Network;
 using Game.Utils.Collections;
 using SimpleJSON;
 using UnityEngine;

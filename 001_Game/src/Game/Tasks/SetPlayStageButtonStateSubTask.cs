@@ -3,7 +3,6 @@ using Garvotor.Tasks;
 using Garvotor.Tasks.Parameter;
 using Garvotor.UI;
 using Garvotor.Utils;
-using Game.Flow.Global;
 using Game.Logic;
 using UnityEngine;
 using ParametersDictionary = System.Collections.Generic.Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter>;

@@ -1,10 +1,6 @@
 using Garvotor.Tasks;
 using Garvotor.Tasks.Parameter;
 using Garvotor.Utils;
-using Game.Data.Player.Inventory.Items.Stuffs;
-using Game.Data.Player.Universe.Modifiers.Events;
-using Game.Flow.Base;
-using Game.Flow.Base.Modifiers;
 using Game.Logic;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Game.Data.Player.Universe.Modifiers.Events;
-using Game.Flow.Base.Modifiers;
 using Game.Logic;
 using Garvotor.Tasks;
 using Garvotor.Tasks.Parameter;

@@ -1,4 +1,3 @@
-using Game.Flow.Main;
 using System.Collections;
 using Game.Logic;
 using Garvotor.Tasks;

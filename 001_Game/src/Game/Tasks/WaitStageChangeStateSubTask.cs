@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Game.Data.Player.World.Events;
 using Game.Facades;
-using Game.Flow.Main;
 using Game.Logic;
 using Game.UI;
 using Garvotor.Tasks;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Game.Facades;
-using Assets.Scripts.Utils.Assets;
 using Garvotor.Game.VideoAds;
 using Garvotor.UI;
 using Garvotor.Utils;
-using Garvotor.Utils.Debugging;
 using Game.Facades;
 using Game.Logic;
 using Game.Metrics;

@@ -1,6 +1,6 @@
 using System;
 using Garvotor.UI;
-using Game.GameData.ChallengeDefinition;
+using static Game.GameData.ChallengeDefinition;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.GameRules;
 

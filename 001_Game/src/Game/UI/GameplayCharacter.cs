@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Garvotor.Utils;
 using Game.Facades;
-using Game.GameData.ChallengeDefinition;
+using static Game.GameData.ChallengeDefinition;
 using Game.Localization;
 using Game.Logic.Gameplay;
 using UnityEngine;

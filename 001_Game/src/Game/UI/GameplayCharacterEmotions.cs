@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Garvotor.Tweening;
 using Garvotor.Utils;
-using Game.GameData.ChallengeDefinition;
+using static Game.GameData.ChallengeDefinition;
 using Game.Localization;
 using Game.Logic.Gameplay.Constructor;
 using TMPro;

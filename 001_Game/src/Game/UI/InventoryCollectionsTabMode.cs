@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Garvotor.Reactive.Components;
 using Garvotor.UI;
 using Garvotor.Utils;
 using Garvotor.Utils.Assets;

@@ -12,7 +12,6 @@ using Game.Data.Player.Inventory;
 using Game.Metrics;
 using Game.PlayerData;
 using Game.Logic;
-using Game.Purchases;
 using TMPro;
 
 namespace Game.UI

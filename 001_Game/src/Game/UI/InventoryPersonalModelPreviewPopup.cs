@@ -1,10 +1,8 @@
 using Garvotor.Game.Social.Facebook;
-using Garvotor.Messaging.NotificationSender.Infrastructure.Notification;
 using Garvotor.UI;
 using Garvotor.Utils;
 using Game.Api;
 using Game.Blueprints;
-using Game.Commands;
 using Game.Data.Player.Base;
 using Game.Facades;
 using Game.GameData;

@@ -8,7 +8,6 @@ using Game.Logic;
 using Game.Logic.FreeMode;
 using Game.Metrics;
 using Game.PlayerData;
-using Game.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 

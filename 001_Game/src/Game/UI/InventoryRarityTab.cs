@@ -12,7 +12,6 @@ using Game.Logic;
 using Game.Facades;
 using Game.Metrics;
 using Game.PlayerData;
-using Game.Tutorial;
 using Game.Utils;
 using UniRx;
 using UnityEngine;

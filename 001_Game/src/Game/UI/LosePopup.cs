@@ -1,4 +1,3 @@
-using Garvotor.Assets.Configuration;
 using Garvotor.Game.VideoAds;
 using Garvotor.Localization;
 using Garvotor.Sound;

@@ -1,10 +1,7 @@
 using Garvotor.Game.UI;
 using Garvotor.UI;
-using Game.ReckoningGame;
 using System;
 using Game.GameData;
-using Game.Reckoning;
-using Game.Serializer;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -8,8 +8,6 @@ using Game.Facades;
 using Garvotor.Localization;
 using Garvotor.Tasks;
 using Game.Logic;
-using Garvotor.PopupManager;
-using Fabric;
 using Game.Metrics;
 using UnityEngine.Assertions;
 using Garvotor.Utils.Assets;

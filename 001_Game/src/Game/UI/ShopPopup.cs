@@ -1,7 +1,6 @@
 using Garvotor.UI;
 using Garvotor.Utils;
 using Garvotor.Utils.Assets;
-using Game.Logic.Popups;
 using Game.Shop;
 using Game.Shop.Products;
 using System;

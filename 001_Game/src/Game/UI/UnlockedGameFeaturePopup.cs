@@ -4,7 +4,6 @@ using Garvotor.Game.UI;
 using Garvotor.UI;
 using Garvotor.Utils.Assets;
 using Game.Facades;
-using Game.Tutorial.Manager;
 using Game.Utils;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Garvotor.UI;
 using Game.Api.Effects;
 using Game.Data.Challenge;
-using Game.Data.Missions;
 using Game.Data.Player.Inventory;
 using Game.GameData;
 using System;

@@ -1,7 +1,6 @@
 using Garvotor.Sound;
 using Garvotor.UI;
 using Garvotor.Utils.Assets;
-using Game.Attributes;
 using Game.Data.Player.Inventory;
 using Game.Facades;
 using Game.GameData;
@@ -10,13 +9,11 @@ using Game.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Game.Logic.Modes;
 using System;
 using Game.Trades;
 using Garvotor.Localization;
 using System.Collections.Generic;
 using TMPro;
-using Game.Data.Missions;
 using Game.Metrics;
 
 namespace Game.UI

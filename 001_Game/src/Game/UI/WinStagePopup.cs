@@ -1,5 +1,4 @@
 using Garvotor.UI;
-using Game.Attributes;
 using Game.Data.Challenge;
 using Game.Facades;
 using Game.GameData;

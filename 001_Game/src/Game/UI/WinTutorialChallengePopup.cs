@@ -1,30 +1,21 @@
 using Garvotor.Sound;
 using Garvotor.UI;
 using Garvotor.Utils.Assets;
-using Game.Attributes;
-using Game.Core;
 using Game.Data.Challenge;
 using Game.Data.Player;
 using Game.Facades;
 using Game.GameData;
 using Game.Logic.Gameplay;
-using Game.Logic.Modes;
 using Game.PlayerData;
-using Game.Tutorial;
 using Game.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Game.UI.Tweening.Color;
 using UnityEngine.Events;
 using System;
-using DG.Tweening;
 using System.Collections.Generic;
 using Garvotor.Game.Ranking;
-using Garvotor.Game.Ranking.Repository;
-using Game.Logic.LogicEvents;
 using Garvotor.Utils.Pooling;
-using Game.Logic.Animation;
 
 namespace Game.UI
 {

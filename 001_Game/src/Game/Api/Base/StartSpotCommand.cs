@@ -5,7 +5,6 @@ using Game.Facades;
 using Game.PlayerData;
 using Game.Utils;
 using Game.Utils.Http;
-using Game.Utils.Logging;
 using SimpleJSON;
 
 namespace Game.Api.Base

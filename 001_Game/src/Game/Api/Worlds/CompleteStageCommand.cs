@@ -5,13 +5,9 @@ using Game.Api.Effects;
 using Game.Data.Challenge;
 using Game.Facades;
 using Game.GameData;
-using Game.PlayerCurrencies;
 using Game.PlayerData;
-using Game.Quests;
-using Game.Sounds;
 using Game.Utils;
 using Game.Utils.Http;
-using Clans;
 using SimpleJSON;
 
 namespace Game.Api.Worlds

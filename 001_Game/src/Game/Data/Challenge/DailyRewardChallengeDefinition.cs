@@ -1,7 +1,6 @@
 using Game.Api.Effects;
 using Game.DailyReward.Domain;
 using Game.Facades;
-using Game.Facades.Commons;
 using Game.GameData;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.GameRules;

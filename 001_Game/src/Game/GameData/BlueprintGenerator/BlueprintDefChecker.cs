@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Game.Logic.FreeMode.FreeModeRules;
-using Game.Logic.FreeMode.FreeModeRules.RulesCommon;
 
 namespace Game.GameData.BlueprintGenerator
 {

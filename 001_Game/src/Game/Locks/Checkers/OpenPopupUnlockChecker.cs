@@ -3,7 +3,6 @@ using Garvotor.Locks;
 using Garvotor.Locks.Checkers;
 using Garvotor.UI;
 using Garvotor.Utils;
-using Garvotor.Utils.Extensions;
 using Game.Locks.Definitions;
 
 namespace Game.Locks.Checkers

@@ -2,7 +2,6 @@ using Garvotor.Locks;
 using Garvotor.Locks.Checkers;
 using Garvotor.UI;
 using Garvotor.Utils;
-using Garvotor.Utils.Extensions;
 using Game.Facades;
 using Game.Locks.Definitions;
 

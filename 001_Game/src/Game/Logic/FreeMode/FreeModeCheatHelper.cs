@@ -1,12 +1,10 @@
 using System;
-using Game.Constants;
 using Game.Data;
 using Game.GameData;
 using Game.Logic.FreeMode;
 using Game.Logic.FreeMode.FreeModeRules;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
-using Game.Logic.Gameplay.GameModes.HypercubePlacer.Builders;
 using Game.Utils;
 using SimpleJSON;
 using UnityEngine;

@@ -1,15 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
-using Garvotor.GameOptions;
 using Garvotor.Utils;
 using Game.Facades;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
-using Game.Logic.Gameplay.Constructor.ResetCamera;
-using Game.Logic.Purchase;
-using Game.Skins;
 using UnityEngine;
 
 namespace Game.Logic.Gameplay {

@@ -1,5 +1,4 @@
 using System;
-using Script.Extensions;
 using Garvotor.Extensions.Tweening.Tweens;
 using Garvotor.TaskTriggers;
 using Garvotor.Tweening;

@@ -9,11 +9,9 @@ using Game.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Game.Features;
 using Game.TaskTriggers;
 using Game.Logic;
 using Garvotor.TaskTriggers;
-using Game.Referrals;
 
 namespace Game.PowerUp.Presentation
 {

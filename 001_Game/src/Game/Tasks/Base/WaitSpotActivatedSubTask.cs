@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Garvotor.Tasks;
 using Garvotor.Tasks.Parameter;
 using Game.Data.Player.Base;
-using Game.Data.Player.Base.Events;
 using Game.Facades;
 using JetBrains.Annotations;
 using SpotState = Game.Data.Player.Base.SpotState;

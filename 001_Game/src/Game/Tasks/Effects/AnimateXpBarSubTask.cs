@@ -2,7 +2,6 @@ using Garvotor.Tasks;
 using Garvotor.Tasks.Parameter;
 using Garvotor.Utils;
 using Game.Logic;
-using Game.Map.Schedule.Weekend;
 using Game.UI.Home;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Garvotor.Tasks.Parameter;
 using Garvotor.Utils;
 using Game.Loading;
 using Game.Sound;
-using Game.Special;
 using Game.UI;
 using Game.Facades;
 using Game.Utils;

@@ -1,7 +1,6 @@
 using Garvotor.UI;
 using Game.Facades;
 using Game.Logic.Gameplay.Constructor;
-using Game.Monetization;
 using Game.Utils;
 using UnityEngine;
 

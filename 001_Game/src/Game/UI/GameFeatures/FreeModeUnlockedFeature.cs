@@ -1,5 +1,4 @@
 using Garvotor.Game.UI;
-using Game.Logic.Popups;
 using System;
 using UnityEngine.UI;
 

@@ -6,18 +6,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Game.Logic;
 using Game.UI.Screens.MainScreen.map.Buttons;
-using Game.Data.Player.Collections.Resolver;
 using System;
 using Game.Utils;
 using Game.Utils.Collections;
 using Garvotor.Utils.Assets;
-using Garvotor.Unity;
 using System.Collections.Generic;
-using Assets.Scripts.Game.Logic.Services;
 using Game.Facades;
 using System.Linq;
 using Garvotor;
-using Garvotor.Game.Scrolls.Core.View;
 using Game.Data.Player.Collections;
 using Game.PlayerData;
 

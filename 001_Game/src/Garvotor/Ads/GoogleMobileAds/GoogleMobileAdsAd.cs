@@ -1,3 +1,4 @@
+using System;
 using GoogleMobileAds.Api;
 using Garvotor.Ads.Formats;
 using UniRx;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Garvotor.Game.Utils;
 using Garvotor.Utils.Assets;
 using Game.PlayerData;
 using SimpleJSON;

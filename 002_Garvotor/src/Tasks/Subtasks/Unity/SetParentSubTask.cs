@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Garvotor.Xml.Extensions;
 using Garvotor.Xml.Utils;
 using Garvotor.Tasks.Parameter;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Game.GameData;
-using Game.Logic.Gameplay.GameModes.HypercubePlacer.Builders;
 using Game.Utils;
 
 namespace Game.Logic.FreeMode.FreeModeRules

@@ -1,4 +1,3 @@
-using G.UserInterface;
 using Game.Blueprints;
 using Game.Facades;
 using Game.GameData;

@@ -1,6 +1,5 @@
 using System;
 using Garvotor.Tweening;
-using Garvotor.Utils.AnimationIndicators;
 using UnityEngine;
 
 namespace Game.Logic.Gameplay.Constructor

@@ -4,12 +4,10 @@ using Garvotor.Tasks;
 using Garvotor.Tweening;
 using Garvotor.Utils;
 using Garvotor.Utils.Assets;
-using Garvotor.Utils.UI.Supporting;
 using Game.Data;
 using Game.Facades;
 using Game.GameData;
 using Game.UI;
-using Game.UserData;
 using Game.Utils;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using Game.Inputs;
 using Game.Logic.Gameplay.GameModes;
 using Game.Logic.Gameplay.GameRules;
 using Game.Metrics;
-using Game.Metrics.Data;
 using Game.Sound;
 using Game.UI;
 using Game.Utils;

@@ -4,7 +4,6 @@ using System.Linq;
 using Garvotor.Tasks;
 using Garvotor.Utils;
 using Garvotor.Utils.Assets;
-using Garvotor.Utils.UI.Supporting;
 using Game.Data;
 using Game.Facades;
 using Game.GameData;

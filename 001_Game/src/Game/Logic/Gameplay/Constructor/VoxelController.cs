@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Garvotor.Pool;
 using Garvotor.Sound;
 using Game.GameData;
 using Game.Utils;
 using UnityEngine;
-using Garvotor.ModalManagement;
 using Garvotor.Tasks;
 using Garvotor.Tweening;
 using Garvotor.Utils.Assets;

@@ -6,7 +6,6 @@ using Game.Facades;
 using Game.Data.Player.Base;
 using Game.Data.Player.Inventory;
 using Game.Utils;
-using Garvotor.Localization.Views;
 
 namespace Game.UI.Popups.BasePopup
 {

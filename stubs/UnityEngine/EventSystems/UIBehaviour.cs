@@ -1,0 +1,28 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour (engine stand-in; see README).
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected UIBehaviour() { }
+
+        protected virtual void Awake() { }
+
+        protected virtual void OnEnable() { }
+
+        protected virtual void Start() { }
+
+        protected virtual void OnDisable() { }
+
+        protected virtual void OnDestroy() { }
+
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+
+        public bool IsDestroyed()
+        {
+            return this == null;
+        }
+    }
+}

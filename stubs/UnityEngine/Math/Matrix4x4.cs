@@ -1,0 +1,237 @@
+// Stand-in for Unity's UnityEngine.Matrix4x4 (engine stand-in; see README).
+using System;
+using System.Globalization;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    {
+        public float m00, m10, m20, m30;
+        public float m01, m11, m21, m31;
+        public float m02, m12, m22, m32;
+        public float m03, m13, m23, m33;
+
+        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+        {
+            m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
+            m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
+            m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
+            m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
+        }
+
+        public float this[int row, int column]
+        {
+            get => this[row + column * 4];
+            set => this[row + column * 4] = value;
+        }
+
+        public float this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
+                    case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
+                    case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
+                    case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
+                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
+                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
+                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+        }
+
+        public static Matrix4x4 zero => new Matrix4x4();
+
+        public static Matrix4x4 identity =>
+            new Matrix4x4(new Vector4(1f, 0f, 0f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 1f, 0f), new Vector4(0f, 0f, 0f, 1f));
+
+        public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
+        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
+
+        public void SetColumn(int index, Vector4 column)
+        {
+            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
+        }
+
+        public void SetRow(int index, Vector4 row)
+        {
+            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
+        }
+
+        public static Matrix4x4 Translate(Vector3 vector)
+        {
+            Matrix4x4 m = identity;
+            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
+            return m;
+        }
+
+        public static Matrix4x4 Scale(Vector3 vector)
+        {
+            Matrix4x4 m = identity;
+            m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z;
+            return m;
+        }
+
+        public static Matrix4x4 Rotate(Quaternion q)
+        {
+            Matrix4x4 m = identity;
+            Vector3 c0 = q * Vector3.right, c1 = q * Vector3.up, c2 = q * Vector3.forward;
+            m.m00 = c0.x; m.m10 = c0.y; m.m20 = c0.z;
+            m.m01 = c1.x; m.m11 = c1.y; m.m21 = c1.z;
+            m.m02 = c2.x; m.m12 = c2.y; m.m22 = c2.z;
+            return m;
+        }
+
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
+
+        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
+
+        [JsonIgnore] public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
+        [JsonIgnore] public Quaternion rotation => Quaternion.FromMatrixColumns(GetColumn(0), GetColumn(1), GetColumn(2));
+        [JsonIgnore] public bool isIdentity => this == identity;
+
+        [JsonIgnore]
+        public Matrix4x4 transpose
+        {
+            get
+            {
+                Matrix4x4 t = new Matrix4x4();
+                for (int r = 0; r < 4; r++)
+                    for (int c = 0; c < 4; c++)
+                        t[r, c] = this[c, r];
+                return t;
+            }
+        }
+
+        [JsonIgnore] public Matrix4x4 inverse => Inverse(this);
+
+        public static Matrix4x4 Inverse(Matrix4x4 m)
+        {
+            var a = new double[4, 8];
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++) a[r, c] = m[r, c];
+                a[r, 4 + r] = 1.0;
+            }
+            for (int col = 0; col < 4; col++)
+            {
+                int pivot = col;
+                for (int r = col + 1; r < 4; r++) if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
+                if (Math.Abs(a[pivot, col]) < 1e-12) return zero;
+                if (pivot != col)
+                    for (int c = 0; c < 8; c++) { double tmp = a[col, c]; a[col, c] = a[pivot, c]; a[pivot, c] = tmp; }
+                double div = a[col, col];
+                for (int c = 0; c < 8; c++) a[col, c] /= div;
+                for (int r = 0; r < 4; r++)
+                {
+                    if (r == col) continue;
+                    double f = a[r, col];
+                    if (f == 0.0) continue;
+                    for (int c = 0; c < 8; c++) a[r, c] -= f * a[col, c];
+                }
+            }
+            Matrix4x4 result = new Matrix4x4();
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    result[r, c] = (float)a[r, 4 + c];
+            return result;
+        }
+
+        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+        {
+            Matrix4x4 m = identity;
+            m.m00 = 2f / (right - left);
+            m.m11 = 2f / (top - bottom);
+            m.m22 = -2f / (zFar - zNear);
+            m.m03 = -(right + left) / (right - left);
+            m.m13 = -(top + bottom) / (top - bottom);
+            m.m23 = -(zFar + zNear) / (zFar - zNear);
+            return m;
+        }
+
+        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+        {
+            float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad / 2f);
+            Matrix4x4 m = zero;
+            m.m00 = f / aspect;
+            m.m11 = f;
+            m.m22 = (zFar + zNear) / (zNear - zFar);
+            m.m23 = 2f * zFar * zNear / (zNear - zFar);
+            m.m32 = -1f;
+            return m;
+        }
+
+        public Vector3 MultiplyPoint(Vector3 point)
+        {
+            float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
+            float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
+            float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
+            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
+            w = 1f / w;
+            return new Vector3(x * w, y * w, z * w);
+        }
+
+        public Vector3 MultiplyPoint3x4(Vector3 point) =>
+            new Vector3(
+                m00 * point.x + m01 * point.y + m02 * point.z + m03,
+                m10 * point.x + m11 * point.y + m12 * point.z + m13,
+                m20 * point.x + m21 * point.y + m22 * point.z + m23);
+
+        public Vector3 MultiplyVector(Vector3 vector) =>
+            new Vector3(
+                m00 * vector.x + m01 * vector.y + m02 * vector.z,
+                m10 * vector.x + m11 * vector.y + m12 * vector.z,
+                m20 * vector.x + m21 * vector.y + m22 * vector.z);
+
+        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            Matrix4x4 res = new Matrix4x4();
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    res[r, c] = lhs[r, 0] * rhs[0, c] + lhs[r, 1] * rhs[1, c] + lhs[r, 2] * rhs[2, c] + lhs[r, 3] * rhs[3, c];
+            return res;
+        }
+
+        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v) =>
+            new Vector4(
+                lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
+                lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
+                lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
+                lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
+
+        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) =>
+            lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1) &&
+            lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
+
+        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !(lhs == rhs);
+
+        public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
+
+        public bool Equals(Matrix4x4 other) =>
+            GetColumn(0).Equals(other.GetColumn(0)) && GetColumn(1).Equals(other.GetColumn(1)) &&
+            GetColumn(2).Equals(other.GetColumn(2)) && GetColumn(3).Equals(other.GetColumn(3));
+
+        public override int GetHashCode() =>
+            GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+
+        public override string ToString()
+        {
+            var sb = new System.Text.StringBuilder();
+            for (int r = 0; r < 4; r++)
+                sb.AppendFormat(CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
+            return sb.ToString();
+        }
+    }
+}
