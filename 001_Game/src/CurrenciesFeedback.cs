@@ -64,7 +64,7 @@ public class CurrenciesFeedback
 
         private void ShowObtainedCubes(string animation)
         {
-            var configuration = new wb<string, GameObject>(animation, _root);
+            var configuration = new TaskParams<string, GameObject>(animation, _root);
             TaskConfiguredManager.Instance.Execute("CollectAllFx", configuration);
         }
 

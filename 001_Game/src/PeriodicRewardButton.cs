@@ -102,7 +102,7 @@ public class PeriodicRewardButton : MonoBehaviour, IPeriodicRewardView
 
     private void ShowCurrencyRewardAnimation(string animationName)
     {
-        var parameter = new Parameter<string,GameObject> (animationName, CollectAnimationRoot);
+        var parameter = new TaskParams<string,GameObject> (animationName, CollectAnimationRoot);
         TaskConfiguredManager.Instance.Execute("CollectAllFx", parameter);
     }
     

@@ -101,6 +101,11 @@ namespace Garvotor.Tasks
                 $"There is no parameter with the key [{name}] asked by subtask [{this}] for task: [{Owner}]");
         }
 
+        protected T TryGetParameterValue<T>(string name)
+        {
+            return TryGetParameterValue(name, default(T));
+        }
+
         protected T TryGetParameterValue<T>(string name, T defaultValue)
         {
             if (HasParameterValue(name))

@@ -371,7 +371,7 @@ namespace Game.Base
         private void SpawnPlacingFx()
         {
             SpawnFx(_spot.IsShiny ? "FXCubosExplosionSpotShiny" : "FXCubosExplosionSpot");
-            TaskConfiguredManager.Instance.Execute("ShakeCamera", new TaskParameter<float>(0.8f));
+            TaskConfiguredManager.Instance.Execute("ShakeCamera", new TaskParams<float>(0.8f));
             PlaySound(PlaceModelSound);
         }
 

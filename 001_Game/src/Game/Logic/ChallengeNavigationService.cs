@@ -143,7 +143,7 @@ namespace Game.Logic
 
         private void OnGetBlueprintFailed(Action onFailed)
         {
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new System.Boolean?(true));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(true));
 
             var body = "NO_INTERNET";
             MessagePopup.Show("ERROR", body, (popup, res) => onFailed());

@@ -119,7 +119,7 @@ namespace Game.Logic
         private void ExecutePreGameTask()
         {
             var vfx = AssetsManager.LoadPrefab("Particles/FXEditorEnterPlatformExplosionFreeMode");
-            TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute("FreeModePreChallenge", new Tuple<GameObject, Transform, GameObject>(vfx, LevelContainer.transform, LevelContainer));
+            TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute("FreeModePreChallenge", new TaskParams<GameObject, Transform, GameObject>(vfx, LevelContainer.transform, LevelContainer));
             GameInstances.coroutineRunner.StartCoroutine(WaitPreEditionEnd(taskStatus));
         }
 
@@ -276,13 +276,13 @@ namespace Game.Logic
 
         private IEnumerator MakeModelExplodeAndExitGame()
         {
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new Tuple<bool>(false));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(false));
             if (!IsEditingModel)
             {
                 Constructor.CancelAndExitGame();
                 yield return new WaitForSeconds(1f);
             }
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new Tuple<bool>(true));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(true));
             OnBackToMain(null, END_REASON_CANCELED);
         }
 

@@ -249,7 +249,7 @@ namespace Game.Logic
             bool showReceipt = _challengeDefinition is DailyRewardChallengeDefinition 
                 && !string.IsNullOrEmpty((_challengeDefinition as DailyRewardChallengeDefinition).CollectionId);
             
-            TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute("RandomPreChallenge", new Tuple<GameObject, Transform, GameObject, Color, Color, Transform, bool>(AssetsManager.LoadPrefab(vfxName), LevelContainer.transform, LevelContainer, backgroundColors[0], backgroundColors[1], _gamePlayScreen.CollectionBadgeHolder, showReceipt));
+            TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute("RandomPreChallenge", new TaskParams<GameObject, Transform, GameObject, Color, Color, Transform, bool>(AssetsManager.LoadPrefab(vfxName), LevelContainer.transform, LevelContainer, backgroundColors[0], backgroundColors[1], _gamePlayScreen.CollectionBadgeHolder, showReceipt));
             GameInstances.coroutineRunner.StartCoroutine(WaitIntro(taskStatus));
         }
 
@@ -270,7 +270,7 @@ namespace Game.Logic
             TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute
                 (
                     "GameplayPreChallenge",
-                        new Tuple<GameObject, Transform, GameObject, string, string, Color, Color, string, bool, float>
+                        new TaskParams<GameObject, Transform, GameObject, string, string, Color, Color, string, bool, float>
                         (
                             vfxPrefab, 
                             LevelContainer.transform, 
@@ -301,7 +301,7 @@ namespace Game.Logic
 
             bool showReceipt = _challengeDefinition is RandomChallengeDefinition &&
                                !string.IsNullOrEmpty((_challengeDefinition as RandomChallengeDefinition).CollectionId);
-            TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute("RandomPreChallenge", new Tuple<GameObject, Transform, GameObject, Color, Color, Transform, bool>(AssetsManager.LoadPrefab(vfxName), LevelContainer.transform, LevelContainer, backgroundColors[0], backgroundColors[1], _gamePlayScreen.CollectionBadgeHolder, showReceipt));
+            TaskStatus taskStatus = TaskConfiguredManager.Instance.Execute("RandomPreChallenge", new TaskParams<GameObject, Transform, GameObject, Color, Color, Transform, bool>(AssetsManager.LoadPrefab(vfxName), LevelContainer.transform, LevelContainer, backgroundColors[0], backgroundColors[1], _gamePlayScreen.CollectionBadgeHolder, showReceipt));
             GameInstances.coroutineRunner.StartCoroutine(WaitIntro(taskStatus));
         }
 
@@ -337,7 +337,7 @@ namespace Game.Logic
         private void OnGameModeSelected(IGameplayMechanicDefinition gameplayMechanic)
         {
             Color[] backgroundColors = Constructor.GameModeController.BackgroundColors;
-            TaskConfiguredManager.Instance.Execute("GameModePreChallenge", new Tuple<Color, Color>(backgroundColors[0], backgroundColors[1]));
+            TaskConfiguredManager.Instance.Execute("GameModePreChallenge", new TaskParams<Color, Color>(backgroundColors[0], backgroundColors[1]));
             StartBuilding();
         }
 

@@ -284,7 +284,7 @@ namespace Game.Map //  IslandController.cs
 
                 TaskConfiguredManager.Instance.Execute(
                     "ShowActivatedIsland",
-                    new Triple<int, int, object[]>(Island.Number, Island.Stages.Count, new object[] { Island.Number }));
+                    new TaskParams<int, int, object[]>(Island.Number, Island.Stages.Count, new object[] { Island.Number }));
             }
         }
 

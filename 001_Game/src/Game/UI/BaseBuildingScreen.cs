@@ -92,7 +92,7 @@ namespace Game.UI
                     break;
             }
 
-            Parameter parameter = new Parameter();
+            TaskParams parameter = new TaskParams();
             TaskConfiguredManager.Instance.Execute(eventName, parameter);
         }
 

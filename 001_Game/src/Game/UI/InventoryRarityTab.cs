@@ -142,7 +142,7 @@ namespace Game.UI
 
         private void OnItemTap(InventoryItem item)
         {
-            TaskConfiguredManager.Instance.Execute("ButtonPressed", new OnInventoryItemTappedEvent());
+            TaskConfiguredManager.Instance.Execute("ButtonPressed", new TaskParams());
 
             var currentUI = MonoBehaviourSingleton<UIManager>.Instance.GetVisibleScreen() as BaseBuildingScreen;
             if (currentUI != null && currentUI.Mode == BaseBuildingScreen.MainScreenMode.EDITING)

@@ -25,7 +25,7 @@ namespace Garvotor.Tasks.Subtasks.Unity
 
 			if (index < array.Length)
 			{
-				TrySetParameterValue<object>("result", array[index]);
+				TrySetParameterValue("result", array[index]);
 			}
 
 			yield return null;

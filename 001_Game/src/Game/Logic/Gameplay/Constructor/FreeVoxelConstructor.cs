@@ -450,7 +450,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void ApplyBombExplosionToVoxels(bool forceExplosion)
         {
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new KMessage<bool>(false));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(false));
 
             foreach (VoxelController controller in _currentVisibleVoxels)
             {
@@ -484,7 +484,7 @@ namespace Game.Logic.Gameplay.Constructor
             }
             _currentVisibleVoxels.Clear();
 
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new KMessage<bool>(true));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(true));
         }
 
         public bool IsBombAllowed

@@ -419,7 +419,7 @@ namespace Game.Logic.Gameplay.Constructor
             if (visible)
             {
                 //Particle FX
-                TaskConfiguredManager.Instance.Execute("TimeAlert", new TimeAlertArgs(container));
+                TaskConfiguredManager.Instance.Execute("TimeAlert", new TaskParams<GameObject>(container));
                 
                 //Sound
                 AudioClip audioClip =
@@ -520,7 +520,7 @@ namespace Game.Logic.Gameplay.Constructor
             
             UsherStrategy.ShowAllPlatforms();
             
-            TaskConfiguredManager.Instance.Execute("FinishChallengeWon", new FinishChallengeWonArgs(new Vector3((UsherStrategy.NumWidthPlatforms - 1) * 5 -4, -5f, 8f),
+            TaskConfiguredManager.Instance.Execute("FinishChallengeWon", new TaskParams<Vector3, Vector3, Transform, List<Material>, string>(new Vector3((UsherStrategy.NumWidthPlatforms - 1) * 5 -4, -5f, 8f),
                                                                           new Vector3((UsherStrategy.NumWidthPlatforms - 1) * 5, BluePrintDefinition.Height*.5f - 1, 0),
                                                                           LevelContainer.transform, effects, LvlDefinition.FinishAnimEffect));
 
@@ -1027,7 +1027,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void SetInputEnabled(bool inputEnabled)
         {
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new SetInputEnabledArgs(inputEnabled));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(inputEnabled));
         }
 
         private void ExecuteOnSuccess(Action action)
@@ -1203,7 +1203,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void OnFinishPlatform()
         {
-            TaskConfiguredManager.Instance.Execute("ChangePlatform", new ChangePlatformArgs());
+            TaskConfiguredManager.Instance.Execute("ChangePlatform", new TaskParams());
         }
 
         public void ShowNextPlatform()

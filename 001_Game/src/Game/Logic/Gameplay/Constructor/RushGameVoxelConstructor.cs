@@ -80,7 +80,7 @@ namespace Game.Logic.Gameplay.Constructor
 				if (gameRushModeRule.GetRemainingTime(GameStateData) < 1f)
 				{
 					GameplayFacade.GetCamera().PlaySecondaryCameraExitRushModeFx();
-					TaskConfiguredManager.Instance.Execute("FinishRushMode", new ks<GameObject>(LevelContainer));
+					TaskConfiguredManager.Instance.Execute("FinishRushMode", new TaskParams<GameObject>(LevelContainer));
 				}
 			}
 		}
@@ -135,7 +135,7 @@ namespace Game.Logic.Gameplay.Constructor
             StartCoroutine(WaitAndTintVoxels());
 
 			RulesManager.AddRule (GetRushModeRule ());
-            TaskConfiguredManager.Instance.Execute("BeginRushMode", new ks<GameObject>(AbstractFacade <GameplayFacade>.Instance.GetCamera().gameObject));
+            TaskConfiguredManager.Instance.Execute("BeginRushMode", new TaskParams<GameObject>(AbstractFacade <GameplayFacade>.Instance.GetCamera().gameObject));
 		}
 
 		private void RemoveChainedStreakRule(){

@@ -113,7 +113,7 @@ namespace Garvotor.Game.UI.Popups.PauseGamePopup
         
         public void OnToggleFx()
         {
-            TaskConfiguredManager.Instance.Execute("ButtonPressed", new ButtonPressedTaskData());
+            TaskConfiguredManager.Instance.Execute("ButtonPressed", new TaskParams());
             
             var active = FxToggle.isOn;
             MonoBehaviourSingleton<SoundManager>.Instance.FXVolume = active ? 1 : 0;
@@ -123,7 +123,7 @@ namespace Garvotor.Game.UI.Popups.PauseGamePopup
         
         public void OnToggleMusic()
         {
-            TaskConfiguredManager.Instance.Execute("ButtonPressed", new ButtonPressedTaskData());
+            TaskConfiguredManager.Instance.Execute("ButtonPressed", new TaskParams());
             
             var active = MusicToggle.isOn;
             MonoBehaviourSingleton<SoundManager>.Instance.MusicVolume = active ? 1 : 0;

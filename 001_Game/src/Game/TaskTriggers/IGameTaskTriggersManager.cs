@@ -1,0 +1,7 @@
+namespace Game.TaskTriggers
+{
+    public interface IGameTaskTriggersManager
+    {
+        void CheckTriggers();
+    }
+}

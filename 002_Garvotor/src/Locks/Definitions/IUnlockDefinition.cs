@@ -1,0 +1,8 @@
+namespace Garvotor.Locks.Definitions
+{
+    public interface IUnlockDefinition
+    {
+        string Name { get; }
+        string ParamsStr { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Garvotor.Locks
+{
+    public interface IOperationContext
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Garvotor.Tasks
+{
+    public delegate void EndCallbackDelegate(ITask task);
+}

@@ -1,0 +1,7 @@
+namespace Garvotor.Tasks
+{
+    public interface IResetable
+    {
+        void Reset();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Garvotor.Tasks.Parameter
+{
+    public interface ITaskParameter
+    {
+        object Value { get; set; }
+    }
+}

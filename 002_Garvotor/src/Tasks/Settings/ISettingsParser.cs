@@ -1,0 +1,9 @@
+using System.Collections;
+
+namespace Garvotor.Tasks.Settings
+{
+    public interface ISettingsParser
+    {
+        IEnumerator Parse();
+    }
+}

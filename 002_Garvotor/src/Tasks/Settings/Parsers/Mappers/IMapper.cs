@@ -1,0 +1,6 @@
+namespace Garvotor.Tasks.Settings.Parsers.Mappers
+{
+    public interface IMapper
+    {
+    }
+}

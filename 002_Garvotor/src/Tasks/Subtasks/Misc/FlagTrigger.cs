@@ -1,0 +1,7 @@
+namespace Garvotor.Tasks.Subtasks.Misc
+{
+	public class FlagTrigger
+	{
+		public bool Flag;
+	}
+}

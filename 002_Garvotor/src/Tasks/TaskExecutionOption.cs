@@ -1,0 +1,8 @@
+namespace Garvotor.Tasks
+{
+    public enum TaskExecutionOption
+    {
+        None,
+        StartPaused
+    }
+}

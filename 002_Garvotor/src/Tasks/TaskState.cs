@@ -1,0 +1,14 @@
+namespace Garvotor.Tasks
+{
+    public enum TaskState
+    {
+        NotStarted,
+        NotInitiated = NotStarted,
+        Running,
+        Paused,
+        Cancelled,
+        Skipped,
+        Succeeded,
+        Failed
+    }
+}
