@@ -73,6 +73,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SubtaskOutputFeedsTheNextSubtaskThroughATaskParameter()
+        {
+            var root = new GameObject("root");
+            var hand = new GameObject("hand");
+            hand.transform.SetParent(root.transform);
+
+            var status = Tasks.Execute("FindChild", new {root});
+
+            Assert.True(status.Succeeded);
+            Assert.Equal("found", hand.name);
+            Assert.Same(hand.transform, status.Parameters.GetParameterValue<Transform>("found"));
+        }
+
+        [Fact]
         public void ConcurrentBranchesRunSideBySideAndTheGroupEndsWithTheLongest()
         {
             var slow = new GameObject("slow");

@@ -37,7 +37,8 @@ namespace Garvotor.Tasks.Parameter
         public T GetParameterValue<T>(string name)
         {
             var value = Get(name).Value;
-            if (value == null || value is T) return (T) value;
+            if (value == null) return default(T);
+            if (value is T) return (T) value;
 
             return (T) MapperFactory.Get<TypeResolverMapper>().Map(typeof(T).ToString(), value.ToString());
         }

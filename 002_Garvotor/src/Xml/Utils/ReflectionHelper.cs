@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 
 namespace Garvotor.Xml.Utils
@@ -26,7 +27,7 @@ namespace Garvotor.Xml.Utils
             if (aliases.TryGetValue(name, out type) || types.TryGetValue(name, out type)) return type;
 
             type = Type.GetType(name);
-            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies().OrderBy(SearchOrder).ToArray();
             foreach (var assembly in assemblies)
             {
                 if (type != null) break;
@@ -58,6 +59,15 @@ namespace Garvotor.Xml.Utils
 
             if (type != null) types[name] = type;
             return type;
+        }
+
+        private static int SearchOrder(Assembly assembly)
+        {
+            var own = typeof(ReflectionHelper).Assembly;
+            if (assembly == own) return 0;
+
+            var name = assembly.GetName().Name;
+            return own.GetReferencedAssemblies().Any(r => r.Name == name) ? 1 : 2;
         }
 
         public static object GetDefaultValue(Type type)
