@@ -1,0 +1,38 @@
+// Stand-in for Unity IAP's UnityEngine.Purchasing.StandardPurchasingModule and AppStore: no app store is set up on this platform (Unity IAP stand-in, see README).
+namespace UnityEngine.Purchasing
+{
+    public enum AppStore
+    {
+        NotSpecified,
+        GooglePlay,
+        AmazonAppStore,
+        CloudMoolah,
+        SamsungApps,
+        XiaomiMiPay,
+        MacAppStore,
+        AppleAppStore,
+        WinRT,
+        TizenStore,
+        FacebookStore,
+        fake
+    }
+
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
+
+        private StandardPurchasingModule() { }
+
+        public AppStore appStore
+        {
+            get { return AppStore.NotSpecified; }
+        }
+
+        public static StandardPurchasingModule Instance()
+        {
+            return instance;
+        }
+    }
+}
