@@ -325,7 +325,7 @@ namespace Game.Api
             manager.ClaimDailyReward(reward, successCallback);
         }
 
-        public void ClaimPeriodicReward(Action<PeriodicReward.Domain.PeriodicReward> successCallback)
+        public void ClaimPeriodicReward(Action<global::Game.PeriodicReward.Domain.PeriodicReward> successCallback)
         {
             manager.ClaimPeriodicReward(successCallback);
         }

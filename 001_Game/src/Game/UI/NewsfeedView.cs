@@ -53,7 +53,7 @@ namespace Game.UI
 
         string GetDateText()
         {
-            var daysOld = _newsfeed.GetDaysOld(Utils.TimeHelper.ServerTime);
+            var daysOld = _newsfeed.GetDaysOld(Game.Utils.TimeHelper.ServerTime);
 
             switch (daysOld)
             {

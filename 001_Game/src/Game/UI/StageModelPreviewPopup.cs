@@ -54,7 +54,7 @@ namespace Game.UI
 
         private void GetChallengeData(Stage stage)
         {
-            Utils.GameInstances.commandsManager.UpdateStageStats(stage.Id, (StageStats StageStats) => OnUpdateStageStatsSuccess(StageStats, stage.Id), OnUpdateStageStatsFail);
+            Game.Utils.GameInstances.commandsManager.UpdateStageStats(stage.Id, (StageStats StageStats) => OnUpdateStageStatsSuccess(StageStats, stage.Id), OnUpdateStageStatsFail);
         }
 
         private void OnUpdateStageStatsFail(string error, string message)
@@ -112,7 +112,7 @@ namespace Game.UI
             return !stage.Stats.IsEmpty() && stage.Stats.Seconds < timeThreshold;
         }
 
-        private IEnumerator LoadBlueprint(Utils.AsyncResult<GameData.BlueprintDefinition> loadBlueprintResult)
+        private IEnumerator LoadBlueprint(Game.Utils.AsyncResult<GameData.BlueprintDefinition> loadBlueprintResult)
         {
             while (!loadBlueprintResult.IsDone)
                 yield return null;

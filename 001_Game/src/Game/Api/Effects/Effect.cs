@@ -1,6 +1,6 @@
 using Game.Facades;
 using Game.PowerUp.Domain;
-using Game.Utils.GameInstances;
+using static Game.Utils.GameInstances;
 using UnityEngine;
 
 namespace Game.Api.Effects

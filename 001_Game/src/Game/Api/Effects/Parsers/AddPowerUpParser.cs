@@ -1,6 +1,6 @@
 using Game.PowerUp.Domain;
 using Game.Utils.Collections;
-using Game.Utils.GameInstances;
+using static Game.Utils.GameInstances;
 using SimpleJSON;
 using UnityEngine;
 

@@ -1,0 +1,7 @@
+namespace Game.Api.Effects
+{
+    public interface IEffect
+    {
+        void Apply();
+    }
+}

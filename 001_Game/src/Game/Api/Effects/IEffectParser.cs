@@ -1,0 +1,9 @@
+using SimpleJSON;
+
+namespace Game.Api.Effects
+{
+    public interface IEffectParser
+    {
+        IEffect Parse(JSONClass properties);
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using Game.Api.Accounts;
+using Game.Api.Effects;
+using Game.Api.Models;
+using Void = Garvotor.Utils.Void;
+
+namespace Game.Api
+{
+    public interface ICommandsManager
+    {
+        void SignUpGuest(Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
+        void CompleteSocialChallenge(string challengeId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
+        void RegisterDevice(string deviceId, string notificationToken, Action successCallback, Action<string, string> failCallback);
+        void CompleteChallenge(bool success, int seconds, bool quit, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
+        void ActivateIsland(string islandId, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void ActivateStage(string stageId, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void SellModel(string modelId, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void RateModel(string modelId, Valuation valuation, Action successCallback, Action<string, string> failCallback);
+        void SetPreference(string key, string value, Action successCallback, Action<string, string> failCallback);
+        void AddFunds(string type, int quantity, Action<Validation> validationCallback = null, Action successCallback = null, Action<string, string> failCallback = null);
+        void AddPendentAd(Action successCallback = null, Action<string, string> failCallback = null);
+        void DecreasePendentAds(Action successCallback = null, Action<string, string> failCallback = null);
+        void RenameUserModel(string blueprintId, string displayName, Action<string> successCallback, Action<string, string> failCallback = null);
+        void RemoveUserModel(string blueprintId, Action<Validation> validationCallback = null, Action successCallback = null, Action<string, string> failCallback = null);
+        void RegisterFreeModeFirstAccess(Action successCallback = null, Action<string, string> failCallback = null);
+        void ActivatePatch(string patchId, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void ActivateLot(string lotId, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void StopSpot(string spotId, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void RegisterReplaceModelFirstTime(Action successCallback = null, Action<string, string> failCallback = null);
+        void RegisterRemoveModelFirstTime(Action successCallback = null, Action<string, string> failCallback = null);
+        void RegisterTimeSkippedFirstTime(Action successCallback = null, Action<string, string> failCallback = null);
+        void CompleteManyStages(int manyStages, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void ApplyPlayerPresets(string presetsId, Action<Credentials> successCallback = null, Action<string, string> failCallback = null);
+        void GetPlayerPresetsStatus(string presetsId, Action<string> successCallback, Action<string, string> failCallback);
+        void ClaimCollection(string collectionId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
+        void ShareModel(string modelId, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
+        void ClaimPeriodicReward(Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback);
+        void ActivateDailyReward(Action<Void> successCallback);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections;
+
+namespace Game.Api
+{
+    public interface IRequestBroker
+    {
+        IEnumerator Send();
+        void Abort();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game.Api.Models
+{
+    public enum Valuation
+    {
+        Like,
+        Dislike,
+        Skip
+    }
+}

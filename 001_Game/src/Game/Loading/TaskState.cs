@@ -1,0 +1,9 @@
+namespace Game.Loading
+{
+    public enum TaskState
+    {
+        Waiting,
+        Running,
+        Completed
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.Managers
+{
+    public enum SessionFlagNames
+    {
+        FREESTYLE_VOXEL_PLACED
+    }
+}

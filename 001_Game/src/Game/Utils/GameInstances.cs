@@ -1,0 +1,28 @@
+using Game.Api;
+using Game.Loading.Tasks;
+using Game.Utils.Storage;
+
+namespace Game.Utils
+{
+    public static class GameInstances
+    {
+        private static ICoroutineRunner _coroutineRunner;
+        private static IStorage _storage;
+
+        public static IRequestsManager requestsManager;
+        public static ICommandsManager commandsManager;
+        public static AvailableFeatures availableFeatures;
+
+        public static ICoroutineRunner coroutineRunner
+        {
+            get { return _coroutineRunner ?? (_coroutineRunner = CoroutineRunner.Instance); }
+            set { _coroutineRunner = value; }
+        }
+
+        public static IStorage storage
+        {
+            get { return _storage ?? (_storage = new PlayerPrefsStorage()); }
+            set { _storage = value; }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Game.Utils.Http
+{
+    public enum FlowDirective
+    {
+        Retry,
+        Abort
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Game.Utils.Infrastructure
+{
+    public interface IClock
+    {
+        DateTime Now();
+        DateTime GetDateTime(long timestamp);
+        float FixedTime();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Utils.Infrastructure
+{
+    public enum ReadingBehaviour
+    {
+        Skip,
+        Skim,
+        Read,
+        Halt
+    }
+}
