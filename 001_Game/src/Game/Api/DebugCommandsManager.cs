@@ -330,7 +330,7 @@ namespace Game.Api
             manager.ClaimPeriodicReward(successCallback);
         }
 
-        public void ActivateDailyReward(Action<Void> successCallback)
+        public void ActivateDailyReward(Action<Garvotor.Utils.Void> successCallback)
         {
             manager.ActivateDailyReward(successCallback);
         }

@@ -15,7 +15,15 @@ namespace Game.Utils
 
         public static ICoroutineRunner coroutineRunner
         {
-            get { return _coroutineRunner ?? (_coroutineRunner = CoroutineRunner.Instance); }
+            get
+            {
+                var unityRunner = _coroutineRunner as UnityEngine.Object;
+                if (_coroutineRunner == null || (unityRunner is object && unityRunner == null))
+                {
+                    _coroutineRunner = CoroutineRunner.Instance;
+                }
+                return _coroutineRunner;
+            }
             set { _coroutineRunner = value; }
         }
 
