@@ -31,12 +31,12 @@ namespace Game.Utils
         {
         }
 
-        protected virtual void OnMouseDown()
+        private void OnMouseDown()
         {
             inputManager.MouseDown(this);
         }
 
-        protected virtual void OnMouseUp()
+        private void OnMouseUp()
         {
             inputManager.MouseUp(this);
         }
