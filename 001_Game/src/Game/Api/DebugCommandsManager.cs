@@ -325,12 +325,12 @@ namespace Game.Api
             manager.ClaimDailyReward(reward, successCallback);
         }
 
-        public void ClaimPeriodicReward(Action<PeriodicReward.Domain.PeriodicReward> successCallback)
+        public void ClaimPeriodicReward(Action<global::Game.PeriodicReward.Domain.PeriodicReward> successCallback)
         {
             manager.ClaimPeriodicReward(successCallback);
         }
 
-        public void ActivateDailyReward(Action<Void> successCallback)
+        public void ActivateDailyReward(Action<Garvotor.Utils.Void> successCallback)
         {
             manager.ActivateDailyReward(successCallback);
         }

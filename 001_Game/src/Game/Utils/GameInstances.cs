@@ -1,0 +1,36 @@
+using Game.Api;
+using Game.Loading.Tasks;
+using Game.Utils.Storage;
+
+namespace Game.Utils
+{
+    public static class GameInstances
+    {
+        private static ICoroutineRunner _coroutineRunner;
+        private static IStorage _storage;
+
+        public static IRequestsManager requestsManager;
+        public static ICommandsManager commandsManager;
+        public static AvailableFeatures availableFeatures;
+
+        public static ICoroutineRunner coroutineRunner
+        {
+            get
+            {
+                var unityRunner = _coroutineRunner as UnityEngine.Object;
+                if (_coroutineRunner == null || (unityRunner is object && unityRunner == null))
+                {
+                    _coroutineRunner = CoroutineRunner.Instance;
+                }
+                return _coroutineRunner;
+            }
+            set { _coroutineRunner = value; }
+        }
+
+        public static IStorage storage
+        {
+            get { return _storage ?? (_storage = new PlayerPrefsStorage()); }
+            set { _storage = value; }
+        }
+    }
+}
