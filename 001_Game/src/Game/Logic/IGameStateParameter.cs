@@ -1,0 +1,6 @@
+namespace Game.Logic
+{
+    public interface IGameStateParameter
+    {
+    }
+}

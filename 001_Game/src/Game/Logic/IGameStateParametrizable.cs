@@ -1,0 +1,7 @@
+namespace Game.Logic
+{
+    public interface IGameStateParametrizable
+    {
+        void SetGameStateParameters(IGameStateParameter parameter);
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace Garvotor.Tweening
+{
+	public class TweenFieldOfView : Tweener
+	{
+		public float from;
+		public float to;
+
+		public float From
+		{
+			get { return from; }
+			set { from = value; }
+		}
+
+		public float To
+		{
+			get { return to; }
+			set { to = value; }
+		}
+
+		public static TweenFieldOfView Begin(GameObject go, float duration, float value)
+		{
+			TweenFieldOfView tween = Begin<TweenFieldOfView>(go, duration);
+			tween.from = go.GetComponent<Camera>().fieldOfView;
+			tween.to = value;
+			if (duration <= 0f)
+			{
+				tween.OnUpdate(1f);
+				tween.enabled = false;
+			}
+			return tween;
+		}
+
+		protected override void OnUpdate(float value)
+		{
+			GetComponent<Camera>().fieldOfView = Mathf.LerpUnclamped(from, to, value);
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace Garvotor.Tweening
+{
+	public class TweenPosition : Tweener
+	{
+		public Vector3 from;
+		public Vector3 to;
+
+		public Vector3 From
+		{
+			get { return from; }
+			set { from = value; }
+		}
+
+		public Vector3 To
+		{
+			get { return to; }
+			set { to = value; }
+		}
+
+		public static TweenPosition Begin(GameObject go, float duration, Vector3 value)
+		{
+			TweenPosition tween = Begin<TweenPosition>(go, duration);
+			tween.from = go.transform.localPosition;
+			tween.to = value;
+			if (duration <= 0f)
+			{
+				tween.OnUpdate(1f);
+				tween.enabled = false;
+			}
+			return tween;
+		}
+
+		protected override void OnUpdate(float value)
+		{
+			transform.localPosition = Vector3.LerpUnclamped(from, to, value);
+		}
+	}
+}
