@@ -1,0 +1,10 @@
+namespace Garvotor.UI
+{
+	public enum PopupClosingGestureType
+	{
+		SwipeTopToBottom,
+		SwipeBottomToTop,
+		SwipeLeftToRight,
+		SwipeRightToLeft
+	}
+}

@@ -1,0 +1,6 @@
+namespace Garvotor.UI
+{
+	public class UIBaseParameters
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Garvotor.UI
+{
+	public enum UIPopupResult
+	{
+		OK,
+		CANCEL,
+		ANDROID_BACK_KEY,
+		DESTROYED
+	}
+}

@@ -1,0 +1,8 @@
+namespace Garvotor.UI
+{
+	public enum UIScreenShowMode
+	{
+		REPLACE,
+		STACK
+	}
+}
