@@ -1,4 +1,5 @@
 using UnityEngine;
+using Language = Garvotor.Localization.LocalizationManager.Language;
 
 namespace Game.Localization
 {
