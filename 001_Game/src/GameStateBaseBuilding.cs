@@ -193,7 +193,7 @@ public class GameStateBaseBuilding : GameStateLogic, IGameStateParametrizable, I
 
     private void OpenInventory(InventorySelectionState state)
     {
-        MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("InventoryPopup", new InventoryPopUpParamenters(state), UIPopupShowMode.ENQUEUE);
+        MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("InventoryPopup", new InventoryPopUpParamenters(state), UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
     }
 
     public void SetMapSelectionState(bool isPlacingModel)

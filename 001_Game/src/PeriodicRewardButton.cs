@@ -87,7 +87,7 @@ public class PeriodicRewardButton : MonoBehaviour, IPeriodicRewardView
     public void ShowPowerUpReward(AddPowerUp addPowerUp)
     {
         var popupParameters = new PowerUpIntroPopupParameters {PowerUp = addPowerUp.Type,Autoclose = true};
-        MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PowerUpIntroPopup", popupParameters, UIPopupShowMode.Instant);
+        MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PowerUpIntroPopup", popupParameters, UIPopupShowMode.SHOW_IMMEDIATELY);
     }
 
     public void ShowGemsCurrenciesReward()

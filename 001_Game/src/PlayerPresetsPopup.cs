@@ -64,7 +64,7 @@ public class PlayerPresetsPopup : UIPopup
         if (retries <= 0)
         {
             OnFail("Timeout", "Please close Valdelin, and reopen in few minutes.");
-            ClosePopup(UIPopupResult.ANDROID_BACK_KEY);
+            ClosePopup(UIPopupResult.CANCEL);
             return;
         }
         Game.Utils.GameInstances.commandsManager.GetPlayerPresetsStatus(presetsId, status => 
@@ -73,7 +73,7 @@ public class PlayerPresetsPopup : UIPopup
             {
                 if (status.Equals("SUCCESS"))
                 {
-                    ClosePopup(UIPopupResult.VALUE_1);
+                    ClosePopup(UIPopupResult.OK);
                 }
                 else if (status.Equals("ERROR"))
                 {

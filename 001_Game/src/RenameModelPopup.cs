@@ -81,7 +81,7 @@ public class RenameModelPopup : UIPopup
 
     private void OnRenameFail(string error, string message)
     {
-        ClosePopup(UIPopupResult.ANDROID_BACK_KEY);
+        ClosePopup(UIPopupResult.CANCEL);
     }
 
     private void OnRenameSuccess(string version)
@@ -92,7 +92,7 @@ public class RenameModelPopup : UIPopup
         bpDef.DisplayName = NameInput.text;
         MonoBehaviourSingleton<BlueprintsManager>.Instance.StoreBlueprint(bpDef);
 
-        ClosePopup(UIPopupResult.VALUE_1);
+        ClosePopup(UIPopupResult.OK);
     }
 
     bool ValidateName()

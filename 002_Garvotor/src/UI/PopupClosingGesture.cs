@@ -41,7 +41,7 @@ namespace Garvotor.UI
 	                    _gestureType == PopupClosingGestureType.SwipeLeftToRight && x > DragThreshold && Mathf.Abs (y) < Mathf.Abs (x) ||
 	                    _gestureType == PopupClosingGestureType.SwipeRightToLeft && x < -DragThreshold && Mathf.Abs (y) < Mathf.Abs (x))
 			        {
-                        _parentPopup.ClosePopup (UIPopupResult.Cancel);
+                        _parentPopup.ClosePopup (UIPopupResult.CANCEL);
 		            }
 	            }
 	        }

@@ -209,7 +209,7 @@ namespace Garvotor.UI
 			queuedPopups.Clear();
 			foreach (UIPopup popup in activePopups.ToArray())
 			{
-				popup.ClosePopup(UIPopupResult.DESTROYED);
+				popup.ClosePopup(UIPopupResult.CLOSED);
 			}
 		}
 

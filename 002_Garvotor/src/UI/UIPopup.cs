@@ -49,7 +49,7 @@ namespace Garvotor.UI
 
 		public virtual void OnAndroidBackKey()
 		{
-			ClosePopup(UIPopupResult.ANDROID_BACK_KEY);
+			ClosePopup(UIPopupResult.CANCEL);
 		}
 
 		protected virtual void OnClosing()
@@ -67,7 +67,7 @@ namespace Garvotor.UI
 
 		public void Close()
 		{
-			ClosePopup(UIPopupResult.CANCEL);
+			ClosePopup(UIPopupResult.CLOSED);
 		}
 
 		public void ClosePopup(UIPopupResult result)

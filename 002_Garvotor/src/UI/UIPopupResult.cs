@@ -4,7 +4,6 @@ namespace Garvotor.UI
 	{
 		OK,
 		CANCEL,
-		ANDROID_BACK_KEY,
-		DESTROYED
+		CLOSED
 	}
 }

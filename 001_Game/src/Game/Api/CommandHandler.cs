@@ -76,7 +76,7 @@ namespace Game.Api
                 
                     ConfirmationPopup.Show("BOMB", "UPDATE", delegate(UIPopup popup, UIPopupResult res) 
                     {
-                        if (res == UIPopupResult.Ok)
+                        if (res == UIPopupResult.OK)
                         {
                             Application.OpenURL(MarketSettings.AppUrl);
                         }

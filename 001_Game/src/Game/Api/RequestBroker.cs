@@ -113,7 +113,7 @@ namespace Game.Api
             ConfirmationPopup.Show("ERROR", messageToShow,
                 delegate(Garvotor.UI.UIPopup popup, Garvotor.UI.UIPopupResult res)
                 {
-                    result.FillData(res == Garvotor.UI.UIPopupResult.Confirm ? FlowDirective.Retry : FlowDirective.Abort);
+                    result.FillData(res == Garvotor.UI.UIPopupResult.OK ? FlowDirective.Retry : FlowDirective.Abort);
                 }
             );
             return result;

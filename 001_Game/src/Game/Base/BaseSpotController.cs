@@ -147,7 +147,7 @@ namespace Game.Base
         {
             ConfirmationPopup.Show("REPLACE_MODEL", "REPLACE_MODEL", (popup, result) =>
             {
-                if (result == UIPopupResult.Ok && _onSpotTap != null)
+                if (result == UIPopupResult.OK && _onSpotTap != null)
                 {
                     _onSpotTap(this);
                 }
@@ -453,14 +453,14 @@ namespace Game.Base
             float animationTime = 0.7f;    
 
             TweenScale.Begin(go, animationTime, go.transform.localScale * 1.1f)
-                .SetPlayMethod(Tweener.Method.Yoyo)
-                .SetPlayStyle(Tweener.Style.Loop);
+                .SetPlayMethod(Tweener.Method.EaseInOut)
+                .SetPlayStyle(Tweener.Style.PingPong);
 
             TweenPosition.Begin(go, animationTime,
                     new Vector3(go.transform.localPosition.x, go.transform.localPosition.y + 0.034f,
                         go.transform.localPosition.z))
-                .SetPlayMethod(Tweener.Method.Yoyo)
-                .SetPlayStyle(Tweener.Style.Loop);   
+                .SetPlayMethod(Tweener.Method.EaseInOut)
+                .SetPlayStyle(Tweener.Style.PingPong);   
         }
 
         public bool IsInitialized()

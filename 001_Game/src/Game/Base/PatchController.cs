@@ -280,7 +280,7 @@ namespace Game.Base
                 LockedIslandInfoPopup.Show(AbstractFacade<BaseFacade>.Instance.GetLotRequieredLevel(_patch.Lot.Id),
                     (popup, result) =>
                     {
-                        if (result == UIPopupResult.Action1)
+                        if (result == UIPopupResult.OK)
                         {
                             var parameters = new GameStateIslandMapParameters(AbstractFacade<MapFacade>.Instance.GetMaxIslandReached().Id, new EmptyChallengeResult(null));
                             MonoBehaviourSingleton<GameLogic>.Instance.SwitchToState(GameState.IslandMap, parameters);
@@ -312,7 +312,7 @@ namespace Game.Base
             };
             _lockedSignAnimator.Play("SignClick");
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PopupToolTipUnlock",
-                parameters, PatchBuyingCallback(), UIPopupShowMode.Modal);
+                parameters, PatchBuyingCallback(), UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         private UIPopup.OnPopupClosedDelegate PatchBuyingCallback()
@@ -320,7 +320,7 @@ namespace Game.Base
             return delegate(UIPopup popup, UIPopupResult result)
             {
                 _lockedSignAnimator.Play("SignClick");
-                if (result != UIPopupResult.Action1)
+                if (result != UIPopupResult.OK)
                 {
                     _patchStateController.ShowPatch();
                     return;

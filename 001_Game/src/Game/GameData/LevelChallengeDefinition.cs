@@ -40,7 +40,7 @@ namespace Game.GameData
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(
                 "WinStagePopup",
                 parameters,
-                UIPopupShowMode.OnlyOne
+                UIPopupShowMode.CLOSE_OTHERS
             );
         }
     }

@@ -120,7 +120,7 @@ namespace Game.GameData
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(
                 "WinRandomPopup",
                 parameters,
-                UIPopupShowMode.OnlyOne
+                UIPopupShowMode.CLOSE_OTHERS
             );
         }
 

@@ -92,7 +92,7 @@ namespace Game.GameData
         void ShowWinRandomPopup(WinPopupParameters parameters)
         {
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("WinShinyPopup", parameters,
-                UIPopupShowMode.ForceEnqueueKeepCurrent
+                UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE
             );
         }
 

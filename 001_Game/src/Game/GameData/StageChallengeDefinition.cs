@@ -101,7 +101,7 @@ namespace Game.GameData
             parameters.ChallengeDef = this;
             base.ShowWinPopup(parameters);
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("WinStagePopup", parameters,
-                UIPopupShowMode.ForceEnqueueKeepCurrent);
+                UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
         }
 
         public override void OnGameWonAnimFinished () {

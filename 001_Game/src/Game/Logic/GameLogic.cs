@@ -59,7 +59,7 @@ namespace Game.Logic
         }
         
         public void SwitchToStateWithLoader(GameState newState,  IGameStateParameter parameters = null){
-            MonoBehaviourSingleton<Garvotor.UI.UIManager>.Instance.ShowScreen("LoaderScreen", Garvotor.UI.UIScreenShowMode.Normal);
+            MonoBehaviourSingleton<Garvotor.UI.UIManager>.Instance.ShowScreen("LoaderScreen", Garvotor.UI.UIScreenShowMode.STACK);
             base.SwitchToState(newState);
             (base.StateLogic as IGameStateParametrizable).SetGameStateParameters(parameters);
         }

@@ -81,7 +81,7 @@ namespace Game.Logic
             _currentState.BeforeChangeState();
 
             MonoBehaviourSingleton<UIManager>.Instance.ShowScreen("LoaderScreen",
-                UIScreenShowMode.Destroy);
+                UIScreenShowMode.REPLACE);
 
             MonoBehaviourSingleton<GameLogic>.Instance.SwitchToStateWithLoader(state, null);
         }
@@ -111,7 +111,7 @@ namespace Game.Logic
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(
                 "CompletedCollectionPopup",
                 parameters,
-                UIPopupShowMode.Force);
+                UIPopupShowMode.SHOW_IMMEDIATELY);
         }
     }
 }

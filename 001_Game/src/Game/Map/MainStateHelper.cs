@@ -88,12 +88,12 @@ namespace Game.Map
             };
 
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("SelectableFriendsPopup", parameters,
-                UIPopupShowMode.OnTop);
+                UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         private void OnInbox()
         {
-            MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("SocialNewsfeedPopup", null, UIPopupShowMode.OnTop);
+            MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("SocialNewsfeedPopup", (UIPopupParameters)null, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         private void OnCompleteStages()

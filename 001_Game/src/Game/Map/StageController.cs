@@ -313,8 +313,8 @@ namespace Game.Map
 
     private void CenteredGrowPingPong(GameObject go)
     {
-      TweenScale.Begin(go, 0.7f, go.transform.localScale * 1.1f).SetPlayMethod(Tweener.Method.PingPong).SetPlayStyle(Tweener.Style.PingPong);
-      TweenPosition.Begin(go, 0.7f, new Vector3(go.transform.localPosition.x, go.transform.localPosition.y + 0.034f, go.transform.localPosition.z)).SetPlayMethod(Tweener.Method.PingPong).SetPlayStyle(Tweener.Style.PingPong);
+      TweenScale.Begin(go, 0.7f, go.transform.localScale * 1.1f).SetPlayMethod(Tweener.Method.EaseInOut).SetPlayStyle(Tweener.Style.PingPong);
+      TweenPosition.Begin(go, 0.7f, new Vector3(go.transform.localPosition.x, go.transform.localPosition.y + 0.034f, go.transform.localPosition.z)).SetPlayMethod(Tweener.Method.EaseInOut).SetPlayStyle(Tweener.Style.PingPong);
     }
 
     private void PlaySound(string audioClip) => MonoBehaviourSingleton<SoundManager>.Instance.PlayUISound(Resources.Load<AudioClip>("AudioClips/Fx/" + audioClip));

@@ -62,7 +62,7 @@ namespace Game.Metrics
                 {MetricEvents.USER_PROPERTY_PLATFORM, EnvironmentUtils.MainPlatform()},
                 {userPropertyKeys.LANGUAGE_APP, GameLocalizationManager.Instance.UserLanguage},
                 {userPropertyKeys.LANGUAGE_DEVICE, LocalizationManager.Instance.GetSystemLanguage()},
-                {MetricEvents.USER_PROPERTY_VERSION, new VersionName().Get}
+                {MetricEvents.USER_PROPERTY_VERSION, new Garvotor.CI.VersionName().Get}
             };
             eventTagger.SetUserProperties(new Properties(initialProperties));
         }

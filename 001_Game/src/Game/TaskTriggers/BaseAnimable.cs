@@ -104,7 +104,7 @@ namespace Game.TaskTriggers
             else
             {
                 _gameObject.transform.localScale = Vector3.one;
-                TweenScale.Begin(_gameObject, 0.5f, _gameObject.transform.localScale * 1.2f).SetPlayStyle(Tweener.Style.PingPongOnce);
+                TweenScale.Begin(_gameObject, 0.5f, _gameObject.transform.localScale * 1.2f).SetPlayStyle(Tweener.Style.PingPong);
             }
         }
 

@@ -99,7 +99,7 @@ namespace Game.UI
         public void OpenInventory()
         {
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("InventoryPopup",
-                new InventoryPopUpParamenters(InventorySelectionState.NONE), UIPopupShowMode.Instant);
+                new InventoryPopUpParamenters(InventorySelectionState.NONE), UIPopupShowMode.SHOW_IMMEDIATELY);
 
             AbstractFacade<TriggersFacade>.Instance.CheckTriggers();
         }
@@ -200,7 +200,7 @@ namespace Game.UI
             string body = "CONFIRM_EXIT";
             ConfirmationPopup.Show(title, body, (popup, res) =>
             {
-                if (res == UIPopupResult.BUTTON_PRESSED)
+                if (res == UIPopupResult.OK)
                 {
                     Application.Quit();
                 }

@@ -105,7 +105,7 @@ namespace Game.UI
             popupParams.titleId = titleId;
 
             popupParams.replace = replace;
-            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.IGNORE_CURRENT_POPUP);
+            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         protected static void BaseShow(string popupName, string titleId, string message, string[] param,
@@ -116,7 +116,7 @@ namespace Game.UI
             popupParams.titleId = titleId;
             popupParams.param = param;
             popupParams.messageId = null;
-            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.IGNORE_CURRENT_POPUP);
+            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         protected static void BaseShow(string popupName, string titleId, string messageId,
@@ -125,7 +125,7 @@ namespace Game.UI
             BaseMessagePopupParameters popupParams = new BaseMessagePopupParameters();
             popupParams.messageId = messageId;
             popupParams.titleId = titleId;
-            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.IGNORE_CURRENT_POPUP);
+            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         protected static void BaseShowFixedText(string popupName, string titleId, string fixedText,
@@ -134,7 +134,7 @@ namespace Game.UI
             BaseMessagePopupParameters popupParams = new BaseMessagePopupParameters();
             popupParams.fixedText = fixedText;
             popupParams.titleId = titleId;
-            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.IGNORE_CURRENT_POPUP);
+            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         protected static void BaseShowTextButtonsChanged(string popupName, string titleId, string messageId,
@@ -145,12 +145,12 @@ namespace Game.UI
             popupParams.titleId = titleId;
             popupParams.okText = okText;
             popupParams.noText = noText;
-            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.IGNORE_CURRENT_POPUP);
+            GameInstances.uiManager.ShowPopup(popupName, popupParams, callback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.Destroyed);
+            ClosePopup(UIPopupResult.CLOSED);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Game.UI
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.DISMISS);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Game.UI
         {
             MonoBehaviourSingleton<AnalyticsManager>.Instance.SendEvent(MetricEvents.EVENT_NAV_GAME_SPLASH);
 
-            versionText.text = string.Format("v {0}", new Garvotor.VersionName().Get);
+            versionText.text = string.Format("v {0}", new Garvotor.CI.VersionName().Get);
         }
 
         void Start()

@@ -10,12 +10,12 @@ namespace Game.UI
         public static void Show(OnPopupClosedDelegate callback = null)
         {
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, callback,
-                UIPopupShowMode.FORCE_SHOW);
+                UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.RESULT_BACK_KEY);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Garvotor.UI;
 using Garvotor.Utils.Assets;
+using Garvotor.Utils;
 using Game.Facades;
 using Game.Utils;
 

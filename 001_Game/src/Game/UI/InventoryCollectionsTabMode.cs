@@ -68,7 +68,7 @@ namespace Game.UI
             _collectionPopupParameters.UserCollection = _userCollections.Find(col => col.CollectionId == collectioId);
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("CollectionPreviewPopup",
                                                                  _collectionPopupParameters,
-                                                                 UIPopupShowMode.INVISIBLE);
+                                                                 UIPopupShowMode.HIDE_OTHERS);
         }
     }
 }

@@ -118,7 +118,7 @@ namespace Game.UI
                 screen.RefreshMapInventoryNotification();
             }
 
-            ClosePopup(UIPopupResult.BUTTON_BACK);
+            ClosePopup(UIPopupResult.CANCEL);
         }
 
         private void OnDestroy()

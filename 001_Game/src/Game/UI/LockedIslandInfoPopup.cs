@@ -12,12 +12,12 @@ namespace Game.UI
             var data = new UIPopupParameters();
 
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, data, callback,
-                UIPopupShowMode.IGNORE_CURRENT_POPUP);
+                UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.Cancelled);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

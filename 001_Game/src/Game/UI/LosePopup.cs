@@ -136,7 +136,7 @@ namespace Game.UI
                         InventoryFacade.IsModelAlreadyOnInventory(challenge.BlueprintId), _gameMechanic));
 
                 LoaderBlockGO.SetActive(true);
-                ClosePopup(UIPopupResult.Accepted);
+                ClosePopup(UIPopupResult.OK);
             }
             else if (validation.Cause == RejectCause.CantAfford)
             {
@@ -147,7 +147,7 @@ namespace Game.UI
         private void OnAddTimeWithVideo()
         {
             GameInstances.pendingAdsService.IncrementPendingAds();
-            ClosePopup(UIPopupResult.Accepted);
+            ClosePopup(UIPopupResult.OK);
             MonoBehaviourSingleton<AnalyticsManager>.Instance.SendEvent(MetricEvents.EVENT_ACCEPTED_VIDEO_REWARD,
                 MetricsDataGenerator.DataForVideoAddOffer(challenge, VIDEO_REWARD_PLACEMENT));
             MonoBehaviourSingleton<AnalyticsManager>.Instance.SendEvent(MetricEvents.EVENT_PENDING_VIDEO_REWARD,
@@ -160,7 +160,7 @@ namespace Game.UI
         private void OnBackToMainMenu()
         {
             LoaderBlockGO.SetActive(true);
-            ClosePopup(UIPopupResult.Cancelled);
+            ClosePopup(UIPopupResult.CANCEL);
         }
 
         public override void OnAndroidBackKey()

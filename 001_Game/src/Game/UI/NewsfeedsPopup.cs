@@ -59,7 +59,7 @@ namespace Game.UI
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.ANDROID_BACK_KEY);
+            ClosePopup(UIPopupResult.CANCEL);
         }
 
         static string GetPrefabName(CardType type)
@@ -81,7 +81,7 @@ namespace Game.UI
         public static UIPopup Show(UIPopup.OnPopupClosedDelegate popupClosedCallback = null)
         {
             var newsfeeds = Garvotor.Utils.MonoBehaviourSingleton<AppboyManager>.Instance.Newsfeeds;
-            return Garvotor.Utils.MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, new NewsfeedsPopup.NewsfeedsPopupParameters(newsfeeds), popupClosedCallback, UIPopupShowMode.VISIBLE);
+            return Garvotor.Utils.MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, new NewsfeedsPopup.NewsfeedsPopupParameters(newsfeeds), popupClosedCallback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
     }
 }

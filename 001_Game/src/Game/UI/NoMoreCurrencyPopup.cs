@@ -31,7 +31,7 @@ namespace Game.UI
             var parameters = new NoMoreCurrencyPopupParameters();
             parameters.Currency = currency;
             parameters.ShowHypercube = showHypercube;
-            MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, parameters, callback, UIPopupShowMode.VISIBLE);
+            MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, parameters, callback, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         protected override void OnPopupInit(UIPopupParameters parameters)
@@ -49,7 +49,7 @@ namespace Game.UI
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.ANDROID_CANCEL_KEY);
+            ClosePopup(UIPopupResult.CANCEL);
         }
 
         private void OnHypercube() 

@@ -163,7 +163,7 @@ namespace Game.UI
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.Cancelled);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

@@ -139,7 +139,7 @@ namespace Game.UI
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.Cancelled);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

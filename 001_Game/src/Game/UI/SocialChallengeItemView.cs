@@ -2,6 +2,7 @@ using System;
 using Assets.Scripts.Game.Data.Challenge;
 using Garvotor.Game.Social.Facebook;
 using Garvotor.Game.UserChallenges;
+using Garvotor.Utils;
 using Game.GameData;
 using Game.Logic;
 using Game.Logic.Gameplay.GameModes;

@@ -91,7 +91,7 @@ namespace Game.UI
         {
             _preview.Remove();
             RateAndInfoRateModelView.CheckValuation();
-            ClosePopup(UIPopupResult.Ok);
+            ClosePopup(UIPopupResult.OK);
         }
 
         protected override void OnPopupClosed()

@@ -80,7 +80,7 @@ namespace Game.UI
 
 		void CloseOk()
 		{
-			ClosePopup(UIPopupResult.Ok);
+			ClosePopup(UIPopupResult.OK);
 		}
 
 		private void OnPlace()

@@ -71,7 +71,7 @@ namespace Game.UI
         
         private void CloseOk()
         {
-            ClosePopup(UIPopupResult.Ok);
+            ClosePopup(UIPopupResult.OK);
         }
 
         protected override void OnClosing()

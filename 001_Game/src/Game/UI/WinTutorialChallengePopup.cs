@@ -63,7 +63,7 @@ namespace Game.UI
 
 		public void OnContinue()
 		{
-			ClosePopup(UIPopupResult.Cancel);
+			ClosePopup(UIPopupResult.CANCEL);
 		}
 
 		void SetButtonsListeners()
@@ -80,7 +80,7 @@ namespace Game.UI
 
 		void CloseOk()
 		{
-			ClosePopup(UIPopupResult.Ok);
+			ClosePopup(UIPopupResult.OK);
 		}
 
 		protected override void OnPopupClosed()

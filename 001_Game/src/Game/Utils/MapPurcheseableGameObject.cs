@@ -25,7 +25,7 @@ namespace Game.Utils
         {
             NoMoreCurrencyPopup.Show(currency, showHypercube, delegate (UIPopup popup, UIPopupResult res)
             {
-                if (res == UIPopupResult.ACTION1)
+                if (res == UIPopupResult.OK)
                     OpenShopScreen();
             });
         }

@@ -104,7 +104,7 @@ namespace Game.Data.Challenge
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(
                 "WinRandomPopup",
                 parameters,
-                UIPopupShowMode.OnlyOne
+                UIPopupShowMode.CLOSE_OTHERS
             );
         }
 

@@ -89,7 +89,7 @@ namespace Game.Data.Challenge
         void ShowWinRandomPopup(WinPopupParameters parameters)
         {
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("WinTutorialChallengePopup",
-                parameters, UIPopupShowMode.ForceEnqueueKeepCurrent);
+                parameters, UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
         }
         
         public override string PlatformTextureName()

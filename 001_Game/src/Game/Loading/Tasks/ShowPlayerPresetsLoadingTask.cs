@@ -18,7 +18,7 @@ namespace Game.Loading.Tasks
             {
                 MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(
                     "PlayerPresetsPopup",
-                    OnClose, UIPopupShowMode.Modal
+                    OnClose, UIPopupShowMode.SHOW_IMMEDIATELY
                 );
 
                 while (!_completed)
@@ -34,7 +34,7 @@ namespace Game.Loading.Tasks
 
         private void OnClose(Garvotor.UI.UIPopup popup, UIPopupResult result)
         {
-            _completed = !result.Equals(UIPopupResult.CONFIRM);
+            _completed = !result.Equals(UIPopupResult.OK);
         }
 
         private bool _completed;

@@ -14,7 +14,7 @@ namespace Game.Logic.FreeMode{
 		private IUIManager UIManager { get { return GameInstances.uiManager; } }
         private GameLogic GameLogic { get { return GameLogic.Instance; } }
         public void GoToFreeMode(string blueprintId, string blueprintDisplayName, string openedFrom, GameState gameState, IFreeModeModelLoader modelLoader){
-            UIManager.ShowScreen("LoaderScreen", null, UIScreenShowMode.OneScreenAtTime);
+            UIManager.ShowScreen("LoaderScreen", null, UIScreenShowMode.STACK);
             MonoBehaviourSingleton<CoroutineRunner>.Instance.StartCoroutine(GetFreeModeRules(blueprintId, blueprintDisplayName, openedFrom, gameState, modelLoader));
         }
 

@@ -26,12 +26,12 @@ namespace Game.Logic.Gameplay
             TweenFieldOfView.Begin(_cam.gameObject, duration, fov);
 
             TweenRotation.Begin(_cameraControllerGameObject, duration, _sphereInitialRotation).
-                SetPlayMethod(Tweener.Method.BackwardOnly);
+                SetPlayMethod(Tweener.Method.EaseOut);
 
             TweenPosition.Begin(_cameraControllerGameObject, duration, RotateObjectReset()).
-                SetPlayMethod(Tweener.Method.BackwardOnly);
+                SetPlayMethod(Tweener.Method.EaseOut);
 
-            TweenRotation _lerpTween = (TweenRotation)((TweenRotation)(TweenRotation.Begin(_subSphere.gameObject, duration, _subSphereInitialRotation))).SetPlayMethod(Tweener.Method.BackwardOnly).
+            TweenRotation _lerpTween = (TweenRotation)((TweenRotation)(TweenRotation.Begin(_subSphere.gameObject, duration, _subSphereInitialRotation))).SetPlayMethod(Tweener.Method.EaseOut).
                                             SetOnFinished(() => FinishedTweenerCameraPos());
             _lerpTween.QuaternionLerp = true;
         }

@@ -166,7 +166,7 @@ namespace Game.PowerUp.Presentation
 				UsedPowerUp = _powerUp,
 				OnIntroDone = ConsumePowerUp
 			};
-			MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PowerUpPopup", openParams, UIPopupShowMode.QUEUED);
+			MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PowerUpPopup", openParams, UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
 		}
 
 		private void ShowBuyPowerUp(System.Action consumePowerUp)
@@ -186,16 +186,16 @@ namespace Game.PowerUp.Presentation
         Cost = Trades.CostHelper.MultiplyCost(_powerUp.Cost, quantity)
 
       };
-			MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("ToolTipPowerUp", parameters, UIPopupShowMode.QUEUED);
+			MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("ToolTipPowerUp", parameters, UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
 		}
 
 		private void AnimProgressBar(float time, System.Action onComplete)
 		{
 			TweenImageFill.Begin(BackGlowSprite.gameObject, time, 1f, 0f)
-				.SetPlayMethod(Tweener.Method.Once);
+				.SetPlayMethod(Tweener.Method.Linear);
 
 			TweenImageFill.Begin(BackGlowSprite2.gameObject, time, 1f, 0f)
-				.SetPlayMethod(Tweener.Method.Once)
+				.SetPlayMethod(Tweener.Method.Linear)
 				.SetOnFinished(() =>
 			{
 				Animator.Play("PowerUpUnlockedIdle");
@@ -238,7 +238,7 @@ namespace Game.PowerUp.Presentation
 				case "showPopup":
 					PowerUpIntroPopupParameters parameters = new PowerUpIntroPopupParameters();
 					parameters.PowerUp = _powerUp.Type;
-					MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PowerUpIntroPopup", parameters, UIPopupShowMode.QUEUED);
+					MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("PowerUpIntroPopup", parameters, UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
 					break;
 				case "locked":
 					Animator.Play("PowerUpLockedIdle");

@@ -76,7 +76,7 @@ namespace Game.UI.FreeMode
         {
             CancelGameConfirmationPopup.Show((popup, result) =>
             {
-                if (result == UIPopupResult.FirstButton)
+                if (result == UIPopupResult.OK)
                 {
                     _onBack();
 	                BackButton.enabled = false;
@@ -139,7 +139,7 @@ namespace Game.UI.FreeMode
 		{
             ConfirmationPopup.Show("BOMB", "BOMB", (popup, res) =>
             {
-                if (res == UIPopupResult.FirstButton)
+                if (res == UIPopupResult.OK)
                 {
                     _onBomb();
                 }

@@ -165,7 +165,7 @@ namespace Game.UI.Home
 
             ConfirmationPopup.Show(leftText, rightText, (popup, res) =>
             {
-                if (res == UIPopupResult.ACCEPTED)
+                if (res == UIPopupResult.OK)
                 {
                     Application.Quit();
                 }

@@ -956,12 +956,12 @@ namespace Game.Logic.Gameplay.Constructor
         private LosePopup ShowLosePopup(LosePopupParameters parameters)
         {
             return MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(
-                "LosePopup", parameters, UIPopupShowMode.ClosingOthers) as LosePopup;
+                "LosePopup", parameters, UIPopupShowMode.CLOSE_OTHERS) as LosePopup;
         }
 
         private void OnGameLostPopupClosed(UIPopup popup, UIPopupResult result)
         {
-            if (result == UIPopupResult.AcceptResult)
+            if (result == UIPopupResult.OK)
             {
                 OnAddTime();
             }

@@ -110,7 +110,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void ReduceCircle()
         {
-            Garvotor.Tweening.TweenScale.Begin(circle, CIRCLE_SCALE_DURATION, new Vector3(0.75f, 0.75f)).SetPlayMethod(Tweener.Method.ONCE);
+            Garvotor.Tweening.TweenScale.Begin(circle, CIRCLE_SCALE_DURATION, new Vector3(0.75f, 0.75f)).SetPlayMethod(Tweener.Method.Linear);
         }
 
         public void Highlight()
@@ -130,24 +130,24 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void HighlightCircle()
         {
-            Garvotor.Tweening.TweenScale.Begin(circle, TWEEN_SCALE_DURATION, new Vector3(1f, 1f)).SetPlayStyle(Tweener.Style.BOUNCE)
-                .SetPlayMethod(Tweener.Method.ONCE);
+            Garvotor.Tweening.TweenScale.Begin(circle, TWEEN_SCALE_DURATION, new Vector3(1f, 1f)).SetPlayStyle(Tweener.Style.PingPong)
+                .SetPlayMethod(Tweener.Method.Linear);
         }
 
 
         private void IncrementScale()
         {
-            Garvotor.Tweening.TweenScale.Begin(view, SCALE_DURATION, _initialScale).SetPlayMethod(Tweener.Method.ONCE);
+            Garvotor.Tweening.TweenScale.Begin(view, SCALE_DURATION, _initialScale).SetPlayMethod(Tweener.Method.Linear);
         }
 
         private void ReduceScale()
         {
-            Garvotor.Tweening.TweenScale.Begin(view, SCALE_DURATION, _initialScale*0.7f).SetPlayMethod(Tweener.Method.ONCE);
+            Garvotor.Tweening.TweenScale.Begin(view, SCALE_DURATION, _initialScale*0.7f).SetPlayMethod(Tweener.Method.Linear);
         }
 
         private void TweenScale(Vector3 scale, float delay)
         {
-            Garvotor.Tweening.TweenScale.Begin(view, _randomAnimDuration, scale).SetPlayMethod(Tweener.Method.device).SetDelay(delay);
+            Garvotor.Tweening.TweenScale.Begin(view, _randomAnimDuration, scale).SetPlayMethod(Tweener.Method.Linear).SetDelay(delay);
         }
     }
 }

@@ -101,7 +101,7 @@ namespace Game.UI.Popups.BasePopup
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.DISMISS);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Game.UI.Popups.BasePopup
 
         void OnBuy()
         {
-            ClosePopup(UIPopupResult.CONFIRM);
+            ClosePopup(UIPopupResult.OK);
         }
 
         void OnBlockerClicked()
@@ -78,7 +78,7 @@ namespace Game.UI.Popups.BasePopup
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.DISMISS);
+            ClosePopup(UIPopupResult.CANCEL);
         }
         
         protected override void OnClosing()

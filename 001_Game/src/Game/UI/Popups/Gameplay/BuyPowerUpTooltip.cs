@@ -118,7 +118,7 @@ namespace Game.UI.Popups.Gameplay
 
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.RESULT_BACK_KEY);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

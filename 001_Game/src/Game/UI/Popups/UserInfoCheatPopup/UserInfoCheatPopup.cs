@@ -43,7 +43,7 @@ namespace Game.UI.Popups.UserInfoCheatPopup
             PlayerFacade.GetSocialNetworks().ForEach(network => { networks += network.Id; });
             SocialNetwork.SetText(string.Format(SOCIAL_NETWORK,
                 !string.IsNullOrEmpty(networks) ? networks : "No Social Network Info."));
-            Version.SetText(string.Format(VERSION, new Garvotor.VersionName().Get));
+            Version.SetText(string.Format(VERSION, new Garvotor.CI.VersionName().Get));
             Profile.SetText(string.Format(PROFILE, LocalProperties.GetEnum<Profile>("profile", true),
                 LocalProperties.GetString("allowCheats")));
         }

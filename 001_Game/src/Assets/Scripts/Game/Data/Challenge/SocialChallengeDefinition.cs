@@ -83,7 +83,7 @@ namespace Assets.Scripts.Game.Data.Challenge
                 yield return new WaitForEndOfFrame();
             }
             MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("WinSocialChallengePopup", parameters,
-                UIPopupShowMode.ForceEnqueueKeepCurrent);
+                UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE);
         }
 
         public override string FinishAnimEffect

@@ -15,7 +15,7 @@ namespace Garvotor.Game.UI.Popups.NoMoreHypercubesPopup
         
         public override void OnAndroidBackKey()
         {
-            ClosePopup(UIPopupResult.ANDROID_CANCEL_KEY);
+            ClosePopup(UIPopupResult.CANCEL);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Garvotor.Game.UI.Popups.PauseGamePopup
 
         public static void Show(PauseGamePopupParameters parameters)
         {
-            MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, parameters, UIPopupShowMode.VISIBLE);
+            MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(POPUP_NAME, parameters, UIPopupShowMode.SHOW_IMMEDIATELY);
         }
 
         protected override void OnPopupInit(UIPopupParameters parameters)
@@ -85,7 +85,7 @@ namespace Garvotor.Game.UI.Popups.PauseGamePopup
         {
             ConfirmationPopup.Show("BOMB", "BOMB", (popup, result) =>
             {
-                if (result == UIPopupResult.VALUE_1)
+                if (result == UIPopupResult.OK)
                 {
                     _onResetGame();
                     Close();
@@ -97,7 +97,7 @@ namespace Garvotor.Game.UI.Popups.PauseGamePopup
         {
             CancelGameConfirmationPopup.Show((popup, result) =>
             {
-                if (result == UIPopupResult.VALUE_1)
+                if (result == UIPopupResult.OK)
                 {
                     _onExitGame();
                     Close();

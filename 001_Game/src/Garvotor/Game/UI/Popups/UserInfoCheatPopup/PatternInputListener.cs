@@ -41,7 +41,7 @@ namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
             {
                 _enableInput = false;
                 MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(global::Game.UI.Popups.UserInfoCheatPopup
-                    .UserInfoCheatPopup.POPUP_NAME, OnClosed, UIPopupShowMode.Dialog);
+                    .UserInfoCheatPopup.POPUP_NAME, OnClosed, UIPopupShowMode.SHOW_IMMEDIATELY);
             }
         }
 
