@@ -1,0 +1,7 @@
+namespace Garvotor.Utils.Assets
+{
+	public enum PoolInflationType
+	{
+		INCREMENT
+	}
+}
