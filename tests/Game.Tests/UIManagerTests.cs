@@ -114,11 +114,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MissingPopupViewOpensNothing()
+        public void MissingViewOpensNothingAndDestroyedPopupsStopCounting()
         {
             Assert.Null(manager.ShowPopup("NoSuchPopup"));
             Assert.False(manager.AnyPopupActive);
             Assert.Empty(shown);
+
+            HelpPopup.Show();
+            Object.Destroy(Top.gameObject);
+            Engine.Step();
+            Assert.False(manager.AnyPopupActive);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace Garvotor.UI
 {
-	[RequireComponent(typeof(Graphic))]
 	public class UIGradient : MonoBehaviour
 	{
 		[SerializeField]

@@ -36,12 +36,16 @@ namespace Garvotor.UI
 
 		public bool AnyPopupActive
 		{
-			get { return activePopups.Count > 0; }
+			get { return OpenenedPopupsCount > 0; }
 		}
 
 		public int OpenenedPopupsCount
 		{
-			get { return activePopups.Count; }
+			get
+			{
+				activePopups.RemoveAll(popup => popup == null);
+				return activePopups.Count;
+			}
 		}
 
 		protected override void Initialize()
@@ -82,7 +86,7 @@ namespace Garvotor.UI
 		public void OnBackKey()
 		{
 			if (waitBlockerRequests > 0) return;
-			if (activePopups.Count > 0)
+			if (OpenenedPopupsCount > 0)
 			{
 				activePopups[activePopups.Count - 1].OnAndroidBackKey();
 			}
@@ -117,7 +121,7 @@ namespace Garvotor.UI
 			switch (mode)
 			{
 				case UIPopupShowMode.SHOW_ONLY_AFTER_PREVIOUS_CLOSE:
-					if (activePopups.Count > 0 || queuedPopups.Count > 0)
+					if (OpenenedPopupsCount > 0 || queuedPopups.Count > 0)
 					{
 						queuedPopups.Enqueue(new QueuedPopup { name = name, parameters = parameters, callback = callback });
 						return null;
@@ -196,7 +200,7 @@ namespace Garvotor.UI
 
 		internal void ShowNextQueuedPopup()
 		{
-			if (activePopups.Count > 0 || queuedPopups.Count == 0) return;
+			if (OpenenedPopupsCount > 0 || queuedPopups.Count == 0) return;
 			QueuedPopup next = queuedPopups.Dequeue();
 			if (OpenPopup(next.name, next.parameters, next.callback) == null)
 			{
@@ -215,6 +219,7 @@ namespace Garvotor.UI
 
 		public List<UIPopup> GetActivePopups()
 		{
+			activePopups.RemoveAll(popup => popup == null);
 			return new List<UIPopup>(activePopups);
 		}
 
@@ -278,6 +283,7 @@ namespace Garvotor.UI
 
 		public UIScreen GetActiveScreen(string name)
 		{
+			activeScreens.RemoveAll(screen => screen == null);
 			for (int i = activeScreens.Count - 1; i >= 0; i--)
 			{
 				if (activeScreens[i].name == name) return activeScreens[i];
@@ -292,6 +298,7 @@ namespace Garvotor.UI
 
 		public UIScreen GetVisibleScreen()
 		{
+			activeScreens.RemoveAll(screen => screen == null);
 			return activeScreens.Count > 0 ? activeScreens[activeScreens.Count - 1] : null;
 		}
 
