@@ -1,0 +1,9 @@
+namespace Garvotor.UI
+{
+	public enum UIPopupResult
+	{
+		OK,
+		CANCEL,
+		CLOSED
+	}
+}
