@@ -1,0 +1,86 @@
+// The host: creates what the start scene holds, runs the frame loop in real time and passes typed taps to the game.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Game.Logic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityStandIn;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Engine.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "persistent");
+        Console.WriteLine("Commands: tap <object path> | wait <seconds> | screen | quit");
+
+        SceneManager.LoadScene("Main");
+        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
+        new GameObject("EventSystem", typeof(EventSystem));
+        new GameObject("GameLogic").AddComponent<GameLogic>();
+
+        var input = new BlockingCollection<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Add(line); input.Add("quit"); }) { IsBackground = true }.Start();
+
+        float waitUntil = 0f;
+        while (!Engine.QuitRequested)
+        {
+            var frameStart = DateTime.UtcNow;
+            if (Time.time >= waitUntil && input.TryTake(out var command))
+                waitUntil = Run(command.Trim());
+            if (Engine.QuitRequested) break;
+            Engine.Step();
+            var rest = TimeSpan.FromSeconds(Engine.FrameTime) - (DateTime.UtcNow - frameStart);
+            if (rest > TimeSpan.Zero) Thread.Sleep(rest);
+        }
+        return 0;
+    }
+
+    static float Run(string command)
+    {
+        var verb = command.Split(' ')[0];
+        var rest = command.Substring(verb.Length).Trim();
+        switch (verb)
+        {
+            case "tap":
+                var target = GameObject.Find(rest);
+                if (target == null) Console.WriteLine("> nothing at " + rest);
+                else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler))
+                    Console.WriteLine("> nothing handles a tap on " + rest);
+                break;
+            case "wait":
+                return Time.time + float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+            case "screen":
+                foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name))
+                    Print(root, 0);
+                break;
+            case "quit":
+                Engine.Quit();
+                break;
+            case "":
+                break;
+            default:
+                Console.WriteLine("> unknown command: " + command);
+                break;
+        }
+        return 0f;
+    }
+
+    static void Print(Transform node, int depth)
+    {
+        if (!node.gameObject.activeInHierarchy) return;
+        var line = new StringBuilder(new string(' ', depth * 2)).Append(node.name);
+        var text = node.GetComponent<TMP_Text>()?.text ?? node.GetComponent<Text>()?.text;
+        if (!string.IsNullOrEmpty(text)) line.Append(" \"").Append(text).Append('"');
+        if (node.GetComponent<Button>() != null) line.Append(" [button]");
+        Console.WriteLine("> " + line);
+        foreach (Transform child in node) Print(child, depth + 1);
+    }
+}
