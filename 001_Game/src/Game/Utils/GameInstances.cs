@@ -13,6 +13,11 @@ namespace Game.Utils
         public static ICommandsManager commandsManager;
         public static AvailableFeatures availableFeatures;
 
+        public static Garvotor.Game.VideoAds.AdsManager adsManager
+        {
+            get { return Garvotor.Utils.MonoBehaviourSingleton<Garvotor.Game.VideoAds.AdsManager>.Instance; }
+        }
+
         public static ICoroutineRunner coroutineRunner
         {
             get

@@ -1,0 +1,66 @@
+using System.Collections;
+using Game.Utils;
+using UnityEngine;
+
+namespace Garvotor.Game.VideoAds
+{
+    public class BannerManager : MonoBehaviour
+    {
+        public GameObject Background;
+
+        private string _placement;
+        private bool _backgroundEnabled = true;
+        private Coroutine _showing;
+
+        public void SetBannerPlacement(string placement)
+        {
+            _placement = placement;
+        }
+
+        public void ShowBanner()
+        {
+            StopShowing();
+            _showing = StartCoroutine(ShowWhenLoaded());
+        }
+
+        public void HideBanner()
+        {
+            StopShowing();
+            GameInstances.adsManager.HideBanner(_placement);
+            SetBackgroundActive(false);
+        }
+
+        public void SetBackgroundEnabled(bool enabled)
+        {
+            _backgroundEnabled = enabled;
+            if (!enabled)
+                SetBackgroundActive(false);
+        }
+
+        private IEnumerator ShowWhenLoaded()
+        {
+            var adsManager = GameInstances.adsManager;
+            while (!adsManager.HasBanner(_placement))
+            {
+                if (!adsManager.IsAllowed(AdsManager.AdType.Banner))
+                    yield break;
+                yield return null;
+            }
+            _showing = null;
+            SetBackgroundActive(adsManager.ShowBanner(_placement) && _backgroundEnabled);
+        }
+
+        private void StopShowing()
+        {
+            if (_showing != null)
+                StopCoroutine(_showing);
+            _showing = null;
+        }
+
+        private void SetBackgroundActive(bool active)
+        {
+            if (Background != null)
+                Background.SetActive(active);
+        }
+    }
+}

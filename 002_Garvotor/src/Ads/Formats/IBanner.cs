@@ -1,0 +1,7 @@
+namespace Garvotor.Ads.Formats
+{
+	public interface IBanner : IAd
+	{
+		void Hide();
+	}
+}

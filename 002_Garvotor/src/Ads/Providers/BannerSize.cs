@@ -1,0 +1,11 @@
+namespace Garvotor.Ads.Providers
+{
+	public enum BannerSize
+	{
+		Banner,
+		IABBanner,
+		Leaderboard,
+		MediumRectangle,
+		SmartBanner
+	}
+}

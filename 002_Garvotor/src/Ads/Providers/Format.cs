@@ -1,0 +1,9 @@
+namespace Garvotor.Ads.Providers
+{
+	public enum Format
+	{
+		Banner,
+		Interstitial,
+		RewardedVideo
+	}
+}

@@ -1,0 +1,7 @@
+namespace Garvotor.Ads.Utils
+{
+	public interface IAdExpiration
+	{
+		bool IsExpired();
+	}
+}
