@@ -10,5 +10,11 @@ namespace Appboy
         public static void RequestFeedRefresh() { }
 
         public static void LogFeedDisplayed() { }
+
+        public static void ChangeUser(string userId) { }
+
+        public static void LogCustomEvent(string eventName, System.Collections.Generic.Dictionary<string, object> properties) { }
+
+        public static void SetCustomUserAttribute(string key, string value) { }
     }
 }

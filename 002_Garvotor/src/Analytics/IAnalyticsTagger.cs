@@ -1,0 +1,13 @@
+using Garvotor.Analytics.User;
+
+namespace Garvotor.Analytics
+{
+    public interface IAnalyticsTagger
+    {
+        string Id { get; }
+
+        void SetUserAnalyticsPropertyKeys(IUserPropertyKeys userPropertyKeys);
+
+        void AddEventProvider(IEventProvider eventProvider);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Garvotor.Analytics.User
+{
+    public interface IUserUpdateEvent
+    {
+        void UpdateUserInfo(UserInfo userInfo);
+    }
+}
