@@ -1,0 +1,8 @@
+namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
+{
+    public enum PatternType
+    {
+        Z,
+        ForwardAndBackZ
+    }
+}

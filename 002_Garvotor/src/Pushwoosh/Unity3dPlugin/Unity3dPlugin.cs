@@ -1,0 +1,3 @@
+namespace Garvotor.Pushwoosh.Unity3dPlugin
+{
+}
