@@ -9,6 +9,8 @@ using Garvotor.Ads.IronSource;
 using Garvotor.Game.VideoAds;
 using Game.Utils;
 using GoogleMobileAds.Api;
+using Garvotor.Utils.Assets;
+using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
@@ -19,9 +21,14 @@ namespace Game.Tests
     {
         private readonly List<Exception> errors = new List<Exception>();
 
+        public AdsTests()
+        {
+            Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        }
+
         private static Config ShippedConfig()
         {
-            return ConfigParser.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "ads-config-test.json")));
+            return ConfigParser.Parse(AssetsManager.Load<TextAsset>("Data/ads-config-test").text);
         }
 
         private static Config IronSourceConfig()
@@ -81,7 +88,9 @@ namespace Game.Tests
         [Fact]
         public void AdsManagerShowsOnlyAllowedFormatsAndCallsBackOnRewardAndOnInterstitialClose()
         {
+            var instance = UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Managers/AdsManager"));
             var ads = GameInstances.adsManager;
+            Assert.Same(instance.GetComponent<AdsManager>(), ads);
             ads.Init(ShippedConfig(), new List<AdsManager.AdType> { AdsManager.AdType.VideoReward, AdsManager.AdType.Interstitial });
             ads.RequestVideoReward("FinishModelReward");
             ads.RequestInterstitial("interstitial{platform}");
