@@ -1,0 +1,9 @@
+namespace Game.Logic.Gameplay.Constructor
+{
+    public enum BrushTypes
+    {
+        Attach,
+        Erase,
+        Paint
+    }
+}

@@ -1,0 +1,6 @@
+namespace Game.Logic.Gameplay.Constructor
+{
+    public interface IGameplayModelsUsher : IModelsUsher
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Game.Logic.Gameplay.GameModes.Definitions {
+    public interface IGameplayTweakDefinition {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game.Logic.Gameplay.GameModes {
+    public enum GameMechanics {
+        Normal,
+        Leak,
+        Lump,
+        Storm,
+        Tornado
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.UI
+{
+    public interface IScreenModule
+    {
+        void Hide();
+    }
+}
