@@ -156,7 +156,7 @@ namespace Game.Base
 
         private void ShowOptionsPopup()
         {
-            var parameters = new BasePopup.SpotOptionsTooltipParameters
+            var parameters = new UI.Popups.BasePopup.SpotOptionsTooltipParameters
             {
                 Target = transform,
                 OnReplace = ReplaceItem,

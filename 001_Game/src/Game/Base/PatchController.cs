@@ -304,7 +304,7 @@ namespace Game.Base
         private void ShowUnlockPopup()
         {
             ShowAsUnlocking();
-            var parameters = new BasePopup.UnlockPatchTooltipParameters()
+            var parameters = new UI.Popups.BasePopup.UnlockPatchTooltipParameters()
             {
                 Target = UnlockSignHolder.transform,
                 Cost = _patch.Cost,

@@ -22,7 +22,8 @@ namespace Game.GameData
             RANDOM,
             TUTORIAL,
             SHINY,
-            DAILY_REWARD
+            DAILY_REWARD,
+            Unknown
         }
         
         public ChallengeDefinition()

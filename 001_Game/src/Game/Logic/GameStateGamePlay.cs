@@ -312,7 +312,7 @@ namespace Game.Logic
             {
                 yield return null;
             }
-            if (_gameMechanicsDefinitions != null && _gameMechanicsDefinitions.Count > 1 && !SelectedGameplayMechanic.Name.Equals(GameplayMechanic.CONSTANT))
+            if (_gameMechanicsDefinitions != null && _gameMechanicsDefinitions.Count > 1 && !SelectedGameplayMechanic.Name.Equals(GameMechanics.Normal))
             {
                 ShowGameModeSelector();
             }

@@ -1,5 +1,6 @@
 using Game.Api;
 using Game.Loading.Tasks;
+using Game.Localization;
 using Game.Utils.Storage;
 
 namespace Game.Utils
@@ -8,6 +9,7 @@ namespace Game.Utils
     {
         private static ICoroutineRunner _coroutineRunner;
         private static IStorage _storage;
+        private static IGameLocalizationManager _localizationManager;
 
         public static IRequestsManager requestsManager;
         public static ICommandsManager commandsManager;
@@ -25,6 +27,12 @@ namespace Game.Utils
                 return _coroutineRunner;
             }
             set { _coroutineRunner = value; }
+        }
+
+        public static IGameLocalizationManager LocalizationManager
+        {
+            get { return _localizationManager ?? GameLocalizationManager.Instance; }
+            set { _localizationManager = value; }
         }
 
         public static IStorage storage

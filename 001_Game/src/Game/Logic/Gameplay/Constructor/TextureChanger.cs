@@ -44,7 +44,7 @@ namespace Game.Logic.Gameplay.Constructor
                 return material;
             }
             bool isNode = key.StartsWith(PREFIX_NODE);
-            string color = isNode ? key.Substring(PREFIX_NODE.Length) : key;
+            string color = key.Contains("#") ? key.Substring(key.IndexOf('#')) : key.Substring(Mathf.Max(0, key.Length - 6));
             Material source = isNode ? nodeMaterial : voxelMaterial;
             material = source != null ? new Material(source) : new Material(Shader.Find("Standard"));
             material.name = key;

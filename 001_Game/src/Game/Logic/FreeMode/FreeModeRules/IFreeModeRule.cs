@@ -1,0 +1,9 @@
+using Game.GameData;
+
+namespace Game.Logic.FreeMode.FreeModeRules
+{
+    public interface IFreeModeRule
+    {
+        FreeModeRuleError ValidateBlueprint(BlueprintDefinition bpDefinition);
+    }
+}

@@ -1,0 +1,10 @@
+using Game.GameData;
+using Game.Utils;
+
+namespace Game.Logic.FreeMode
+{
+    public interface IFreeModeModelLoader
+    {
+        AsyncResult<BlueprintDefinition> Execute();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Game.Map
+{
+	public class Colorfade : MonoBehaviour
+	{
+		public Color topColor;
+		public Color bottomColor;
+	}
+}

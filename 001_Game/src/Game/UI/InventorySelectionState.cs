@@ -1,0 +1,10 @@
+namespace Game.UI
+{
+    public enum InventorySelectionState
+    {
+        NONE,
+        NORMAL,
+        LOCATE,
+        REPLACE
+    }
+}

@@ -1,0 +1,8 @@
+namespace Game.UI
+{
+    public enum MainScreenTab
+    {
+        MAIN,
+        INVENTORY
+    }
+}
