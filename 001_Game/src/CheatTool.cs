@@ -25,10 +25,10 @@ public partial class CheatTool
         set { SetFlag("AutoComplete", value); }
     }
 
-    public bool AutoTutorial
+    public bool? AutoTutorial
     {
         get { return GetFlag("AutoTutorial"); }
-        set { SetFlag("AutoTutorial", value); }
+        set { SetFlag("AutoTutorial", value == true); }
     }
 
     public bool PlayRandoms

@@ -3,12 +3,26 @@ using System.Collections.Generic;
 using Game.Api.Accounts;
 using Game.Api.Effects;
 using Game.Api.Models;
+using Game.GameData;
+using Game.Logic.FreeMode.FreeModeRules;
+using Game.Logic.Gameplay.GameModes.Definitions;
+using Game.Logic.Gameplay.GameRules;
 using Void = Garvotor.Utils.Void;
 
 namespace Game.Api
 {
     public interface ICommandsManager
     {
+        void GetGameplaySettings(Action<IGameplaySettings> successCallback, Action<string, string> failCallback);
+        void ExtendChallengeTime(TimeExtension extension, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void GetFreeModeRules(Action<List<IFreeModeRule>> successCallback, Action<string, string> failCallback);
+        void GetBlueprint(string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback);
+        void GetBlueprints(List<string> blueprintsIds, Action<List<BlueprintDefinition>> successCallback, Action<string, string> failCallback);
+        void GetPersonalBlueprint(string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback);
+        void GetPersonalBlueprints(List<string> blueprintsIds, Action<List<BlueprintDefinition>> successCallback, Action<string, string> failCallback);
+        void GetFriendPersonalBlueprint(string friendUserId, string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback);
+        void SaveNewUserModel(BlueprintDefinition blueprint, Action<string> successCallback, Action<string, string> failCallback = null);
+        void EditUserModel(BlueprintDefinition blueprint, Action<Validation> validationCallback = null, Action<string> successCallback = null, Action<string, string> failCallback = null);
         void SignUpGuest(Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
         void CompleteSocialChallenge(string challengeId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
         void RegisterDevice(string deviceId, string notificationToken, Action successCallback, Action<string, string> failCallback);

@@ -130,7 +130,7 @@ namespace Game.Map
 
         private void SetAutoTutorialText()
         {
-            if (cheatTool.AutoTutorial)
+            if (cheatTool.AutoTutorial == true)
             {
                 cheatTool.SetText("Tutorial", "AutoTutorial On");
             }

@@ -2,6 +2,7 @@ using Garvotor.Localization;
 using Garvotor.UI;
 using Garvotor.Utils;
 using Game.Localization;
+using Game.Utils;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

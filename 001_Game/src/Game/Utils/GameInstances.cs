@@ -1,6 +1,8 @@
 using Game.Api;
 using Game.Loading.Tasks;
 using Game.Localization;
+using Game.Logic.Gameplay.GameModes;
+using Garvotor.UI;
 using Game.Utils.Storage;
 
 namespace Game.Utils
@@ -10,6 +12,8 @@ namespace Game.Utils
         private static ICoroutineRunner _coroutineRunner;
         private static IStorage _storage;
         private static IGameLocalizationManager _localizationManager;
+        private static IUIManager _uiManager;
+        private static GameplayMechanicsService _gameplayMechanicsService;
 
         public static IRequestsManager requestsManager;
         public static ICommandsManager commandsManager;
@@ -33,6 +37,18 @@ namespace Game.Utils
         {
             get { return _localizationManager ?? GameLocalizationManager.Instance; }
             set { _localizationManager = value; }
+        }
+
+        public static IUIManager uiManager
+        {
+            get { return _uiManager ?? UIManager.Instance; }
+            set { _uiManager = value; }
+        }
+
+        public static GameplayMechanicsService GameplayMechanicsService
+        {
+            get { return _gameplayMechanicsService ?? (_gameplayMechanicsService = new GameplayMechanicsService()); }
+            set { _gameplayMechanicsService = value; }
         }
 
         public static IStorage storage

@@ -142,7 +142,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void SetAutoTutorialText()
         {
-            if (cheatTool.AutoTutorial)
+            if (cheatTool.AutoTutorial == true)
             {
                 cheatTool.SetText("Tutorial", "AutoTutorial On");
             }
