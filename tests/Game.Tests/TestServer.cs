@@ -24,6 +24,7 @@ namespace Game.Tests
         {
             public int Status = 200;
             public string Body = "{}";
+            public byte[] Bytes;
             public int DelayMs;
             public Dictionary<string, string> Headers = new Dictionary<string, string>();
         }
@@ -81,7 +82,7 @@ namespace Game.Tests
             {
                 context.Response.StatusCode = reply.Status;
                 foreach (var header in reply.Headers) context.Response.Headers[header.Key] = header.Value;
-                var bytes = Encoding.UTF8.GetBytes(reply.Body ?? "");
+                var bytes = reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Body ?? "");
                 context.Response.ContentType = "application/json";
                 await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
                 context.Response.Close();

@@ -7,7 +7,7 @@ namespace Game.Logic.Gameplay.Constructor
     public interface IVoxelController
     {
         VoxelDefinition Definition { get; }
-        Dictionary<Voxel.Side, VoxelDefinition> NeighborsDefinition { get; set; }
+        Dictionary<Voxel.Side, VoxelDefinition> NeighborsDefinition { get; }
         string CurrentColor { get; }
         string GetPlatformId { get; }
         bool IsVisible { get; }
@@ -15,13 +15,10 @@ namespace Game.Logic.Gameplay.Constructor
         bool IsOuterVoxel { get; }
         bool IsActiveAndEnabled { get; }
         Vector3 GetPosition();
-        Vector3 GetWorldPosition();
         int GetSize();
         bool IsInnerVoxel();
         bool IsObligatoryVoxel();
         void SetVisibility(bool isVisible, bool animate = false, string placeCorrectTaskName = "PlaceVoxel");
-        void ShowNodesView();
-        void HideNodesView();
         void UpdateSelectedColor(string color);
         void HighlightAllNodes();
     }

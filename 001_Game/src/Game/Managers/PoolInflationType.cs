@@ -1,7 +1,0 @@
-namespace Game.Managers
-{
-    public enum PoolInflationType
-    {
-        INCREMENT
-    }
-}
