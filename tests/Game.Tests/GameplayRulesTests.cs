@@ -142,6 +142,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void VoxelsAddedByAPowerUpWhileTheStreakIsPausedDoNotCount()
+        {
+            var streak = new ChainedStreakRule(0.5f, 3);
+            var manager = new RulesManager();
+            manager.AddRule(streak);
+            var data = new GameplayData(10, 10, "duck");
+            var voxel = new FreeVoxelDefinition(0, 0, 0, "#FF0000");
+
+            var finished = Play(manager, data, 0.1f, 3f, t =>
+            {
+                if (Math.Abs(t - 0.5f) < 0.01f) { Place(data, voxel, "#FF0000"); streak.PauseRule(); }
+                if (t > 0.55f && t < 1.55f) Place(data, voxel, "#FF0000");
+                if (Math.Abs(t - 1.6f) < 0.01f) streak.ResumeRule();
+                if (Math.Abs(t - 1.8f) < 0.01f) Place(data, voxel, "#FF0000");
+            });
+
+            Assert.Null(finished);
+            Assert.Equal(0, streak.GetCurrentStreak());
+            Assert.Equal(12, data.CurrentCorrectVoxels);
+        }
+
+        [Fact]
         public void RushModeLastsItsDurationFromWhenItStarted()
         {
             var data = new GameplayData(10, 10, "duck");

@@ -70,6 +70,8 @@ namespace Game.Logic.Gameplay.GameRules
             {
                 _lastPlaceTime += now - _pausedTime;
                 _pausedTime = now;
+                _lastCorrectVoxels = data.CurrentCorrectVoxels;
+                _lastErrors = data.TotalErrorsCount;
                 return true;
             }
             _pausedTime = now;
