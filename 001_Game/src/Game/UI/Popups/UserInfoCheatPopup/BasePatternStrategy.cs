@@ -1,4 +1,5 @@
 using Garvotor.Game.UI.Popups.UserInfoCheatPopup;
+using System;
 using System.Collections.Generic;
 
 namespace Game.UI.Popups.UserInfoCheatPopup
