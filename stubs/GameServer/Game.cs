@@ -47,7 +47,7 @@ namespace GameServer
             Api("GET", "blueprints", r => Ok(new JsonArray(Ids(r).Select(SeedBlueprint).Where(b => b != null).ToArray<JsonNode>())));
             Api("POST", "ratings/{modelId}/{valuation}", Rate);
 
-            Api("GET", "users/{userId}/state", r => Ok(r.User.State(Challenge(r.User), seed["sellRewards"].AsObject(), Now())));
+            Api("GET", "users/{userId}/state", r => Ok(r.User.State(ChallengeJson(r.User), seed["sellRewards"].AsObject(), Now())));
             Api("POST", "users/{userId}/profile", CreateProfile);
             Api("POST", "users/{userId}/devices", r => { r.User.Devices.Add(r.Json.AsObject()); return Ok(); });
             Api("PUT", "users/{userId}/preferences/{key}", r => { r.User.Preferences[r["key"]] = r.Body; return Ok(); });

@@ -77,9 +77,6 @@ namespace GameServer
 
         public JsonObject State(JsonObject challenge, JsonObject sellRewards, long now)
         {
-            var next = (JsonObject)challenge.DeepClone();
-            next.Remove("xp");
-            next["firstTime"] = ChallengeFirstTime;
             return new JsonObject
             {
                 ["serverTime"] = now.ToString(),
@@ -88,7 +85,7 @@ namespace GameServer
                 ["world"] = World.DeepClone(),
                 ["base"] = Base.DeepClone(),
                 ["inventory"] = new JsonObject { ["models"] = Models.DeepClone(), ["rewards"] = sellRewards.DeepClone() },
-                ["challenge"] = next,
+                ["challenge"] = challenge,
                 ["level"] = LevelJson(),
                 ["stats"] = Stats.DeepClone(),
                 ["preferences"] = Preferences.DeepClone(),
