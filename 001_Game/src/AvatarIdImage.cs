@@ -34,7 +34,7 @@ public class AvatarIdImage : MonoBehaviour {
         UserAvatar avatar = PlayerFacade.GetProfile().AvatarId;
 
         string avatarIndex = avatar.ToString().Substring(avatar.ToString().Length - 1, 1);
-        string avatarPrefix = PlayerFacade.GetProfile().Gender == Gender.Male ? AVATARS_MALE_SPRITES_PREFIX : AVATARS_FEMALE_SPRITES_PREFIX;
+        string avatarPrefix = PlayerFacade.GetProfile().Gender == UserGender.MALE ? AVATARS_MALE_SPRITES_PREFIX : AVATARS_FEMALE_SPRITES_PREFIX;
         string avatarPath = string.Format("{0}{1}", "Textures/Avatar/", avatarPrefix + avatarIndex);
 
         Debug.Log("avatar path: " + avatarPath);

@@ -17,7 +17,7 @@ namespace Game.Api.Base
         protected override Validation Validate()
         {
             var lot = BaseFacade.Instance.GetLot(lotId);
-            if (lot.State != Lot.LotState.None)
+            if (lot.State != LotState.None)
             {
                 return new Validation(RejectCause.InvalidState);
             }

@@ -22,7 +22,7 @@ namespace Game.Api.Base
                 return new Validation(RejectCause.ItemNotFound);
             }
 
-            if (patch.State != Patch.PatchState.None)
+            if (patch.State != PatchState.None)
             {
                 return new Validation(RejectCause.InvalidState);
             }

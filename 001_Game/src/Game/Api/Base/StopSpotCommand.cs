@@ -25,7 +25,7 @@ namespace Game.Api.Base
             {
                 return new Validation(RejectCause.ItemNotFound);
             }
-            if (spot.State == Spot.SpotState.None)
+            if (spot.State == SpotState.None)
             {
                 return new Validation(RejectCause.InvalidState);
             }

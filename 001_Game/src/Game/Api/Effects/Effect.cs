@@ -51,7 +51,7 @@ namespace Game.Api.Effects
 
         protected override void ApplyOnce()
         {
-            PowerUpService.IncrementPowerUpQuantity(Type, Quantity);
+            Utils.GameInstances.PowerUpService.IncrementPowerUpQuantity(Type, Quantity);
         }
     }
 

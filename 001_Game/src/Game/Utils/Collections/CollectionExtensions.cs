@@ -13,6 +13,16 @@ namespace Game.Utils.Collections
             }
         }
 
+        public static int IndexOf<T>(this IList<T> items, Func<T, bool> predicate)
+        {
+            for (var i = 0; i < items.Count; i++)
+            {
+                if (predicate(items[i]))
+                    return i;
+            }
+            return -1;
+        }
+
         public static void Append<K, V>(this IDictionary<K, V> target, IDictionary<K, V> source)
         {
             foreach (var entry in source)

@@ -1,0 +1,8 @@
+namespace Game.Data.Player.Base
+{
+    public enum SpotState
+    {
+        None,
+        Productive
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game.Data.Player.Inventory
+{
+    public enum ModelRarity
+    {
+        COMMON,
+        RARE,
+        EXCEPTIONAL,
+        SHINY,
+        PERSONAL
+    }
+}

@@ -1,0 +1,8 @@
+namespace Game.Data.Player.Inventory
+{
+    public enum ModelType
+    {
+        HYPERCUBE,
+        PERSONAL
+    }
+}

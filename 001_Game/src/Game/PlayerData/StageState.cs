@@ -1,0 +1,12 @@
+namespace Game.PlayerData
+{
+    public enum StageState
+    {
+        Inactive,
+        Unlocked,
+        Deactivated,
+        Active,
+        Activated,
+        Completed
+    }
+}

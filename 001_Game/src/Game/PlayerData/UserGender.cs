@@ -1,0 +1,9 @@
+namespace Game.PlayerData
+{
+    public enum UserGender
+    {
+        NONE,
+        MALE,
+        FEMALE
+    }
+}
