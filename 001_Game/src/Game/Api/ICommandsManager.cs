@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using Game.Api.Accounts;
 using Game.Api.Effects;
 using Game.Api.Models;
+using Game.Data.Player.Inventory;
+using Game.DailyReward.Action;
+using Game.Pagination;
+using Game.PlayerData;
 using Void = Garvotor.Utils.Void;
 
 namespace Game.Api
@@ -37,5 +41,14 @@ namespace Game.Api
         void ShareModel(string modelId, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
         void ClaimPeriodicReward(Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback);
         void ActivateDailyReward(Action<Void> successCallback);
+        void CreateProfile(string name, UserGender gender, int age, UserAvatar avatar, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void StartSpot(string spotId, string modelId, ModelType modelType, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void UpdateStageStats(string stageId, Action<StageStats> successCallback, Action<string, string> failCallback);
+        void GetUserModels(Action<Page<PersonalInventoryItem>> successCallback = null, Action<string, string> failCallback = null);
+        void GetDailyRewardBoard(Action<DailyRewardBoard> successCallback, Action<string, string> failCallback = null, bool waitForResponse = true);
+        void ClaimDailyReward(Game.DailyReward.Domain.DailyReward reward, Action<List<IEffect>> successCallback);
+        void GetPowerUps(Action<List<PowerUp.Domain.PowerUp>> successCallback, Action<string, string> failCallback);
+        void UsePowerUp(PowerUp.Domain.PowerUp powerUp, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback = null);
+        void BuyPowerUp(PowerUp.Domain.PowerUp powerUp, int quantity, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
     }
 }

@@ -1,5 +1,9 @@
 using Game.Api;
+using Game.DailyReward.Action;
+using Game.DailyReward.Domain;
+using Game.Data.Player;
 using Game.Loading.Tasks;
+using Game.PowerUp.Domain;
 using Game.Utils.Storage;
 
 namespace Game.Utils
@@ -12,6 +16,19 @@ namespace Game.Utils
         public static IRequestsManager requestsManager;
         public static ICommandsManager commandsManager;
         public static AvailableFeatures availableFeatures;
+        public static IPowerUps PowerUps;
+        public static readonly PendingAdsService pendingAdsService = new PendingAdsService();
+        public static readonly DailyRewardBoards dailyRewardBoards = new DailyRewardBoards();
+
+        public static PowerUpService PowerUpService
+        {
+            get { return new PowerUpService(PowerUps); }
+        }
+
+        public static ClaimDailyReward claimDailyReward
+        {
+            get { return new ClaimDailyReward(dailyRewardBoards, commandsManager); }
+        }
 
         public static ICoroutineRunner coroutineRunner
         {

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Game.DailyReward.Domain.status
+{
+    public abstract class DailyRewardStatus
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Appboy.Model
+{
+    public enum CardType
+    {
+        Banner,
+        CaptionedImage,
+        Classic,
+        TextAnnouncement
+    }
+}

@@ -1,0 +1,10 @@
+using TMPro;
+using UnityEngine;
+
+namespace Game.DailyReward.Action
+{
+    public class NotificationsCounter : MonoBehaviour
+    {
+        public TextMeshProUGUI text;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.DailyReward.Presentation
+{
+    public interface DailyRewardTracker
+    {
+        void TrackRewardCollected(int day, bool isCollectionComplete);
+    }
+}

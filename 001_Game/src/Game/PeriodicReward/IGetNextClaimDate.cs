@@ -1,0 +1,10 @@
+using System;
+
+namespace Game.PeriodicReward
+{
+    public interface IGetNextClaimDate
+    {
+        DateTime Do();
+        void Update(DateTime newDate);
+    }
+}

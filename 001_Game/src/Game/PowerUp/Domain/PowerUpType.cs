@@ -1,0 +1,10 @@
+namespace Game.PowerUp.Domain
+{
+    public enum PowerUpType
+    {
+        Win,
+        Colorless,
+        Burst,
+        NotHandled
+    }
+}

@@ -1,0 +1,8 @@
+namespace Game.Shop.Products
+{
+    public enum ProductItem
+    {
+        SoftCurrency,
+        HardCurrency
+    }
+}
