@@ -213,7 +213,13 @@ namespace Game.Tests
             Assert.True(locks.IsUnlocked(open, null));
             Assert.True(locks.IsUnlocked(new Lock(3), null));
             Assert.Throws<Exception>(() => locks.CheckCondition(new NestedUnlockDefinition(NestedType.And), null));
-            Assert.Throws<InvalidOperationException>(() => locks.CheckCondition(new TaskTriggerIdUnlockDefinition("intro", 1, null), null));
+            Assert.Throws<InvalidOperationException>(() => locks.CheckCondition(new UncheckedDefinition(), null));
+        }
+
+        private class UncheckedDefinition : IUnlockDefinition
+        {
+            public string Name { get { return "unchecked"; } }
+            public string ParamsStr { get { return string.Empty; } }
         }
 
         private class ErrorCollector : ILogHandler

@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using System.Linq;
+using Game.Api.Effects;
+using Game.Api.States;
+using Game.Data.Player;
+using Game.Data.Player.Base;
+using Game.Data.Player.Collections;
+using Game.Data.Player.Inventory;
+using Game.Facades;
+using Game.GameData;
+using Game.PlayerData;
+using Game.Shop;
+using Game.Shop.Markets;
+using Game.Shop.Products;
+using Game.Shop.Strategies;
+using System.Collections.Generic;
+using Game.Trades;
+using Game.Utils.Http;
+using SimpleJSON;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The player state as GetPlayerStateCommand.MapResponse builds it, applied to the game's Player singleton.
+    public class PlayerStateTests : EngineTest
+    {
+        static JSONNode StateJson()
+        {
+            return JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json")));
+        }
+
+        static Player Load(JSONNode response)
+        {
+            var stats = new PlayerStats(response["stats"]);
+            var state = new PlayerState(new PlayerProfile(response["profile"]), new PlayerWallet(response["vault"]),
+                new PlayerMap(response["world"]), new PlayerBase(response["base"], null), new PlayerInventory(response["inventory"]),
+                new RandomChallengeDefinition(response["challenge"], false),
+                response["level"]["experience"]["current"].AsInt, response["level"]["value"].AsInt,
+                response["level"]["experience"]["max"].AsInt, stats, new PlayerPreferences(response["preferences"]),
+                response["campaignTag"], stats.IsLegacyUser, DateTime.Now);
+            PlayerFacade.Instance.InitializePlayerState(state);
+            return Player.Instance;
+        }
+
+        static void Apply(string effectsJson)
+        {
+            foreach (var effect in EffectsParser.Instance.Parse(JSON.Parse(effectsJson).AsArray))
+                effect.Apply();
+        }
+
+        [Fact]
+        public void StateJsonFillsProfileWalletLevelAndInventory()
+        {
+            var player = Load(StateJson());
+
+            Assert.Equal(UserGender.FEMALE, player.UserProfile.Gender);
+            Assert.Equal(UserAvatar.AVATAR_C, player.UserProfile.AvatarId);
+            Assert.Equal(120, WalletFacade.Instance.GetSoftCurrency());
+            Assert.Equal(7, WalletFacade.Instance.GetHardCurrency());
+            Assert.Equal(2, player.UserLevel);
+            Assert.Equal(0.3f, player.UserLevelPercent, 3);
+            Assert.Equal("groupB", player.Segment);
+            Assert.Equal(3, player.Inventory.HypercubeModelsInInventory);
+            Assert.Equal(ModelRarity.EXCEPTIONAL, player.Inventory.GetItemByModelId("m-owl").Rarity);
+            var sellReward = (MultipleReward)player.Inventory.GetItemSellReward(ModelRarity.EXCEPTIONAL);
+            Assert.Equal(40, ((ScReward)sellReward.Rewards[0]).Amount);
+            Assert.Equal(4, player.Stats.WonRandomCount);
+            Assert.True(PlayerFacade.Instance.RandomChallengeAvailable());
+        }
+
+        [Fact]
+        public void StateJsonFillsIslandsAndStagesInOrderWithTheirLocks()
+        {
+            var map = Load(StateJson()).Map;
+
+            Assert.Equal(new[] { "desert", "volcano" }, map.Islands.Select(island => island.Id));
+            var desert = map.GetIsland(1);
+            Assert.Equal(new[] { "desert-stage1", "desert-stage2" }, desert.Stages.Select(stage => stage.Id));
+            Assert.True(desert.IsActivated);
+            Assert.False(desert.IsLocked);
+
+            var volcano = map.GetIsland("volcano");
+            Assert.Equal(IslandState.Available, volcano.State);
+            Assert.Equal(3, volcano.RequiredLevel);
+            Assert.True(volcano.IsLocked);
+            Assert.True(map.GetStage("volcano-stage1").IsLocked);
+
+            var completed = map.GetStage("desert-stage1");
+            Assert.Equal(StageState.Completed, completed.State);
+            Assert.Equal(2, completed.Grade);
+            Assert.Equal(41.5f, completed.Stats.Seconds);
+            Assert.Equal(3, completed.Stats.BuiltCount);
+            Assert.Equal(100, CostHelper.GetScAmount(map.GetStage("desert-stage2").Cost));
+            Assert.Equal(1, map.StagesCompleted);
+            Assert.Equal(1, map.MaxIslandReached);
+            Assert.Equal("desert-stage2", map.MaxStageReached);
+        }
+
+        [Fact]
+        public void StateJsonFillsTheBaseLotsPatchesAndSpots()
+        {
+            var playerBase = Load(StateJson()).Base;
+
+            Assert.Equal(new[] { "lot-a", "lot-b" }, playerBase.GetLotIdsOrderByNumber());
+            Assert.True(playerBase.GetLot("lot-a").IsActive);
+            Assert.True(playerBase.GetLot("lot-b").IsLocked);
+            Assert.True(playerBase.GetPatch("patch-b1").IsLocked);
+            Assert.Equal(PatchState.Active, playerBase.GetPatch("patch-a1").State);
+
+            var placed = playerBase.GetSpot("spot-a1");
+            Assert.True(placed.IsProductive);
+            Assert.Equal("bp-cat", placed.BlueprintId);
+            Assert.Equal(ModelRarity.RARE, placed.Rarity);
+            Assert.Equal("lot-a", placed.Patch.Lot.Id);
+            Assert.True(playerBase.GetSpot("spot-a2").IsIdle);
+            Assert.True(playerBase.GetSpot("spot-a2").IsShiny);
+            Assert.True(playerBase.GetSpot("spot-a3").IsLocked);
+        }
+
+        [Fact]
+        public void ReloadingTheStateUpdatesTheSameWalletAndTellsItsListeners()
+        {
+            Load(StateJson());
+            var wallet = WalletFacade.Instance.GetWallet();
+            var changes = 0;
+            WalletFacade.Instance.AddSoftCurrencyChangedListener(() => changes++);
+
+            var reloaded = StateJson();
+            reloaded["vault"]["sc"] = new JSONData(500);
+            Load(reloaded);
+
+            Assert.Same(wallet, Player.Instance.Wallet);
+            Assert.Equal(500, wallet.SoftCurrency);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void EffectsChangeWalletInventoryAndLevelOnlyOnce()
+        {
+            var player = Load(StateJson());
+            var xpChanges = 0;
+            PlayerFacade.Instance.AddXPChangedListener(() => xpChanges++);
+
+            var effects = EffectsParser.Instance.Parse(JSON.Parse(@"[
+                { ""type"": ""ADD_SOFT_CURRENCY"", ""quantity"": 30 },
+                { ""type"": ""REMOVE_HARD_CURRENCY"", ""quantity"": 5 },
+                { ""type"": ""ADD_MODEL"", ""model"": { ""id"": ""m-dog"", ""displayName"": ""Dog"", ""blueprintId"": ""bp-dog"", ""blueprintVersion"": 1, ""rarity"": ""COMMON"" } },
+                { ""type"": ""ADD_MODEL"", ""model"": { ""id"": ""m-fox"", ""displayName"": ""Fox"", ""blueprintId"": ""bp-fox"", ""blueprintVersion"": 1, ""rarity"": ""RARE"" } },
+                { ""type"": ""SET_LEVEL"", ""level"": { ""value"": 3, ""experience"": { ""current"": 5, ""max"": 150 } } },
+                { ""type"": ""NOT_AN_EFFECT"" }
+            ]").AsArray).ToList();
+            Assert.Equal(5, effects.Count);
+            effects.ForEach(effect => effect.Apply());
+            effects.ForEach(effect => effect.Apply());
+
+            Assert.Equal(150, WalletFacade.Instance.GetSoftCurrency());
+            Assert.Equal(2, WalletFacade.Instance.GetHardCurrency());
+            Assert.Equal(3, player.Inventory.GetItemByModelId("m-dog").Quantity);
+            Assert.Equal(ModelRarity.RARE, player.Inventory.GetItemByModelId("m-fox").Rarity);
+            Assert.Equal(5, player.Inventory.HypercubeModelsInInventory);
+            Assert.Equal(3, PlayerFacade.Instance.GetUserLevel());
+            Assert.Equal(150, PlayerFacade.Instance.GetLevelMaxXp());
+            Assert.Equal(1, xpChanges);
+            Assert.False(Player.Instance.Map.GetIsland("volcano").IsLocked);
+        }
+
+        [Fact]
+        public void AStageIsOnlyBoughtWhenTheWalletCanPayForIt()
+        {
+            var map = Load(StateJson()).Map;
+            Stage activated = null;
+            MapFacade.Instance.AddStageActivatedListener((sender, args) => activated = args.Stage);
+            Apply(@"[{ ""type"": ""REMOVE_SOFT_CURRENCY"", ""quantity"": 30 }]");
+
+            var stage = map.GetStage("desert-stage2");
+            Assert.False(stage.Cost.CanAfford());
+
+            Apply(@"[{ ""type"": ""ADD_SOFT_CURRENCY"", ""quantity"": 10 }]");
+            Assert.True(stage.Cost.CanAfford());
+            stage.Activate();
+
+            Assert.Equal(0, WalletFacade.Instance.GetSoftCurrency());
+            Assert.Equal(StageState.Activated, stage.State);
+            Assert.Same(stage, activated);
+        }
+
+        [Fact]
+        public void ACollectionCompletesWhenItsLastModelIsWonAndIsAnnouncedOncePerFeature()
+        {
+            var player = Load(StateJson());
+            player.Collections.Initialize(new[] { "{\"collectionId\":\"pets\",\"blueprintIds\":[\"bp-dog\",\"bp-fox\"],\"shinyBlueprintId\":\"bp-dog-shiny\"}" }
+                .Select(json => new UserCollection(JSON.Parse(json))).ToList());
+            var listener = new CompletedCollectionListener();
+            listener.Initilalize();
+            var completedChanges = 0;
+            player.Collections.AddCompletedChangedListener(() => completedChanges++);
+            var pets = player.GetCollectionById("pets");
+            Assert.Equal(1, pets.BlueprintsFound);
+            Assert.False(pets.IsCompleted);
+
+            Apply(@"[{ ""type"": ""ADD_MODEL"", ""model"": { ""id"": ""m-fox"", ""blueprintId"": ""bp-fox"", ""blueprintVersion"": 1, ""rarity"": ""RARE"" } }]");
+
+            Assert.True(pets.IsCompleted);
+            Assert.Equal(1, completedChanges);
+            Assert.Same(pets, player.Collections.GetOwnerCollectionOf("bp-dog-shiny"));
+            var shown = 0;
+            listener.OnCollectionCompleted(CompletedCollectionFeature.ShowCompletedCollectionPopUp, id => shown++);
+            listener.OnCollectionCompleted(CompletedCollectionFeature.ShowCompletedCollectionPopUp, id => shown++);
+            Assert.Equal(1, shown);
+        }
+    }
+
+    public class NativeShopTests : EngineTest
+    {
+        [Fact]
+        public void NoNativePurchaseSucceedsWhileNoAppStoreIsSetUp()
+        {
+            var strategy = new CompoundShopStrategy(new List<IShopStrategy> { new NativeShopStrategy() });
+            var product = new ShopProduct(ProductItem.HardCurrency, Market.GoogleStore,
+                JSON.Parse("{\"id\":\"gems_100\",\"quantity\":100,\"cost\":{\"currency\":\"EUR\",\"amount\":1.99}}"));
+
+            Assert.False(strategy.Supports(Market.GoogleStore));
+            var purchase = strategy.Purchase(product);
+            Assert.True(purchase.Failed);
+        }
+    }
+}
