@@ -7,6 +7,7 @@ using Game.Data.Player.Inventory;
 using Game.DailyReward.Action;
 using Game.Pagination;
 using Game.PlayerData;
+using Game.Social;
 using Void = Garvotor.Utils.Void;
 
 namespace Game.Api
@@ -14,6 +15,9 @@ namespace Game.Api
     public interface ICommandsManager
     {
         void SignUpGuest(Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
+        void SignUpSocial(SocialCredentials socialCredentials, Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
+        void SocialLogin(SocialCredentials socialCredentials, Action successCallback = null);
+        void LinkSocial(SocialCredentials socialCredentials, Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
         void CompleteSocialChallenge(string challengeId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
         void RegisterDevice(string deviceId, string notificationToken, Action successCallback, Action<string, string> failCallback);
         void CompleteChallenge(bool success, int seconds, bool quit, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
