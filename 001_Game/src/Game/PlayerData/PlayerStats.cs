@@ -55,13 +55,13 @@ namespace Game.PlayerData
         {
             PurchasesCount++;
             LastPurchaseDate = TimeHelper.ServerTime;
-            if (PurchasesCount == 1 && BecameBuyer != null)
-                BecameBuyer(this, EventArgs.Empty);
         }
 
         public void IncrementProfitablePurchases()
         {
             ProfitablePurchasesCount++;
+            if (ProfitablePurchasesCount == 1 && BecameBuyer != null)
+                BecameBuyer(this, EventArgs.Empty);
         }
 
         public void IncrementPlayedRandomCount()

@@ -39,8 +39,10 @@ namespace Game.PlayerData
 
         public void CopyDataFrom(PlayerWallet other)
         {
-            UpdateSoftCurrency(other.SoftCurrency - SoftCurrency);
-            UpdateHardCurrency(other.HardCurrency - HardCurrency);
+            if (other.SoftCurrency != SoftCurrency)
+                UpdateSoftCurrency(other.SoftCurrency - SoftCurrency);
+            if (other.HardCurrency != HardCurrency)
+                UpdateHardCurrency(other.HardCurrency - HardCurrency);
         }
 
         public void ClearAll()
