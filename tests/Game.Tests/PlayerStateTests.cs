@@ -70,6 +70,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SignedUpCredentialsOutliveARestartButNotAClear()
+        {
+            var facade = PlayerFacade.Instance;
+            facade.SignUp("user-1", "token-1", Game.Social.SocialNetwork.PlayGames);
+
+            Assert.True(facade.IsSignedUp());
+            Assert.True(facade.IsFirstLogin());
+            Assert.Equal("PlayGames", facade.GetMainSocialNetwork());
+            Player.Instance.Restart();
+            Assert.Equal("user-1", facade.GetUserId());
+            Assert.Equal("token-1", facade.GetUserToken());
+
+            facade.ClearAll();
+            Assert.False(facade.IsSignedUp());
+        }
+
+        [Fact]
         public void StateJsonFillsIslandsAndStagesInOrderWithTheirLocks()
         {
             var map = Load(StateJson()).Map;
