@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Game.Data.Player.Collections
+{
+    public class UIPanel : MonoBehaviour
+    {
+    }
+}
