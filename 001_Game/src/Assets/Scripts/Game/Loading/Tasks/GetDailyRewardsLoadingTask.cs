@@ -47,7 +47,7 @@ namespace Assets.Scripts.Game.Loading.Tasks
         private static void PutEmptyBoard()
         {
             GameInstances.dailyRewardBoards.Put(
-                new DailyRewardBoard(string.Empty, new List<DailyReward>()));
+                new DailyRewardBoard(string.Empty, new List<global::Game.DailyReward.Domain.DailyReward>()));
         }
 
         private static bool IsDailyRewardDisabled()
