@@ -1,14 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using Game.Api;
 using Game.Api.Effects;
 using Game.Api.States;
-using Game.Data.Player;
+using Game.Api.Worlds;
 using Game.Data.Player.Base;
 using Game.Data.Player.Collections;
 using Game.Data.Player.Inventory;
 using Game.Facades;
-using Game.GameData;
 using Game.PlayerData;
 using Game.Shop;
 using Game.Shop.Markets;
@@ -22,7 +22,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The player state as GetPlayerStateCommand.MapResponse builds it, applied to the game's Player singleton.
+    // The server's state answer as GetPlayerStateCommand maps it and hands it to the Player singleton.
     public class PlayerStateTests : EngineTest
     {
         static JSONNode StateJson()
@@ -30,16 +30,17 @@ namespace Game.Tests
             return JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json")));
         }
 
+        class StateResponse : GetPlayerStateCommand
+        {
+            public void Receive(JSONNode response)
+            {
+                PostProcess(MapResponse(response));
+            }
+        }
+
         static Player Load(JSONNode response)
         {
-            var stats = new PlayerStats(response["stats"]);
-            var state = new PlayerState(new PlayerProfile(response["profile"]), new PlayerWallet(response["vault"]),
-                new PlayerMap(response["world"]), new PlayerBase(response["base"], null), new PlayerInventory(response["inventory"]),
-                new RandomChallengeDefinition(response["challenge"], false),
-                response["level"]["experience"]["current"].AsInt, response["level"]["value"].AsInt,
-                response["level"]["experience"]["max"].AsInt, stats, new PlayerPreferences(response["preferences"]),
-                response["campaignTag"], stats.IsLegacyUser, DateTime.Now);
-            PlayerFacade.Instance.InitializePlayerState(state);
+            new StateResponse().Receive(response);
             return Player.Instance;
         }
 
@@ -182,6 +183,21 @@ namespace Game.Tests
             Assert.False(Player.Instance.Map.GetIsland("volcano").IsLocked);
         }
 
+        class StagePurchase : ActivateStageCommand
+        {
+            public StagePurchase(string stageId) : base(stageId)
+            {
+            }
+
+            public Validation Buy()
+            {
+                var validation = Validate();
+                if (validation.Success)
+                    PreProcess();
+                return validation;
+            }
+        }
+
         [Fact]
         public void AStageIsOnlyBoughtWhenTheWalletCanPayForIt()
         {
@@ -190,13 +206,15 @@ namespace Game.Tests
             MapFacade.Instance.AddStageActivatedListener((sender, args) => activated = args.Stage);
             Apply(@"[{ ""type"": ""REMOVE_SOFT_CURRENCY"", ""quantity"": 30 }]");
 
-            var stage = map.GetStage("desert-stage2");
-            Assert.False(stage.Cost.CanAfford());
+            var refused = new StagePurchase("desert-stage2").Buy();
+            Assert.Equal(RejectCause.CantAfford, refused.Cause);
+            Assert.Equal(90, WalletFacade.Instance.GetSoftCurrency());
+            Assert.Equal(RejectCause.Locked, new StagePurchase("volcano-stage1").Buy().Cause);
 
             Apply(@"[{ ""type"": ""ADD_SOFT_CURRENCY"", ""quantity"": 10 }]");
-            Assert.True(stage.Cost.CanAfford());
-            stage.Activate();
+            Assert.True(new StagePurchase("desert-stage2").Buy().Success);
 
+            var stage = map.GetStage("desert-stage2");
             Assert.Equal(0, WalletFacade.Instance.GetSoftCurrency());
             Assert.Equal(StageState.Activated, stage.State);
             Assert.Same(stage, activated);
