@@ -2,14 +2,20 @@ using System;
 using System.IO;
 using System.Linq;
 using Game.Api;
+using Game.Api.DailyReward;
 using Game.Api.Effects;
 using Game.Api.States;
 using Game.Api.Worlds;
+using Assets.Scripts.Game.DailyReward.Domain.prize;
+using Game.DailyReward.Action;
 using Game.Data.Player.Base;
 using Game.Data.Player.Collections;
 using Game.Data.Player.Inventory;
 using Game.Facades;
 using Game.PlayerData;
+using Game.PowerUp.Domain;
+using Game.Utils;
+using Game.Utils.Infrastructure;
 using Game.Shop;
 using Game.Shop.Markets;
 using Game.Shop.Products;
@@ -243,6 +249,56 @@ namespace Game.Tests
             listener.OnCollectionCompleted(CompletedCollectionFeature.ShowCompletedCollectionPopUp, id => shown++);
             listener.OnCollectionCompleted(CompletedCollectionFeature.ShowCompletedCollectionPopUp, id => shown++);
             Assert.Equal(1, shown);
+        }
+    }
+
+    public class DailyRewardBoardResponseTests : EngineTest
+    {
+        class FixedClock : IClock
+        {
+            public DateTime Time;
+            public DateTime Now() { return Time; }
+            public DateTime GetDateTime(long timestamp) { return TimeHelper.GetDateTime(timestamp); }
+            public float FixedTime() { return 0f; }
+        }
+
+        class BoardResponse : GetDailyRewardCommand
+        {
+            public BoardResponse(IClock fixedClock) : base(true)
+            {
+                clock = fixedClock;
+            }
+
+            public DailyRewardBoard Map(JSONNode response)
+            {
+                return MapResponse(response);
+            }
+        }
+
+        [Fact]
+        public void TheBoardOffersTheUnlockedDayWhoseDateHasComeAndItsModel()
+        {
+            var now = new DateTime(2026, 3, 10, 15, 0, 0);
+            var clock = new FixedClock { Time = now };
+            var board = new BoardResponse(clock).Map(JSON.Parse(string.Format(@"{{ ""collectionId"": ""spring"", ""rewards"": [
+                {{ ""day"": 1, ""status"": {{ ""id"": ""CLAIMED"", ""properties"": {{ ""claimedDate"": {0} }} }},
+                   ""prizes"": [ {{ ""id"": ""SOFT_CURRENCY"", ""properties"": {{ ""quantity"": 50 }} }} ] }},
+                {{ ""day"": 2, ""status"": {{ ""id"": ""UNLOCKED"", ""properties"": {{ ""readyDate"": {1} }} }},
+                   ""prizes"": [ {{ ""id"": ""MODEL"", ""properties"": {{ ""blueprintId"": ""bp-duck"", ""url"": ""http://127.0.0.1/duck.png"" }} }} ] }},
+                {{ ""day"": 3, ""status"": {{ ""id"": ""LOCKED"", ""properties"": {{}} }},
+                   ""prizes"": [ {{ ""id"": ""ADD_POWERUP"", ""properties"": {{ ""powerUp"": ""Burst"", ""quantity"": 2 }} }} ] }}
+            ] }}", TimeHelper.GetTimestamp(now.Date.AddDays(-1)), TimeHelper.GetTimestamp(now.AddHours(1)))));
+
+            Assert.Equal("spring", board.CollectionId);
+            Assert.False(board.HasReadyReward());
+            clock.Time = now.AddHours(1);
+            Assert.True(board.HasReadyReward());
+            var day2 = board.GetByDay(2);
+            Assert.True(day2.IsReady());
+            Assert.True(day2.HasEffect(DailyRewardPrizeType.Model));
+            Assert.Equal("bp-duck", day2.GetRewardBlueprintId());
+            Assert.Equal(PowerUpType.Burst, ((AddPowerUpPrize)board.GetByDay(3).Prizes[0]).PowerUpType);
+            Assert.True(board.GetByDay(3).IsLocked());
         }
     }
 
