@@ -226,6 +226,63 @@ namespace Game.Tests
             Assert.Same(stage, activated);
         }
 
+        class PatchPurchase : Game.Api.Base.ActivatePatchCommand
+        {
+            public PatchPurchase(string patchId) : base(patchId)
+            {
+            }
+
+            public Validation Buy()
+            {
+                var validation = Validate();
+                if (validation.Success)
+                    PreProcess();
+                return validation;
+            }
+        }
+
+        class SpotPlacement : Game.Api.Base.StartSpotCommand
+        {
+            public SpotPlacement(string spotId, string modelId) : base(spotId, modelId, ModelType.HYPERCUBE)
+            {
+            }
+
+            public Validation Place()
+            {
+                var validation = Validate();
+                if (validation.Success)
+                    PreProcess();
+                return validation;
+            }
+        }
+
+        [Fact]
+        public void APatchIsBoughtWithGemsAndItsSpotsTakeModelsOfTheirRarity()
+        {
+            var player = Load(StateJson());
+            var patchesActivated = 0;
+            BaseFacade.Instance.AddPatchActivatedListener(() => patchesActivated++);
+            Apply(@"[{ ""type"": ""REMOVE_HARD_CURRENCY"", ""quantity"": 3 }]");
+
+            Assert.Equal(RejectCause.Locked, new SpotPlacement("spot-a3", "m-dog").Place().Cause);
+            Assert.Equal(RejectCause.CantAfford, new PatchPurchase("patch-a2").Buy().Cause);
+            Apply(@"[{ ""type"": ""ADD_HARD_CURRENCY"", ""quantity"": 3 }]");
+            Assert.True(BaseFacade.Instance.HasAvailablePatchToBuy());
+            Assert.True(new PatchPurchase("patch-a2").Buy().Success);
+
+            Assert.Equal(2, WalletFacade.Instance.GetHardCurrency());
+            Assert.Equal(1, patchesActivated);
+            Assert.Equal(1, BaseFacade.Instance.GetActiveExtraPatchesCount());
+            Assert.False(BaseFacade.Instance.HasAvailablePatchToBuy());
+            Assert.Equal(RejectCause.InvalidState, new PatchPurchase("patch-a2").Buy().Cause);
+
+            Assert.Equal(RejectCause.RarityNotAllowed, new SpotPlacement("spot-a2", "m-dog").Place().Cause);
+            Assert.True(new SpotPlacement("spot-a3", "m-dog").Place().Success);
+            Assert.Equal(1, player.Inventory.GetItemByModelId("m-dog").Quantity);
+            Assert.Equal("bp-dog", BaseFacade.Instance.GetSpot("spot-a3").BlueprintId);
+            Assert.Equal(2, BaseFacade.Instance.GetPlacedModelsCount());
+        }
+
         [Fact]
         public void ACollectionCompletesWhenItsLastModelIsWonAndIsAnnouncedOncePerFeature()
         {
