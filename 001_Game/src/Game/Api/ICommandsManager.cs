@@ -7,6 +7,11 @@ using Game.GameData;
 using Game.Logic.FreeMode.FreeModeRules;
 using Game.Logic.Gameplay.GameModes.Definitions;
 using Game.Logic.Gameplay.GameRules;
+using Game.Data.Player.Inventory;
+using Game.DailyReward.Action;
+using Game.Pagination;
+using Game.PlayerData;
+using Game.Social;
 using Void = Garvotor.Utils.Void;
 
 namespace Game.Api
@@ -24,6 +29,9 @@ namespace Game.Api
         void SaveNewUserModel(BlueprintDefinition blueprint, Action<string> successCallback, Action<string, string> failCallback = null);
         void EditUserModel(BlueprintDefinition blueprint, Action<Validation> validationCallback = null, Action<string> successCallback = null, Action<string, string> failCallback = null);
         void SignUpGuest(Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
+        void SignUpSocial(SocialCredentials socialCredentials, Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
+        void SocialLogin(SocialCredentials socialCredentials, Action successCallback = null);
+        void LinkSocial(SocialCredentials socialCredentials, Action<Validation> validationCallback, Action<Credentials> successCallback, Action<string, string> failCallback);
         void CompleteSocialChallenge(string challengeId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
         void RegisterDevice(string deviceId, string notificationToken, Action successCallback, Action<string, string> failCallback);
         void CompleteChallenge(bool success, int seconds, bool quit, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
@@ -51,5 +59,14 @@ namespace Game.Api
         void ShareModel(string modelId, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
         void ClaimPeriodicReward(Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback);
         void ActivateDailyReward(Action<Void> successCallback);
+        void CreateProfile(string name, UserGender gender, int age, UserAvatar avatar, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void StartSpot(string spotId, string modelId, ModelType modelType, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void UpdateStageStats(string stageId, Action<StageStats> successCallback, Action<string, string> failCallback);
+        void GetUserModels(Action<Page<PersonalInventoryItem>> successCallback = null, Action<string, string> failCallback = null);
+        void GetDailyRewardBoard(Action<DailyRewardBoard> successCallback, Action<string, string> failCallback = null, bool waitForResponse = true);
+        void ClaimDailyReward(Game.DailyReward.Domain.DailyReward reward, Action<List<IEffect>> successCallback);
+        void GetPowerUps(Action<List<PowerUp.Domain.PowerUp>> successCallback, Action<string, string> failCallback);
+        void UsePowerUp(PowerUp.Domain.PowerUp powerUp, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback = null);
+        void BuyPowerUp(PowerUp.Domain.PowerUp powerUp, int quantity, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
     }
 }

@@ -6,7 +6,6 @@ using Garvotor.UI.Events;
 using Garvotor.Utils;
 using Garvotor.Utils.Assets;
 using Game.Api;
-using Game.Api.Exceptions;
 using Game.Facades;
 using Game.Logic;
 using Game.PlayerData;
