@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Garvotor.Game.UserChallenges;
 using Game.Api.Accounts;
 using Game.Api.Effects;
 using Game.Api.Models;
+using Game.Api.States;
+using Game.Api.Worlds;
+using Game.Data.Challenge;
+using Game.Data.Player.Collections;
 using Game.GameData;
 using Game.Logic.FreeMode.FreeModeRules;
 using Game.Logic.Gameplay.GameModes.Definitions;
@@ -18,13 +23,20 @@ namespace Game.Api
 {
     public interface ICommandsManager
     {
+        void GetPlayerState(Action<PlayerState> successCallback, Action<string, string> failCallback = null);
+        void GetSocialChallenge(Action<List<SocialChallenge>> successCallback, Action<string, string> failCallback = null);
+        void SendSocialChallenge(SocialChallenge socialChallenge, Action<Validation> validationCallback, Action<List<IEffect>> successCallback = null, Action<string, string> failCallback = null);
+        void GetRandomChallenge(Action<ChallengeDefinition> successCallback, Action<string, string> failCallback);
+        void GetCustomChallenge(string modelId, Action<Validation> validationCallback, Action<ChallengeDefinition> successCallback, Action<string, string> failCallback, bool isRebuild);
+        void CompleteStage(StageCompletedData completedData, Action<CompleteStageResponse> successCallback, Action<string, string> failCallback = null);
+        void GetUserCollections(Action<List<UserCollection>> successCallback, Action<string, string> failCallback = null);
         void GetGameplaySettings(Action<IGameplaySettings> successCallback, Action<string, string> failCallback);
-        void ExtendChallengeTime(TimeExtension extension, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void ExtendChallengeTime(TimeExtension extension, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
         void GetFreeModeRules(Action<List<IFreeModeRule>> successCallback, Action<string, string> failCallback);
-        void GetBlueprint(string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback);
-        void GetBlueprints(List<string> blueprintsIds, Action<List<BlueprintDefinition>> successCallback, Action<string, string> failCallback);
-        void GetPersonalBlueprint(string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback);
-        void GetPersonalBlueprints(List<string> blueprintsIds, Action<List<BlueprintDefinition>> successCallback, Action<string, string> failCallback);
+        void GetBlueprint(string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback = null);
+        void GetBlueprints(List<string> blueprintsIds, Action<List<BlueprintDefinition>> successCallback, Action<string, string> failCallback = null);
+        void GetPersonalBlueprint(string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback = null);
+        void GetPersonalBlueprints(List<string> blueprintsIds, Action<List<BlueprintDefinition>> successCallback, Action<string, string> failCallback = null);
         void GetFriendPersonalBlueprint(string friendUserId, string blueprintId, Action<BlueprintDefinition> successCallback, Action<string, string> failCallback);
         void SaveNewUserModel(BlueprintDefinition blueprint, Action<string> successCallback, Action<string, string> failCallback = null);
         void EditUserModel(BlueprintDefinition blueprint, Action<Validation> validationCallback = null, Action<string> successCallback = null, Action<string, string> failCallback = null);
@@ -35,10 +47,10 @@ namespace Game.Api
         void CompleteSocialChallenge(string challengeId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
         void RegisterDevice(string deviceId, string notificationToken, Action successCallback, Action<string, string> failCallback);
         void CompleteChallenge(bool success, int seconds, bool quit, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
-        void ActivateIsland(string islandId, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
-        void ActivateStage(string stageId, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void ActivateIsland(string islandId, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
+        void ActivateStage(string stageId, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
         void SellModel(string modelId, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
-        void RateModel(string modelId, Valuation valuation, Action successCallback, Action<string, string> failCallback);
+        void RateModel(string modelId, Valuation valuation, Action successCallback = null, Action<string, string> failCallback = null);
         void SetPreference(string key, string value, Action successCallback, Action<string, string> failCallback);
         void AddFunds(string type, int quantity, Action<Validation> validationCallback = null, Action successCallback = null, Action<string, string> failCallback = null);
         void AddPendentAd(Action successCallback = null, Action<string, string> failCallback = null);
@@ -56,10 +68,10 @@ namespace Game.Api
         void ApplyPlayerPresets(string presetsId, Action<Credentials> successCallback = null, Action<string, string> failCallback = null);
         void GetPlayerPresetsStatus(string presetsId, Action<string> successCallback, Action<string, string> failCallback);
         void ClaimCollection(string collectionId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
-        void ShareModel(string modelId, Action<List<IEffect>> successCallback, Action<string, string> failCallback);
+        void ShareModel(string modelId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
         void ClaimPeriodicReward(Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback);
         void ActivateDailyReward(Action<Void> successCallback);
-        void CreateProfile(string name, UserGender gender, int age, UserAvatar avatar, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback);
+        void CreateProfile(string name, UserGender gender, int age, UserAvatar avatar, Action<Validation> validationCallback = null, Action successCallback = null, Action<string, string> failCallback = null);
         void StartSpot(string spotId, string modelId, ModelType modelType, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);
         void UpdateStageStats(string stageId, Action<StageStats> successCallback, Action<string, string> failCallback);
         void GetUserModels(Action<Page<PersonalInventoryItem>> successCallback = null, Action<string, string> failCallback = null);
