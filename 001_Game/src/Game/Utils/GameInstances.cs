@@ -1,12 +1,18 @@
+using Assets.Scripts.Game.Hypercube;
+using Assets.Scripts.Game.Hypercube.Infrastructure;
 using Game.Api;
 using Game.DailyReward.Action;
 using Game.DailyReward.Domain;
 using Game.Data.Player;
+using Game.Data.Player.Collections;
 using Game.Loading.Tasks;
 using Game.Localization;
 using Game.Logic.Gameplay.GameModes;
+using Game.Metrics;
+using Garvotor.Analytics;
 using Garvotor.UI;
 using Game.PowerUp.Domain;
+using Game.Utils.Infrastructure;
 using Game.Utils.Storage;
 
 namespace Game.Utils
@@ -18,6 +24,7 @@ namespace Game.Utils
         private static IGameLocalizationManager _localizationManager;
         private static IUIManager _uiManager;
         private static GameplayMechanicsService _gameplayMechanicsService;
+        private static HypercubeService _hypercubeService;
 
         public static IRequestsManager requestsManager;
         public static ICommandsManager commandsManager;
@@ -25,6 +32,7 @@ namespace Game.Utils
         public static IPowerUps PowerUps;
         public static readonly PendingAdsService pendingAdsService = new PendingAdsService();
         public static readonly DailyRewardBoards dailyRewardBoards = new DailyRewardBoards();
+        public static readonly CompletedCollectionListener completedCollectionListener = new CompletedCollectionListener();
 
         public static PowerUpService PowerUpService
         {
@@ -39,6 +47,21 @@ namespace Game.Utils
         public static Garvotor.Game.VideoAds.AdsManager adsManager
         {
             get { return Garvotor.Utils.MonoBehaviourSingleton<Garvotor.Game.VideoAds.AdsManager>.Instance; }
+        }
+
+        public static IAnalyticsManager analyticsManager
+        {
+            get { return Garvotor.Utils.MonoBehaviourSingleton<AnalyticsManager>.Instance; }
+        }
+
+        public static HypercubeService hypercubeService
+        {
+            get
+            {
+                return _hypercubeService ?? (_hypercubeService = new HypercubeService(new HypercubeDefinition(), new SystemClock(),
+                    new CachedHypercubeStorage(new PrefsHypercubeStorage(storage))));
+            }
+            set { _hypercubeService = value; }
         }
 
         public static ICoroutineRunner coroutineRunner
