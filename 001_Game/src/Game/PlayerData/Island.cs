@@ -31,7 +31,7 @@ namespace Game.PlayerData
             _stages.Sort((a, b) => a.Number.CompareTo(b.Number));
         }
 
-        public IEnumerable<Stage> Stages
+        public List<Stage> Stages
         {
             get { return _stages; }
         }

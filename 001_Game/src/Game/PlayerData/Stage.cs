@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Garvotor.Game.Locks;
 using Garvotor.Locks;
 using Garvotor.Locks.Definitions;
 using Game.Data.Player.World.Events;
+using Game.Logic.Gameplay;
+using Game.Logic.Gameplay.GameModes;
+using Game.Logic.Gameplay.GameModes.Definitions;
 using Game.Trades;
 using Game.Utils.Collections;
 using SimpleJSON;
@@ -24,6 +29,8 @@ namespace Game.PlayerData
         public string thumbnailUrl { get; private set; }
         public Cost Cost { get; private set; }
         public int Grade { get; private set; }
+        public Grades Grades { get; private set; }
+        public List<IGameplayMechanicDefinition> Mechanics { get; private set; }
         public StageStats Stats { get; private set; }
         public StageState State { get; private set; }
         public Island Island { get; private set; }
@@ -43,6 +50,10 @@ namespace Game.PlayerData
             thumbnailUrl = data["thumbnailUrl"].Value;
             Cost = CostHelper.GetCost(data["cost"]);
             Grade = data["grade"].AsInt;
+            var grades = data["grades"];
+            Grades = grades.Count == 0 ? null : new Grades(grades[0].AsInt, grades[1].AsInt, grades[2].AsInt);
+            var mechanicFactory = new GameplayMechanicFactory();
+            Mechanics = data["mechanics"].Childs.Select(mechanicFactory.CreateGameplayMechanicsDefinition).ToList();
             Stats = new StageStats(data["stats"]);
             State = string.IsNullOrEmpty(data["state"].Value) ? StageState.Deactivated : EnumUtils.Parse<StageState>(data["state"].Value, true);
             _lock = LockHelper.GetLock(data["lock"]);
@@ -51,6 +62,11 @@ namespace Game.PlayerData
         public bool IsLocked
         {
             get { return Island.IsLocked || (_lock != null && !LockService.Instance.IsUnlocked(_lock, null)); }
+        }
+
+        public bool HasConfiguredMechanics()
+        {
+            return Mechanics.Count > 0;
         }
 
         public bool IsComplete()
