@@ -6,6 +6,7 @@ namespace Garvotor.Tweening
 	{
 		public Vector3 from;
 		public Vector3 to;
+		public bool worldSpace;
 
 		public Vector3 From
 		{
@@ -19,10 +20,11 @@ namespace Garvotor.Tweening
 			set { to = value; }
 		}
 
-		public static TweenPosition Begin(GameObject go, float duration, Vector3 value)
+		public static TweenPosition Begin(GameObject go, float duration, Vector3 value, bool worldSpace = false)
 		{
 			TweenPosition tween = Begin<TweenPosition>(go, duration);
-			tween.from = go.transform.localPosition;
+			tween.worldSpace = worldSpace;
+			tween.from = worldSpace ? go.transform.position : go.transform.localPosition;
 			tween.to = value;
 			if (duration <= 0f)
 			{
@@ -34,7 +36,10 @@ namespace Garvotor.Tweening
 
 		protected override void OnUpdate(float value)
 		{
-			transform.localPosition = Vector3.LerpUnclamped(from, to, value);
+			if (worldSpace)
+				transform.position = Vector3.LerpUnclamped(from, to, value);
+			else
+				transform.localPosition = Vector3.LerpUnclamped(from, to, value);
 		}
 	}
 }

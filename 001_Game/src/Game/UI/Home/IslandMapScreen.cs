@@ -3,7 +3,7 @@ using Garvotor.Utils.Assets;
 using Game.UI.Screens.MainScreen.map.matchingView;
 using UnityEngine;
 
-namespace Game.UI
+namespace Game.UI.Home
 {
     public class IslandMapScreen : UIScreen
     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Game.Utils.Collections
 {
@@ -28,6 +29,14 @@ namespace Game.Utils.Collections
             foreach (var entry in source)
             {
                 target[entry.Key] = entry.Value;
+            }
+        }
+
+        public static void RemoveWhere<K, V>(this IDictionary<K, V> dictionary, Func<K, V, bool> predicate)
+        {
+            foreach (var key in dictionary.Where(entry => predicate(entry.Key, entry.Value)).Select(entry => entry.Key).ToList())
+            {
+                dictionary.Remove(key);
             }
         }
     }
