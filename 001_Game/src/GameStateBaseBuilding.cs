@@ -207,7 +207,7 @@ public class GameStateBaseBuilding : GameStateLogic, IGameStateParametrizable, I
         isPlacingModel = (_itemToPlace != null) && isPlacingModel;
         
         MapController.ShowSpotsSelectionState(isPlacingModel, _itemToPlace);
-        SetBaseScreenMode(isPlacingModel ? BaseBuildingScreen.MainScreenMode.SELECT_MODEL : BaseBuildingScreen.MainScreenMode.IDLE);
+        SetBaseScreenMode(isPlacingModel ? BaseBuildingScreen.MainScreenMode.EDITING : BaseBuildingScreen.MainScreenMode.IDLE);
     }
 
     private void SetBaseScreenMode(BaseBuildingScreen.MainScreenMode mode)

@@ -10,7 +10,7 @@ namespace Game.GameData
 			ChallengeDefinition = definition;
 		}
 
-		public static EmptyChallengeResult Create(ChallengeDefinition definition)
+		public static EmptyChallengeResult Create(ChallengeDefinition definition = null)
 		{
 			return new EmptyChallengeResult(definition);
 		}

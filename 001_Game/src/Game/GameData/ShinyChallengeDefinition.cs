@@ -9,6 +9,7 @@ using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.GameRules;
 using Game.Metrics;
 using Game.UI;
+using Game.Utils;
 using UnityEngine;
 
 namespace Game.GameData

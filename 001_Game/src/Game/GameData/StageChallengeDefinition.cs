@@ -12,6 +12,7 @@ using Game.Logic.Gameplay.GameRules;
 using Game.Metrics;
 using Game.PlayerData;
 using Game.UI;
+using Game.Utils;
 using UnityEngine;
 
 namespace Game.GameData

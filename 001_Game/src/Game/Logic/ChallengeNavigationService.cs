@@ -149,7 +149,7 @@ namespace Game.Logic
             MessagePopup.Show("ERROR", body, (popup, res) => onFailed());
         }
 
-        public void PlayCustomLevel(string modelId, Action onFailed, GameState gameState)
+        public void PlayCustomLevel(string modelId, Action onFailed = null, GameState gameState = GameState.IslandMap)
         {
             this.CommandsManager.GetCustomChallenge(modelId, delegate(Validation validation) { this.OnPlayCustomValidation(validation, onFailed); }, delegate(ChallengeDefinition challenge) { this.OnCustomLevelReceived(challenge, onFailed, gameState); }, delegate(string code, string message) { this.OnPlayCustomError(onFailed); }, false);
         }
@@ -197,7 +197,7 @@ namespace Game.Logic
             OnChallengeReceived(shinyChallengeDefinition, _gameModeFactory.GetDefaultGameModeDefinition(), onFailed, gameState);
         }
 
-        public void ReplayStoryLevel(string blueprintId, Action onFailed, GameState gameState)
+        public void ReplayStoryLevel(string blueprintId, Action onFailed = null, GameState gameState = GameState.Map)
         {
             GameInstances.coroutineRunner.StartCoroutine(LoadStage(MapFacade.GetStageByBlueprintId(blueprintId), onFailed, gameState));
         }
@@ -311,7 +311,7 @@ namespace Game.Logic
         }
 
         public void PreviewModel(string blueprintId, int blueprintVersion, string previewPopup, List<PreviewItemData> blueprintsList,
-            Action onFailed, Action<string> onPlace)
+            Action onFailed = null, Action<string> onPlace = null)
         {
             UIManager.ShowWaitBlocker();
             GameInstances.coroutineRunner.StartCoroutine(LoadModelForPreview(blueprintId,

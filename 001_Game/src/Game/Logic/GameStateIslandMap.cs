@@ -23,7 +23,7 @@ namespace Game.Logic
         public string IslandId;
         public readonly ChallengeResult ChallengeResult;
 
-        public GameStateIslandMapParameters(string islandId, ChallengeResult challengeResult)
+        public GameStateIslandMapParameters(string islandId, ChallengeResult challengeResult = null)
         {
             IslandId = islandId;
             ChallengeResult = challengeResult;

@@ -165,7 +165,7 @@ namespace Game.Metrics
                 {"notification_type", notiType }
             };
         }
-        public static Dictionary<string, object> DataForOpenGame(bool fromNoti, string notiType, string notiId)
+        public static Dictionary<string, object> DataForOpenGame(bool fromNoti = false, string notiType = "", string notiId = "")
         {
             return new Dictionary<string, object> {
                 {"referral", (fromNoti)? "notification": "openApp"},

@@ -15,7 +15,7 @@ namespace Game.PlayerData
         {
         }
 
-        public PersonalInventoryItem(string blueprintId, int blueprintVersion, string displayName, int quantity)
+        public PersonalInventoryItem(string blueprintId, int blueprintVersion, string displayName, int quantity = 1)
         {
             this.ModelId = blueprintId;
             this.BlueprintId = blueprintId;

@@ -8,6 +8,7 @@ using UnityEngine;
 
 using Game.Map;
 using Game.Logic;
+using Game.Logic.Map;
 
 namespace Game.Tasks
 {

@@ -4,7 +4,7 @@ using SimpleJSON;
 
 namespace Game.Trades
 {
-    public class CostHelper
+    public static class CostHelper
     {
         public static Cost GetCost(JSONNode data)
         {
@@ -33,7 +33,7 @@ namespace Game.Trades
             // New costs go here
         }
 
-        public static int GetScAmount(Cost cost)
+        public static int GetScAmount(this Cost cost)
         {
             if (cost != null)
             {
@@ -46,7 +46,7 @@ namespace Game.Trades
             return 0;
         }
 
-        public static int GetHcAmount(Cost cost)
+        public static int GetHcAmount(this Cost cost)
         {
             if (cost != null)
             {

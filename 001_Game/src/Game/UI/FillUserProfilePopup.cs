@@ -55,7 +55,7 @@ namespace Game.UI
         {
             if(HasSocialUsername())
             {
-                return Social.localUser.userName;
+                return UnityEngine.Social.localUser.userName;
             }
             
             return MonoBehaviourSingleton<GameLocalizationManager>.Instance.getText(TID_HUMAN);
@@ -63,9 +63,9 @@ namespace Game.UI
 
         private bool HasSocialUsername()
         {
-            return Social.localUser.authenticated && 
-                !string.IsNullOrEmpty(Social.localUser.userName) &&
-                !Social.localUser.userName.Equals("Uninitialized");
+            return UnityEngine.Social.localUser.authenticated && 
+                !string.IsNullOrEmpty(UnityEngine.Social.localUser.userName) &&
+                !UnityEngine.Social.localUser.userName.Equals("Uninitialized");
         }
         
         private void OnConfirm()

@@ -43,11 +43,11 @@ namespace Game.UI
             _currentStageId = stage.Id;
             if (HasValidStageStats(stage))
             {
-                this.ChallengeDataViewController.Init(stage.Stats, stage.Grade, playRollingNumbers: false);
+                this.ChallengeDataViewController.Init(stage.Stats, stage.Grade, anim: false);
             }
             else
             {
-                this.ChallengeDataViewController.InitPartial(stage.Grade, playRollingNumbers: false);
+                this.ChallengeDataViewController.InitPartial(stage.Grade, anim: false);
                 GetChallengeData(stage);
             }
         }
@@ -130,7 +130,7 @@ namespace Game.UI
         private void ReplayStage(Garvotor.UI.UIPopup popup, Garvotor.UI.UIPopupResult uiPopupResult)
         {
             var challengeNavigationService = new ChallengeNavigationService();
-            challengeNavigationService.ReplayStoryLevel(CurrentBlueprintId, state:GameState.IslandMap);
+            challengeNavigationService.ReplayStoryLevel(CurrentBlueprintId, gameState:GameState.IslandMap);
         }
     }
 }

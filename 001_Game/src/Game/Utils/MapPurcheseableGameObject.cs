@@ -11,7 +11,7 @@ namespace Game.Utils
         {
         }
 
-        protected void ShowMessagePopupNoCoins(bool showHypercube)
+        protected void ShowMessagePopupNoCoins(bool showHypercube = true)
         {
             ShowMessagePopupNoCurrency("cubes", showHypercube);
         }

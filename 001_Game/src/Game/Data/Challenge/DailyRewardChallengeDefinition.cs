@@ -65,9 +65,9 @@ namespace Game.Data.Challenge
                 MetricEvents.EVENT_NAV_COLLECT_DAILY_REWARD,
                 MetricsDataGenerator.DataForDailyRewardCollect
                 (
-                    day: this._dailyReward.Day, 
-                    completed: GameInstances.dailyRewardBoards.Find().IsCompleted(),
-                    modelId: string.Empty
+                    dayNumber: this._dailyReward.Day, 
+                    isComplete: GameInstances.dailyRewardBoards.Find().IsCompleted(),
+                    blueprintId: string.Empty
                 )
             );
         }

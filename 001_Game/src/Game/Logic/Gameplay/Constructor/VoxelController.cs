@@ -559,7 +559,7 @@ namespace Game.Logic.Gameplay.Constructor
             onCreate(this, side);
         }
 
-        public void ReceiveBombExplotion(bool giveImpulse, bool visibleAfterExplotion)
+        public void ReceiveBombExplotion(bool giveImpulse = true, bool visibleAfterExplotion = false)
         {
             if (!isActiveAndEnabled)
             {

@@ -49,7 +49,7 @@ namespace Garvotor.Game.Social.Facebook
             global::Facebook.Unity.FB.LogOut();
         }
 
-        public static void LogIn(Action onSuccess, Action onError)
+        public static void LogIn(Action onSuccess, Action onError = null)
         {
             if (global::Facebook.Unity.FB.IsInitialized)
             {

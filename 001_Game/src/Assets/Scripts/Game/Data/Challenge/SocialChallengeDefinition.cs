@@ -9,6 +9,7 @@ using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.GameRules;
 using Game.Social;
 using Game.UI;
+using Game.Utils;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Data.Challenge

@@ -5,7 +5,7 @@ namespace Game.UI.Screens.MainScreen.map.Buttons
 {
     class GameStateHomeParameters : IGameStateParameter
     {
-        public GameStateHomeParameters(string centerIsland, ChallengeResult challengeResult)
+        public GameStateHomeParameters(string centerIsland, ChallengeResult challengeResult = null)
         {
             ChallengeResult = challengeResult;
             CenterIsland = centerIsland;
