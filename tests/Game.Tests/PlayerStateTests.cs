@@ -12,6 +12,7 @@ using Game.Data.Player.Base;
 using Game.Data.Player.Collections;
 using Game.Data.Player.Inventory;
 using Game.Facades;
+using Game.Logic.Gameplay.GameModes;
 using Game.PlayerData;
 using Game.PowerUp.Domain;
 using Game.Utils;
@@ -116,6 +117,10 @@ namespace Game.Tests
             Assert.Equal(41.5f, completed.Stats.Seconds);
             Assert.Equal(3, completed.Stats.BuiltCount);
             Assert.Equal(100, CostHelper.GetScAmount(map.GetStage("desert-stage2").Cost));
+            Assert.Equal(new[] { 90, 60, 40 }, new[] { completed.Grades.FirstGrade, completed.Grades.SecondGrade, completed.Grades.ThirdGrade });
+            Assert.False(completed.HasConfiguredMechanics());
+            Assert.Equal(GameMechanics.Leak, Assert.Single(map.GetStage("desert-stage2").Mechanics).Name);
+            Assert.Null(map.GetStage("volcano-stage1").Grades);
             Assert.Equal(1, map.StagesCompleted);
             Assert.Equal(1, map.MaxIslandReached);
             Assert.Equal("desert-stage2", map.MaxStageReached);

@@ -166,7 +166,7 @@ namespace Game.Tests
         [Fact]
         public void TriggerFiresItsTaskOnceAndCountsItWhenTheTaskSucceeds()
         {
-            Run(new TaskTriggersSettingsParser<DeepLinkUnlockDto>("Data/task-triggers-config").Parse());
+            Run(new TaskTriggersSettingsParser<GameLockDto>("Data/task-triggers-config").Parse());
             var service = TaskTriggersService.Instance;
             var manager = MonoBehaviourSingleton<TaskTriggersManager>.Instance;
             var taskManager = MonoBehaviourSingleton<TaskManager>.Instance;
@@ -189,6 +189,22 @@ namespace Game.Tests
             manager.CheckTriggers();
             Assert.Empty(taskManager.Running);
             Assert.Equal(0, service.GetTaskTriggersTimesCompleted("deepLinkOnly"));
+        }
+
+        [Fact]
+        public void TriggerConditionsNestByTypeAndAnUnknownTypeStopsTheParse()
+        {
+            Run(new TaskTriggersSettingsParser<GameLockDto>("Data/task-triggers-nested").Parse());
+            var taskManager = MonoBehaviourSingleton<TaskManager>.Instance;
+
+            TaskTriggersService.Instance.Init();
+            Assert.Equal(new object[] {"Intro"}, taskManager.Running.ConvertAll(t => t.Id));
+            Engine.Step(2);
+            Assert.Equal(1, TaskTriggersService.Instance.GetTaskTriggersTimesCompleted("intro"));
+            Assert.Equal(0, TaskTriggersService.Instance.GetTaskTriggersTimesCompleted("deepLinkOnly"));
+
+            var error = Assert.Throws<ArgumentException>(() => Run(new TaskTriggersSettingsParser<GameLockDto>("Data/task-triggers-unknown").Parse()));
+            Assert.Contains("weather", error.Message);
         }
 
         [Fact]

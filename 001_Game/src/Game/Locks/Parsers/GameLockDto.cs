@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Garvotor.Locks.Definitions;
 using Garvotor.Locks.Settings.Parsers.Dtos;
 using Garvotor.Xml.Attributes;
@@ -90,6 +91,11 @@ namespace Game.Locks.Parsers
         [XmlAttribute(AttributeName = "isLowerThan", Type = typeof(int?))]
         public int? IsLowerThan { get; set; }
 
+        [XmlAttribute(AttributeName = "nestedType", Type = typeof(string))]
+        public string NestedType { get; set; }
+
+        public List<IUnlockDefinition> Conditions { get; set; }
+
         public IUnlockDefinition GetUnlockDefinition()
         {
             switch (Type)
@@ -117,6 +123,10 @@ namespace Game.Locks.Parsers
                 case "uiGroup": return new UIGroupUnlockDefinition(Name, Visible);
                 case "user": return new UserUnlockDefinition(Id, FirstLogin, IsLegacy, CreationDateBefore);
                 case "taskTriggerId": return new TaskTriggerIdUnlockDefinition(Id, IsEquals, IsLowerThan);
+                case "nested":
+                    var nested = new NestedUnlockDefinition(Definitions.NestedType.GetByName(NestedType));
+                    Conditions.ForEach(nested.AddUnlockCondition);
+                    return nested;
                 default: throw new ArgumentException("Unknown lock condition type " + Type);
             }
         }

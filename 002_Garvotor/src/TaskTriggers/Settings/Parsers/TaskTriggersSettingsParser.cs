@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 using Garvotor.Locks.Definitions;
@@ -54,6 +55,17 @@ namespace Garvotor.TaskTriggers.Settings.Parsers
             var dto = new T();
             foreach (var member in typeof(T).GetMembers(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
+                if (member is PropertyInfo conditions && conditions.PropertyType == typeof(List<IUnlockDefinition>))
+                {
+                    var nested = new List<IUnlockDefinition>();
+                    foreach (XmlNode child in element.ChildNodes)
+                    {
+                        if (child is XmlElement condition) nested.Add(Bind(condition).GetUnlockDefinition());
+                    }
+                    conditions.SetValue(dto, nested);
+                    continue;
+                }
+
                 var attribute = member.GetCustomAttribute<Garvotor.Xml.Attributes.XmlAttributeAttribute>();
                 if (attribute == null || !element.HasAttribute(attribute.AttributeName)) continue;
 
