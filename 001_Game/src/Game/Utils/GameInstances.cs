@@ -25,9 +25,9 @@ namespace Game.Utils
         private static IUIManager _uiManager;
         private static GameplayMechanicsService _gameplayMechanicsService;
         private static HypercubeService _hypercubeService;
+        private static IRequestsManager _requestsManager;
+        private static ICommandsManager _commandsManager;
 
-        public static IRequestsManager requestsManager;
-        public static ICommandsManager commandsManager;
         public static AvailableFeatures availableFeatures;
         public static IPowerUps PowerUps;
         public static readonly PendingAdsService pendingAdsService = new PendingAdsService();
@@ -47,6 +47,18 @@ namespace Game.Utils
         public static Garvotor.Game.VideoAds.AdsManager adsManager
         {
             get { return Garvotor.Utils.MonoBehaviourSingleton<Garvotor.Game.VideoAds.AdsManager>.Instance; }
+        }
+
+        public static IRequestsManager requestsManager
+        {
+            get { return _requestsManager ?? Garvotor.Utils.MonoBehaviourSingleton<RequestsManager>.Instance; }
+            set { _requestsManager = value; }
+        }
+
+        public static ICommandsManager commandsManager
+        {
+            get { return _commandsManager ?? (_commandsManager = new CommandsManager()); }
+            set { _commandsManager = value; }
         }
 
         public static IAnalyticsManager analyticsManager
