@@ -24,26 +24,29 @@ namespace Game.Tests
     {
         readonly TestServer server = new TestServer();
         readonly string previousApiUrl = GameSettings.ApiUrl;
+        readonly int previousTimeout = GameSettings.HttpTimeout;
         readonly JSONNode state = JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json")));
 
         public CommandsTests()
         {
-            SetApiUrl(server.Url + "api");
+            Set("ApiUrl", server.Url + "api");
             PlayerFacade.Instance.SignUp("user-1", "token-1", Game.Social.SocialNetwork.PlayGames);
         }
 
         public override void Dispose()
         {
-            SetApiUrl(previousApiUrl);
+            Set("ApiUrl", previousApiUrl);
+            Set("HttpTimeout", previousTimeout);
             server.Dispose();
             base.Dispose();
         }
 
         static UIManager UI => MonoBehaviourSingleton<UIManager>.Instance;
 
-        static void SetApiUrl(string url)
+        // As LoadSettingsLoadingTask sets a loaded setting.
+        static void Set(string property, object value)
         {
-            typeof(GameSettings).GetProperty("ApiUrl").SetValue(null, url);
+            typeof(GameSettings).GetProperty(property).SetValue(null, value);
         }
 
         void LoadState()
@@ -145,10 +148,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AConnectionErrorIsRetriedAfterTheConnectionPopupAndTheStageIsPaidOnce()
+        public void ARequestTimedOutBySettingsIsRetriedAfterTheConnectionPopupAndTheStageIsPaidOnce()
         {
             LoadState();
-            server.Answer = r => server.Requests.Count == 1 ? new TestServer.Reply { Status = 504 } : new TestServer.Reply();
+            Set("HttpTimeout", 300);
+            server.Answer = r => new TestServer.Reply { DelayMs = server.Requests.Count == 1 ? 3000 : 0 };
             Validation validation = null;
             var activated = false;
             string failure = null;
