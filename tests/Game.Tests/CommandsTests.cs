@@ -68,14 +68,13 @@ namespace Game.Tests
             }
         }
 
-        UIPopup ClosePopupShowing(string messageId)
+        static void ClosePopupShowing(string messageId)
         {
             TestServer.Pump(() => UI.AnyPopupActive);
             var popup = UI.GetActivePopups()[0];
             Assert.Equal("MessagePopup", popup.name);
             Assert.Equal(messageId, popup.GetComponentInChildren<TextMeshProUGUI>().text);
             popup.OkButton.onClick.Invoke();
-            return popup;
         }
 
         static StageCompletedData Rebuild()
