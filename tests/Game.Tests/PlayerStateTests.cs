@@ -81,6 +81,7 @@ namespace Game.Tests
         public void SignedUpCredentialsOutliveARestartButNotAClear()
         {
             var facade = PlayerFacade.Instance;
+            facade.ClearAll();
             facade.SignUp("user-1", "token-1", Game.Social.SocialNetwork.PlayGames);
 
             Assert.True(facade.IsSignedUp());
