@@ -3,6 +3,7 @@ using System.Linq;
 using Game.GameData;
 using Game.GameData.BlueprintGenerator;
 using Game.Logic.FreeMode.FreeModeRules;
+using Game.Logic.FreeMode.TransformationsCalculators;
 using Game.Logic.Gameplay.Constructor;
 using SimpleJSON;
 using UnityEngine;
@@ -67,6 +68,40 @@ namespace Game.Tests
             Assert.Equal(new[] { "#FF0000", "#00FF00" }, bp.Palette);
             Assert.Equal("0,0,0#FF0000 1,0,0#00FF00 1,1,0#FF0000 1,2,0#00FF00", Voxels(bp));
             Assert.Equal(Voxels(bp), Voxels(new BlueprintDefinition(JSONNode.Parse(bp.ToJson().ToString()))));
+        }
+
+        static string Voxels(IEnumerable<VoxelDefinition> voxels)
+        {
+            return string.Join(" ", voxels.Select(v => $"{v.Position.x},{v.Position.y},{v.Position.z}{v.Color}").OrderBy(s => s));
+        }
+
+        [Fact]
+        public void SavedModelFlippedAndMovedInTheEditorKeepsItsVoxelsAndColours()
+        {
+            var saved = new BlueprintDefGenerator().GenerateBlueprintDefinition(new List<BaseFreeModeRule>(), new List<IVoxelController>
+            {
+                new EditorVoxel(0, 0, 0, "FF0000"), new EditorVoxel(1, 0, 0, "00FF00"), new EditorVoxel(3, 0, 0, "0000FF"), new EditorVoxel(3, 1, 0, "FF0000")
+            }).BpDef;
+            var loaded = new BlueprintDefinition(JSONNode.Parse(saved.ToJson().ToString())).VoxelsDef.ToList();
+            var size = new Vector3(FreeVoxelConstructor.MAX_X, FreeVoxelConstructor.MAX_Y, FreeVoxelConstructor.MAX_Z);
+            var flip = new ModelFlipCalculator(new List<VoxelController>(), size);
+            var move = new ModelMovementCalculator(new List<VoxelController>(), size);
+
+            var flipped = flip.CalculateFlip(loaded, Vector3.right);
+            Assert.Equal("0,0,0#0000FF 0,1,0#FF0000 2,0,0#00FF00 3,0,0#FF0000", Voxels(flipped));
+            Assert.Equal(Voxels(loaded), Voxels(flip.CalculateFlip(flipped, Vector3.right)));
+            Assert.Equal("0,1,0#FF0000 1,1,0#00FF00 3,0,0#FF0000 3,1,0#0000FF", Voxels(flip.CalculateFlip(loaded, Vector3.up)));
+
+            var wrapped = move.CalculateMovement(flipped, Vector3.left);
+            Assert.Equal("1,0,0#00FF00 10,0,0#0000FF 10,1,0#FF0000 2,0,0#FF0000", Voxels(wrapped));
+            Assert.Equal(Voxels(flipped), Voxels(move.CalculateMovement(wrapped, Vector3.right)));
+            var raised = move.CalculateMovement(move.CalculateMovement(flipped, Vector3.forward), Vector3.up);
+            Assert.Equal("0,1,1#0000FF 0,2,1#FF0000 2,1,1#00FF00 3,1,1#FF0000", Voxels(raised));
+
+            var resaved = new BlueprintDefGenerator().GenerateBlueprintDefinition(new List<BaseFreeModeRule>(),
+                raised.Select(v => (IVoxelController) new EditorVoxel((int) v.Position.x, (int) v.Position.y, (int) v.Position.z, v.Color.TrimStart('#'))).ToList());
+            Assert.True(resaved.Success(), resaved.ErrorId);
+            Assert.Equal(Voxels(flipped), Voxels(resaved.BpDef.VoxelsDef));
         }
 
         [Fact]
