@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using Game.Api.States;
+using Game.GameData;
+using Game.Logic;
+using Game.Logic.Gameplay.Constructor;
+using Game.Logic.Gameplay.GameModes;
+using Game.Logic.Gameplay.GameRules;
+using Garvotor.Utils.Assets;
+using SimpleJSON;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The gameplay state as the game enters it: GameStateGamePlay builds its GameVoxelConstructor from the challenge and the blueprint.
+    public class GameplayConstructorTests : EngineTest
+    {
+        const string Blueprint = "{\"id\":\"duck\",\"version\":2,\"size\":{\"x\":2,\"y\":1,\"z\":2},\"palette\":[\"#FF0000\",\"#00FF00\"]," +
+            "\"voxels\":[{\"position\":\"0|0|0\",\"color\":0},{\"position\":\"1|0|0\",\"color\":1},{\"position\":\"1|0|1\",\"color\":0,\"flags\":[\"optional\"]}]}";
+
+        class StateResponse : GetPlayerStateCommand
+        {
+            public void Receive(JSONNode response) { PostProcess(MapResponse(response)); }
+        }
+
+        static GameVoxelConstructor EnterGameplay(string rulesJson)
+        {
+            new StateResponse().Receive(JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json"))));
+            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Managers/CheatUI"));
+            Engine.Step();
+            var challenge = new RandomChallengeDefinition(JSONNode.Parse("{\"blueprintId\":\"duck\",\"blueprintVersion\":2,\"rules\":" + rulesJson + "}"));
+            GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
+                new BlueprintDefinition(JSONNode.Parse(Blueprint)), new GameplayMechanicFactory().GetDefaultGameModeDefinition()));
+            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Screens/Gameplay/GameplayCamera"));
+            Engine.Step(3);
+            return GameLogic.Instance.GetGameStateGamePlay().Constructor;
+        }
+
+        [Fact]
+        public void ConstructorHoldsTheChallengeRulesAndTheBlueprintVoxelsHiddenUntilPlaced()
+        {
+            var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":3}},{\"id\":\"DISABLE_DELETE\",\"properties\":{}}]");
+
+            Assert.NotNull(constructor);
+            Assert.Equal(3f, constructor.RulesManager.GetRuleByType<TimeLimitRule>().TimeLimit);
+            Assert.NotNull(constructor.RulesManager.GetRuleByType<DisableDeleteVoxelRule>());
+            Assert.Equal(3f, constructor.GameStateData.TimeLimit);
+            Assert.Equal(GameMechanics.Normal, constructor.GameModeController.GameMechanicName);
+
+            var voxels = constructor.ControllersMatrix.SelectMany(x => x).SelectMany(y => y).Where(v => v != null).ToList();
+            Assert.Equal(new[] { "0,0,0#FF0000", "1,0,0#00FF00", "1,1,0#FF0000" },
+                voxels.Select(v => $"{v.GetPosition().x},{v.GetPosition().y},{v.GetPosition().z}{v.CurrentColor}").OrderBy(s => s));
+            Assert.All(voxels, v => Assert.False(v.IsVisible));
+            Assert.Equal(3, constructor.GameStateData.ModelTotalVoxels);
+            Assert.Equal(constructor.ObligatoryVoxels.Count, constructor.GameStateData.ModelTotalObligatoryVoxels);
+            Assert.DoesNotContain(constructor.ObligatoryVoxels, v => v.Definition.IsOptional());
+        }
+    }
+}
