@@ -29,7 +29,7 @@ namespace Game.Tests
         static GameVoxelConstructor EnterGameplay(string rulesJson)
         {
             new StateResponse().Receive(JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json"))));
-            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Managers/CheatUI"));
+            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Cheats/CheatUI"));
             Engine.Step();
             var challenge = new RandomChallengeDefinition(JSONNode.Parse("{\"blueprintId\":\"duck\",\"blueprintVersion\":2,\"rules\":" + rulesJson + "}"));
             GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
