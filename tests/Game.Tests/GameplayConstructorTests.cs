@@ -4,6 +4,7 @@ using System.Linq;
 using Game.Api.States;
 using Game.GameData;
 using Game.Logic;
+using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
 using Game.Logic.Gameplay.GameModes;
 using Game.Logic.Gameplay.GameRules;
@@ -35,8 +36,32 @@ namespace Game.Tests
             GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
                 new BlueprintDefinition(JSONNode.Parse(Blueprint)), new GameplayMechanicFactory().GetDefaultGameModeDefinition()));
             UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Screens/Gameplay/GameplayCamera"));
-            Engine.Step(3);
+            Engine.Step(10);
             return GameLogic.Instance.GetGameStateGamePlay().Constructor;
+        }
+
+        // A player's tap on the node that faces the given empty position.
+        static void Tap(GameVoxelConstructor constructor, Vector3 position)
+        {
+            constructor.GetComponentsInChildren<VoxelNodeController>()
+                .First(node => node.Visible && node.isActiveAndEnabled && node.NeighborDefinition.Position == position).OnTap();
+            Engine.Step();
+        }
+
+        [Fact]
+        public void PlacingEveryObligatoryVoxelWinsTheModelWithoutItsOptionalOnes()
+        {
+            var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":60}}]");
+            var data = constructor.GameStateData;
+            Assert.Equal(GameplayState.Playing, data.State);
+
+            Tap(constructor, new Vector3(0, 0, 0));
+            Assert.Equal(GameplayState.Playing, data.State);
+            Tap(constructor, new Vector3(1, 0, 0));
+
+            Assert.Equal(new[] { 2, 0, 2 }, new[] { data.CurrentCorrectVoxels, data.CurrentIncorrectVoxels, data.CurrentCorrectObligatoryVoxels });
+            Assert.Equal(GameplayState.Finishing, data.State);
+            Assert.False(constructor.IsPlaying);
         }
 
         [Fact]

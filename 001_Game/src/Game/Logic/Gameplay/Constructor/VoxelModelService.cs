@@ -12,6 +12,10 @@ namespace Game.Logic.Gameplay.Constructor
             var obligatory = new List<VoxelController>();
             foreach (var controller in _matrixHelper.GetElements(controllers))
             {
+                if (_matrixHelper.GetDirectNeighbours(controllers, controller.Definition.Position).Count < 6)
+                {
+                    controller.SetOuterVoxel();
+                }
                 if (controller.IsObligatoryVoxel())
                 {
                     obligatory.Add(controller);
@@ -65,7 +69,6 @@ namespace Game.Logic.Gameplay.Constructor
             foreach (var controller in _matrixHelper.GetElements(controllers))
             {
                 controller.TintColor(controller.CurrentColor);
-                controller.ResetNodesTint();
             }
             if (floorVoxels == null)
             {
