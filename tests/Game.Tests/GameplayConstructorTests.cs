@@ -65,6 +65,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimeTrialEndsTheGameAsLostWhenItsTimeRunsOut()
+        {
+            var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":3}}]");
+            var data = constructor.GameStateData;
+            Tap(constructor, new Vector3(0, 0, 0));
+
+            Engine.RunUntil(() => !constructor.IsPlaying, 10f);
+
+            Assert.Equal(GameplayState.Finishing, data.State);
+            Assert.Equal(3f, data.TotalElapsedTime, 1);
+            Assert.Equal(1, data.CurrentCorrectVoxels);
+        }
+
+        [Fact]
         public void ConstructorHoldsTheChallengeRulesAndTheBlueprintVoxelsHiddenUntilPlaced()
         {
             var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":3}},{\"id\":\"DISABLE_DELETE\",\"properties\":{}}]");
