@@ -1,12 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using Game.Api.Challenges;
 using Game.Api.States;
 using Game.GameData;
+using Game.Loading.Tasks;
+using Game.Utils;
 using Game.Logic;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
 using Game.Logic.Gameplay.GameModes;
+using Game.Logic.Gameplay.GameModes.Definitions;
 using Game.Logic.Gameplay.GameRules;
 using Garvotor.Utils.Assets;
 using SimpleJSON;
@@ -27,14 +31,29 @@ namespace Game.Tests
             public void Receive(JSONNode response) { PostProcess(MapResponse(response)); }
         }
 
-        static GameVoxelConstructor EnterGameplay(string rulesJson)
+        const string Row = "{\"id\":\"row\",\"version\":1,\"size\":{\"x\":7,\"y\":1,\"z\":1},\"palette\":[\"#FF0000\"],\"voxels\":[" +
+            "{\"position\":\"0|0|0\",\"color\":0},{\"position\":\"1|0|0\",\"color\":0},{\"position\":\"2|0|0\",\"color\":0},{\"position\":\"3|0|0\",\"color\":0},{\"position\":\"4|0|0\",\"color\":0},{\"position\":\"5|0|0\",\"color\":0},{\"position\":\"6|0|0\",\"color\":0}]}";
+
+        class SettingsResponse : GetGameplaySettingsCommand
+        {
+            public IGameplaySettings Map(string json) { return MapResponse(JSON.Parse(json)); }
+        }
+
+        public override void Dispose()
+        {
+            GameInstances.availableFeatures = null;
+            GameInstances.GameplayMechanicsService.Initialize(new SettingsResponse().Map("{}"));
+            base.Dispose();
+        }
+
+        static GameVoxelConstructor EnterGameplay(string rulesJson, string blueprint = Blueprint)
         {
             new StateResponse().Receive(JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json"))));
             UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Cheats/CheatUI"));
             Engine.Step();
             var challenge = new RandomChallengeDefinition(JSONNode.Parse("{\"blueprintId\":\"duck\",\"blueprintVersion\":2,\"rules\":" + rulesJson + "}"));
             GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
-                new BlueprintDefinition(JSONNode.Parse(Blueprint)), new GameplayMechanicFactory().GetDefaultGameModeDefinition()));
+                new BlueprintDefinition(JSONNode.Parse(blueprint)), new GameplayMechanicFactory().GetDefaultGameModeDefinition()));
             UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Screens/Gameplay/GameplayCamera"));
             Engine.Step(10);
             return GameLogic.Instance.GetGameStateGamePlay().Constructor;
@@ -65,7 +84,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TimeTrialEndsTheGameAsLostWhenItsTimeRunsOut()
+        public void TimeTrialEndsTheGameWhenItsTimeRunsOutBeforeTheModelIsComplete()
         {
             var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":3}}]");
             var data = constructor.GameStateData;
@@ -76,6 +95,37 @@ namespace Game.Tests
             Assert.Equal(GameplayState.Finishing, data.State);
             Assert.Equal(3f, data.TotalElapsedTime, 1);
             Assert.Equal(1, data.CurrentCorrectVoxels);
+        }
+
+        [Fact]
+        public void VoxelsChainedWithinTheStreakWindowReadyTheRushModeThatLastsItsDuration()
+        {
+            GameInstances.availableFeatures = new FeatureJsonMapper().MakeAvaibleFeatures("{\"features\":[{\"name\":\"rushMode\",\"active\":true}]}");
+            GameInstances.GameplayMechanicsService.Initialize(new SettingsResponse().Map(
+                "{\"gameplayTweaks\":[{\"name\":\"rush_mode\",\"properties\":{\"streakAmount\":3,\"comboDeltaTimeMillis\":500,\"rushDurationMillis\":3000}}]}"));
+            var constructor = Assert.IsType<RushGameVoxelConstructor>(EnterGameplay("[]", Row));
+            var streak = constructor.RulesManager.GetRuleByType<ChainedStreakRule>();
+
+            Tap(constructor, new Vector3(0, 0, 0));
+            Tap(constructor, new Vector3(1, 0, 0));
+            Assert.Equal(2, constructor.GameStateData.CurrentCorrectVoxels);
+            Assert.Equal(2, streak.GetCurrentStreak());
+            Engine.Advance(1f);
+            Assert.Equal(0, streak.GetCurrentStreak());
+
+            Tap(constructor, new Vector3(2, 0, 0));
+            Tap(constructor, new Vector3(3, 0, 0));
+            Assert.False(constructor.IsInRushMode);
+            Tap(constructor, new Vector3(4, 0, 0));
+            Assert.Equal(1, constructor.GameStateData.RushModeReadyCount);
+            Assert.False(streak.IsEnabled);
+            Engine.Step();
+            Assert.Equal(GameplayState.Playing, constructor.GameStateData.State);
+
+            constructor.StartRushMode();
+            Assert.True(constructor.IsInRushMode);
+            Engine.RunUntil(() => !constructor.IsInRushMode, 10f);
+            Assert.NotSame(streak, constructor.RulesManager.GetRuleByType<ChainedStreakRule>());
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using Game.Api.States;
 using Game.Data.Player.Collections;
 using Game.GameData;
+using Game.Logic.Gameplay.GameModes.Definitions;
 using Game.Social;
 using Game.Utils;
 
@@ -54,6 +56,9 @@ namespace Game.PlayerData
         public override void InitializePlayerState(PlayerState playerState)
         {
             base.InitializePlayerState(playerState);
+            var gameplaySettings = GameInstances.GameplayMechanicsService;
+            GameplayMechanicsDefinitions = new List<IGameplayMechanicDefinition>(gameplaySettings.MechanicDefinitions ?? new List<IGameplayMechanicDefinition>());
+            GameplayTweakDefinitions = new List<IGameplayTweakDefinition>(gameplaySettings.TweaksDefinitions ?? new List<IGameplayTweakDefinition>());
             if (XPChanged != null)
                 XPChanged();
             if (NextRandomChallenge != null && RandomChallengeReceived != null)

@@ -52,7 +52,6 @@ namespace Game.Logic.Gameplay.Constructor
             foreach (var controller in _matrixHelper.GetElements(controllers))
             {
                 controller.TintColor(color);
-                controller.TintNodes(color);
             }
             if (floorVoxels == null)
             {
