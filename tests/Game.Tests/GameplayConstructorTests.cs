@@ -84,6 +84,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWrongVoxelPreloadedByTheBlueprintCountsAsMissedAndBlocksPlacingUntilRemoved()
+        {
+            var constructor = EnterGameplay("[]", Blueprint.TrimEnd('}') + ",\"initialSetup\":{\"incorrectVoxels\":[\"1|0|0\"]}}");
+            var data = constructor.GameStateData;
+            Assert.Equal(new[] { 1, 1 }, new[] { data.CurrentIncorrectVoxels, data.TotalErrorsCount });
+
+            Tap(constructor, new Vector3(0, 0, 0));
+            Assert.Equal(0, data.CurrentCorrectVoxels);
+
+            var placed = constructor.ControllersMatrix.SelectMany(x => x).SelectMany(y => y).ToList();
+            constructor.GetComponentsInChildren<VoxelController>().Single(v => !placed.Contains(v)).OnHold();
+            Tap(constructor, new Vector3(0, 0, 0));
+            Tap(constructor, new Vector3(1, 0, 0));
+
+            Assert.Equal(new[] { 2, 0, 1 }, new[] { data.CurrentCorrectVoxels, data.CurrentIncorrectVoxels, data.TotalErrorsCount });
+            Assert.Equal(GameplayState.Finishing, data.State);
+        }
+
+        [Fact]
         public void TimeTrialEndsTheGameWhenItsTimeRunsOutBeforeTheModelIsComplete()
         {
             var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":3}}]");
