@@ -6,6 +6,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Game.Logic;
+using Game.UI;
+using Garvotor.UI;
+using Garvotor.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -22,8 +25,14 @@ public static class Program
 
         SceneManager.LoadScene("Main");
         var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
-        new GameObject("EventSystem", typeof(EventSystem));
+        var managers = new GameObject("Managers");
+        managers.SetActive(false);
+        managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
+        managers.SetActive(true);
+        var ui = new GameObject("UIManager");
+        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
+        ui.AddComponent<UIManager>();
+        new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
         new GameObject("GameLogic").AddComponent<GameLogic>();
 
         var input = new BlockingCollection<string>();
