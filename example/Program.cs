@@ -33,7 +33,8 @@ public static class Program
         new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
         ui.AddComponent<UIManager>();
         new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
-        new GameObject("GameLogic").AddComponent<GameLogic>();
+        var logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+        GameState? state = null;
 
         var input = new BlockingCollection<string>();
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Add(line); input.Add("quit"); }) { IsBackground = true }.Start();
@@ -46,6 +47,7 @@ public static class Program
                 waitUntil = Run(command.Trim());
             if (Engine.QuitRequested) break;
             Engine.Step();
+            if (logic.State != state) Console.WriteLine("> game state: " + (state = logic.State));
             var rest = TimeSpan.FromSeconds(Engine.FrameTime) - (DateTime.UtcNow - frameStart);
             if (rest > TimeSpan.Zero) Thread.Sleep(rest);
         }
