@@ -46,7 +46,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BootSignsUpAGuestLoadsItsStateAndShowsHomeWithItsWallet()
+        public void BootSignsUpAGuestLoadsItsStateShowsHomeWithItsWalletAndTheShopButtonOpensTheServersProducts()
         {
             StartServer();
             StartScene();
@@ -59,6 +59,12 @@ namespace Game.Tests
             Assert.IsType<HomeScreen>(UIManager.Instance.GetVisibleScreen());
             Assert.Equal(vault["sc"].AsInt.ToString(), HUDText("ScTxt"));
             Assert.Equal(vault["hc"].AsInt.ToString(), HUDText("HcTxt"));
+
+            var home = (HomeScreen)UIManager.Instance.GetVisibleScreen();
+            ExecuteEvents.Execute(home.ShopButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopProductView>().Length == 2, 10));
+            var shop = UIManager.Instance.GetActivePopups().OfType<ShopPopup>().Single();
+            Assert.Equal(new[] { "500", "3000" }, shop.SCGrid.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name == "Quantity").Select(t => t.text));
         }
 
         [Fact]
