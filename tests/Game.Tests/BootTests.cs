@@ -41,6 +41,7 @@ namespace Game.Tests
         public override void Dispose()
         {
             base.Dispose();
+            ProcessWideTaskTriggers.Clear();
             if (server != null && !server.HasExited) server.Kill();
             server?.Dispose();
         }
@@ -85,6 +86,12 @@ namespace Game.Tests
                 return UIManager.Instance.GetVisibleScreen() is HomeScreen;
             }, 60));
             Assert.Equal(GameState.Home, GameLogic.Instance.State);
+        }
+
+        // The boot installs the game's GameTaskTriggersService process-wide; the next test starts from none, as a new process would.
+        sealed class ProcessWideTaskTriggers : Garvotor.TaskTriggers.TaskTriggersService
+        {
+            internal static void Clear() => instance = null;
         }
 
         // What the example host's start scene holds.
