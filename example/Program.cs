@@ -6,6 +6,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Game.Logic;
+using Game.UI;
+using Garvotor.UI;
+using Garvotor.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -22,9 +25,16 @@ public static class Program
 
         SceneManager.LoadScene("Main");
         var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
-        new GameObject("EventSystem", typeof(EventSystem));
-        new GameObject("GameLogic").AddComponent<GameLogic>();
+        var managers = new GameObject("Managers");
+        managers.SetActive(false);
+        managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
+        managers.SetActive(true);
+        var ui = new GameObject("UIManager");
+        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
+        ui.AddComponent<UIManager>();
+        new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
+        var logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+        GameState? state = null;
 
         var input = new BlockingCollection<string>();
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Add(line); input.Add("quit"); }) { IsBackground = true }.Start();
@@ -37,6 +47,7 @@ public static class Program
                 waitUntil = Run(command.Trim());
             if (Engine.QuitRequested) break;
             Engine.Step();
+            if (logic.State != state) Console.WriteLine("> game state: " + (state = logic.State));
             var rest = TimeSpan.FromSeconds(Engine.FrameTime) - (DateTime.UtcNow - frameStart);
             if (rest > TimeSpan.Zero) Thread.Sleep(rest);
         }
