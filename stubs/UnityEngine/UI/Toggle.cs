@@ -13,16 +13,9 @@ namespace UnityEngine.UI
             public ToggleEvent() { }
         }
 
-        [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set { SetToggleGroup(value, true); }
-        }
 
         public bool isOn
         {
@@ -35,43 +28,11 @@ namespace UnityEngine.UI
             Set(value, false);
         }
 
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            SetToggleGroup(m_Group, false);
-        }
-
-        protected override void OnDisable()
-        {
-            SetToggleGroup(null, false);
-            base.OnDisable();
-        }
-
-        private void SetToggleGroup(ToggleGroup newGroup, bool setMemberValue)
-        {
-            if (m_Group != null)
-                m_Group.UnregisterToggle(this);
-            if (setMemberValue)
-                m_Group = newGroup;
-            if (newGroup != null && IsActive())
-                newGroup.RegisterToggle(this);
-            if (newGroup != null && isOn && IsActive())
-                newGroup.NotifyToggleOn(this);
-        }
-
         private void Set(bool value, bool sendCallback = true)
         {
             if (m_IsOn == value)
                 return;
             m_IsOn = value;
-            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
-            {
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
-                }
-            }
             if (sendCallback)
                 onValueChanged.Invoke(m_IsOn);
         }
