@@ -80,6 +80,7 @@ public class DailyRewardButton : MonoBehaviour
 		}
 
 		SetBadge();
+		AttachDailyRewardChangedEvents();
 	}
 
 	private void OpenDailyRewardPopup()
