@@ -35,6 +35,8 @@ namespace Game.Tests
                 $"api.url=http://127.0.0.1:{port}/api\nplatform.url=http://127.0.0.1:{port}/platform\n");
             Engine.ResourcesPath = resources;
             AbstractFacade<PlayerFacade>.Instance.ClearAll();
+            Game.Utils.TimeHelper.Reset();
+            Game.Utils.GameInstances.dailyRewardBoards.Put(null);
         }
 
         public override void Dispose()
