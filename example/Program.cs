@@ -63,7 +63,8 @@ public static class Program
             case "tap":
                 var target = GameObject.Find(rest);
                 if (target == null) Console.WriteLine("> nothing at " + rest);
-                else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler))
+                else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler)
+                    && !(SendMouseMessage(target, "OnMouseDown") & SendMouseMessage(target, "OnMouseUp")))
                     Console.WriteLine("> nothing handles a tap on " + rest);
                 break;
             case "wait":
@@ -82,6 +83,22 @@ public static class Program
                 break;
         }
         return 0f;
+    }
+
+    // A click on a world object (a collider, not UI): Unity sends OnMouseDown then OnMouseUp to its scripts.
+    static bool SendMouseMessage(GameObject target, string message)
+    {
+        var sent = false;
+        foreach (var script in target.GetComponents<MonoBehaviour>())
+            for (var type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                var method = type.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                if (method == null) continue;
+                method.Invoke(script, null);
+                sent = true;
+                break;
+            }
+        return sent;
     }
 
     static void Print(Transform node, int depth)
