@@ -1,0 +1,42 @@
+using System.Linq;
+using Game.Facades;
+using Game.Inputs;
+using Game.Logic;
+using Game.Map;
+using Game.PlayerData;
+using Game.UI.Home;
+using Garvotor.UI;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MapTests : GameSceneTest
+    {
+        [Fact]
+        public void HomesPlayButtonOpensTheIslandMapWhereATapOnADeactivatedStageBuysItWithCoinsAndStartsItsGame()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen && HUDText("ScTxt") == "500", 60));
+
+            var home = (HomeScreen)UIManager.Instance.GetVisibleScreen();
+            ExecuteEvents.Execute(home.Carousel.PlayButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is IslandMapScreen && HUDText("ScTxt") == "500", 10));
+            Assert.Equal(GameState.IslandMap, GameLogic.Instance.State);
+            Assert.True(AbstractFacade<MapFacade>.Instance.GetIsland("desert").IsActivated);
+
+            var stage = UnityEngine.Object.FindObjectsOfType<StageController>().Single(s => s.ComponentId == "desert-stage1");
+            InputManager.Instance.MouseDown(stage);
+            InputManager.Instance.MouseUp(stage);
+
+            Assert.True(RunUntil(() => HUDText("ScTxt") == "450", 5));
+            Assert.Equal(StageState.Activated, AbstractFacade<MapFacade>.Instance.GetStage("desert-stage1").State);
+            Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.GamePlay, 10));
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            var state = ServerState(player.GetUserId(), player.GetUserToken());
+            Assert.Equal(450, state["vault"]["sc"].AsInt);
+            Assert.Equal("Activated", state["world"]["islands"][0]["stages"][0]["state"].Value);
+        }
+    }
+}
