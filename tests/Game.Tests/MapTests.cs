@@ -4,6 +4,7 @@ using Game.Inputs;
 using Game.Logic;
 using Game.Map;
 using Game.PlayerData;
+using Game.UI;
 using Game.UI.Home;
 using Garvotor.UI;
 using UnityEngine.EventSystems;
@@ -14,7 +15,7 @@ namespace Game.Tests
     public class MapTests : GameSceneTest
     {
         [Fact]
-        public void HomesPlayButtonOpensTheIslandMapWhereATapOnADeactivatedStageBuysItWithCoinsAndStartsItsGame()
+        public void HomesPlayButtonOpensTheIslandMapWhereALockedStageShowsItsMessageAndABuyableOneIsBoughtWithCoinsAndStartsItsGame()
         {
             StartServer();
             StartScene();
@@ -26,9 +27,14 @@ namespace Game.Tests
             Assert.Equal(GameState.IslandMap, GameLogic.Instance.State);
             Assert.True(AbstractFacade<MapFacade>.Instance.GetIsland("desert").IsActivated);
 
-            var stage = UnityEngine.Object.FindObjectsOfType<StageController>().Single(s => s.ComponentId == "desert-stage1");
-            InputManager.Instance.MouseDown(stage);
-            InputManager.Instance.MouseUp(stage);
+            Tap("desert-stage2");
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<MessagePopup>().Any(), 5));
+            var locked = UIManager.Instance.GetActivePopups().OfType<MessagePopup>().Single();
+            Assert.Equal("This stage is still locked.", locked.MessageText.text);
+            ExecuteEvents.Execute(locked.OkButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            Assert.Equal(StageState.Deactivated, AbstractFacade<MapFacade>.Instance.GetStage("desert-stage2").State);
+
+            Tap("desert-stage1");
 
             Assert.True(RunUntil(() => HUDText("ScTxt") == "450", 5));
             Assert.Equal(StageState.Activated, AbstractFacade<MapFacade>.Instance.GetStage("desert-stage1").State);
@@ -37,6 +43,14 @@ namespace Game.Tests
             var state = ServerState(player.GetUserId(), player.GetUserToken());
             Assert.Equal(450, state["vault"]["sc"].AsInt);
             Assert.Equal("Activated", state["world"]["islands"][0]["stages"][0]["state"].Value);
+        }
+
+        // A tap on the stage's world object: Unity's OnMouseDown and OnMouseUp reach the input manager.
+        static void Tap(string stageId)
+        {
+            var stage = UnityEngine.Object.FindObjectsOfType<StageController>().Single(s => s.ComponentId == stageId);
+            InputManager.Instance.MouseDown(stage);
+            InputManager.Instance.MouseUp(stage);
         }
     }
 }
