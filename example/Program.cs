@@ -3,6 +3,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Game.Logic;
@@ -46,6 +47,7 @@ public static class Program
             if (Time.time >= waitUntil && input.TryTake(out var command))
                 waitUntil = Run(command.Trim());
             if (Engine.QuitRequested) break;
+            FollowGameplayScene();
             Engine.Step();
             if (logic.State != state) Console.WriteLine("> game state: " + (state = logic.State));
             var rest = TimeSpan.FromSeconds(Engine.FrameTime) - (DateTime.UtcNow - frameStart);
@@ -63,7 +65,8 @@ public static class Program
             case "tap":
                 var target = GameObject.Find(rest);
                 if (target == null) Console.WriteLine("> nothing at " + rest);
-                else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler))
+                else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler)
+                    && !TapObject(target))
                     Console.WriteLine("> nothing handles a tap on " + rest);
                 break;
             case "wait":
@@ -82,6 +85,33 @@ public static class Program
                 break;
         }
         return 0f;
+    }
+
+    // A tap on a 3-D object: Unity sends OnMouseDown and OnMouseUp to the behaviours of the collider under the pointer.
+    static bool TapObject(GameObject target)
+    {
+        var handled = false;
+        foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
+            foreach (var behaviour in target.GetComponents<MonoBehaviour>())
+            {
+                var method = behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                if (method == null) continue;
+                method.Invoke(behaviour, null);
+                handled = true;
+            }
+        return handled;
+    }
+
+    // What the Gameplay scene holds while the game has it loaded: the gameplay camera.
+    static GameObject gameplayCamera;
+
+    static void FollowGameplayScene()
+    {
+        var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
+        if (loaded && gameplayCamera == null)
+            gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
+        else if (!loaded && gameplayCamera != null)
+            UnityEngine.Object.Destroy(gameplayCamera);
     }
 
     static void Print(Transform node, int depth)

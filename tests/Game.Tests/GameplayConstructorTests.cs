@@ -39,6 +39,11 @@ namespace Game.Tests
             public IGameplaySettings Map(string json) { return MapResponse(JSON.Parse(json)); }
         }
 
+        public GameplayConstructorTests()
+        {
+            Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        }
+
         public override void Dispose()
         {
             GameInstances.availableFeatures = null;
@@ -49,7 +54,7 @@ namespace Game.Tests
         static GameVoxelConstructor EnterGameplay(string rulesJson, string blueprint = Blueprint)
         {
             new StateResponse().Receive(JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json"))));
-            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Cheats/CheatUI"));
+            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Managers/CheatUI"));
             Engine.Step();
             var challenge = new RandomChallengeDefinition(JSONNode.Parse("{\"blueprintId\":\"duck\",\"blueprintVersion\":2,\"rules\":" + rulesJson + "}"));
             GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
