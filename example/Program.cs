@@ -94,7 +94,9 @@ public static class Program
         foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
             foreach (var behaviour in target.GetComponents<MonoBehaviour>())
             {
-                var method = behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                MethodInfo method = null;
+                for (var type = behaviour.GetType(); type != typeof(MonoBehaviour) && method == null; type = type.BaseType)
+                    method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 if (method == null) continue;
                 method.Invoke(behaviour, null);
                 handled = true;

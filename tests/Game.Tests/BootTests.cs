@@ -22,30 +22,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The boot from GameLogic, on the scene the example host builds, against the server stand-in (stubs/GameServer) started on a free port.
-    public class BootTests : EngineTest
+    public class BootTests : HostSceneTest
     {
-        // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port.
-        static readonly int port = TestServer.FreePort();
-        Process server;
-
-        public BootTests()
-        {
-            var resources = Path.Combine(Engine.PersistentDataPath, "Resources");
-            CopyDirectory(Path.Combine(AppContext.BaseDirectory, "Resources"), resources);
-            File.WriteAllText(Path.Combine(resources, "Data", "settings-local.txt"),
-                $"api.url=http://127.0.0.1:{port}/api\nplatform.url=http://127.0.0.1:{port}/platform\n");
-            Engine.ResourcesPath = resources;
-            AbstractFacade<PlayerFacade>.Instance.ClearAll();
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            ProcessWideTaskTriggers.Clear();
-            if (server != null && !server.HasExited) server.Kill();
-            server?.Dispose();
-        }
-
         [Fact]
         public void BootSignsUpAGuestLoadsItsStateShowsHomeWithItsWalletAndTheShopButtonOpensTheServersProducts()
         {
@@ -88,68 +66,10 @@ namespace Game.Tests
             Assert.Equal(GameState.Home, GameLogic.Instance.State);
         }
 
-        // The boot installs the game's GameTaskTriggersService process-wide; the next test starts from none, as a new process would.
-        sealed class ProcessWideTaskTriggers : Garvotor.TaskTriggers.TaskTriggersService
-        {
-            internal static void Clear() => instance = null;
-        }
-
-        // What the example host's start scene holds.
-        static void StartScene()
-        {
-            var managers = new GameObject("Managers");
-            managers.SetActive(false);
-            managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
-            managers.SetActive(true);
-            var ui = new GameObject("UIManager");
-            new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
-            ui.AddComponent<UIManager>();
-            new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
-            new GameObject("GameLogic").AddComponent<GameLogic>();
-        }
-
-        static bool RunUntil(Func<bool> condition, float seconds)
-        {
-            return Engine.RunUntil(() => { Thread.Sleep(2); return condition(); }, seconds);
-        }
-
         static string HUDText(string name)
         {
             var hud = UnityEngine.Object.FindObjectOfType<MainHUD>();
             return hud == null ? null : hud.GetComponentsInChildren<TMPro.TextMeshProUGUI>().FirstOrDefault(t => t.name == name)?.text;
-        }
-
-        void StartServer()
-        {
-            var dll = typeof(BootTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
-            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port}") { RedirectStandardOutput = true, UseShellExecute = false });
-            server.BeginOutputReadLine();
-            var until = DateTime.UtcNow.AddSeconds(30);
-            while (true)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) return; }
-                catch (SocketException) when (DateTime.UtcNow < until && !server.HasExited) { Thread.Sleep(100); }
-            }
-        }
-
-        JSONNode ServerState(string userId, string token)
-        {
-            using (var http = new HttpClient())
-            {
-                var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{port}/api/users/{userId}/state");
-                request.Headers.Add("Weldaza-Access-Token", token);
-                return JSON.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
-            }
-        }
-
-        static void CopyDirectory(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
         }
     }
 }

@@ -1,0 +1,122 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Game.Facades;
+using Game.Logic;
+using Game.UI;
+using Garvotor.UI;
+using Garvotor.Utils;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityStandIn;
+
+namespace Game.Tests
+{
+    // The game from GameLogic on the scene the example host builds, against the server stand-in (stubs/GameServer) started on a free port.
+    public abstract class HostSceneTest : EngineTest
+    {
+        // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port.
+        protected static readonly int port = TestServer.FreePort();
+        Process server;
+        static GameObject gameplayCamera;
+
+        protected HostSceneTest()
+        {
+            var resources = Path.Combine(Engine.PersistentDataPath, "Resources");
+            CopyDirectory(Path.Combine(AppContext.BaseDirectory, "Resources"), resources);
+            File.WriteAllText(Path.Combine(resources, "Data", "settings-local.txt"),
+                $"api.url=http://127.0.0.1:{port}/api\nplatform.url=http://127.0.0.1:{port}/platform\n");
+            Engine.ResourcesPath = resources;
+            AbstractFacade<PlayerFacade>.Instance.ClearAll();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            ProcessWideTaskTriggers.Clear();
+            if (server != null && !server.HasExited) server.Kill();
+            server?.Dispose();
+        }
+
+        // The boot installs the game's GameTaskTriggersService process-wide; the next test starts from none, as a new process would.
+        sealed class ProcessWideTaskTriggers : Garvotor.TaskTriggers.TaskTriggersService
+        {
+            internal static void Clear() => instance = null;
+        }
+
+        // What the example host's start scene holds.
+        protected static void StartScene()
+        {
+            var managers = new GameObject("Managers");
+            managers.SetActive(false);
+            managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
+            managers.SetActive(true);
+            var ui = new GameObject("UIManager");
+            new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
+            ui.AddComponent<UIManager>();
+            new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
+            new GameObject("GameLogic").AddComponent<GameLogic>();
+        }
+
+        // Steps frames as the host does: the Gameplay scene's camera is there while the game has that scene loaded.
+        protected static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            return Engine.RunUntil(() =>
+            {
+                Thread.Sleep(2);
+                var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
+                if (loaded && gameplayCamera == null)
+                    gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
+                else if (!loaded && gameplayCamera != null)
+                    UnityEngine.Object.Destroy(gameplayCamera);
+                return condition();
+            }, seconds);
+        }
+
+        protected static void Click(Component target)
+        {
+            ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        }
+
+        protected void StartServer()
+        {
+            var dll = typeof(HostSceneTest).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
+            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port}") { RedirectStandardOutput = true, UseShellExecute = false });
+            server.BeginOutputReadLine();
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (true)
+            {
+                try { using (new TcpClient("127.0.0.1", port)) return; }
+                catch (SocketException) when (DateTime.UtcNow < until && !server.HasExited) { Thread.Sleep(100); }
+            }
+        }
+
+        protected JSONNode ServerState(string userId, string token)
+        {
+            using (var http = new HttpClient())
+            {
+                var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{port}/api/users/{userId}/state");
+                request.Headers.Add("Weldaza-Access-Token", token);
+                return JSON.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        static void CopyDirectory(string from, string to)
+        {
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+        }
+    }
+}
