@@ -63,7 +63,7 @@ public static class Program
         switch (verb)
         {
             case "tap":
-                var target = GameObject.Find(rest);
+                var target = FindActive(rest);
                 if (target == null) Console.WriteLine("> nothing at " + rest);
                 else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler)
                     && !TapObject(target))
@@ -85,6 +85,16 @@ public static class Program
                 break;
         }
         return 0f;
+    }
+
+    // The first active object at that path, looking through every child of a repeated name (the voxel nodes share theirs).
+    static GameObject FindActive(string path)
+    {
+        var names = path.Split('/');
+        var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name == names[0]);
+        foreach (var name in names.Skip(1))
+            found = found.SelectMany(t => t.Cast<Transform>()).Where(t => t.name == name);
+        return found.Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy);
     }
 
     // A tap on a 3-D object: Unity sends OnMouseDown and OnMouseUp to the behaviours of the collider under the pointer.
