@@ -69,7 +69,7 @@ namespace GameServer
 
             Api("GET", "users/{userId}/challenge", r => Ok(ChallengeJson(r.User)));
             Api("PUT", "users/{userId}/challenge", CompleteChallenge);
-            Api("POST", "users/{userId}/challenge/extendTime", r => Ok());
+            Api("POST", "users/{userId}/challenge/extendTime", ExtendChallengeTime);
 
             Api("PUT", "users/{userId}/inventory/{modelId}/sell", SellModel);
             Api("GET", "users/{userId}/inventory/personal", PersonalModels);
@@ -445,6 +445,16 @@ namespace GameServer
             }
             else user.Count("lostRandom");
             return Ok(Effects(effects));
+        }
+
+        Reply ExtendChallengeTime(Request r)
+        {
+            var extension = Challenge(r.User)["rules"].AsArray().Select(rule => rule["properties"]?["extension"]).FirstOrDefault(e => e != null)
+                ?? throw new Reply(409, "not_allowed", "The challenge's time cannot be extended");
+            var cost = Int(extension["cost"]?["hc"]);
+            if (cost > r.User.Hc) return Conflict("not_enough_hc", "More time costs " + cost + " gems, the user has " + r.User.Hc);
+            r.User.Hc -= cost;
+            return Ok();
         }
 
         Reply CustomChallenge(Request r)

@@ -1,4 +1,5 @@
 using System;
+using Game.Trades;
 using SimpleJSON;
 
 namespace Game.Logic.Gameplay.GameRules
@@ -25,7 +26,7 @@ namespace Game.Logic.Gameplay.GameRules
             {
                 return null;
             }
-            return new TimeExtension(TimeSpan.FromSeconds(extension["time"].AsFloat), null, extension["ads"].AsBool);
+            return new TimeExtension(TimeSpan.FromSeconds(extension["time"].AsFloat), CostHelper.GetCost(extension["cost"]), extension["ads"].AsBool);
         }
 
         protected virtual float ElapsedTime(GameplayData data)
