@@ -3,6 +3,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Game.Logic;
@@ -46,6 +47,7 @@ public static class Program
             if (Time.time >= waitUntil && input.TryTake(out var command))
                 waitUntil = Run(command.Trim());
             if (Engine.QuitRequested) break;
+            FollowGameplayScene();
             Engine.Step();
             if (logic.State != state) Console.WriteLine("> game state: " + (state = logic.State));
             var rest = TimeSpan.FromSeconds(Engine.FrameTime) - (DateTime.UtcNow - frameStart);
@@ -61,10 +63,10 @@ public static class Program
         switch (verb)
         {
             case "tap":
-                var target = GameObject.Find(rest);
+                var target = FindActive(rest);
                 if (target == null) Console.WriteLine("> nothing at " + rest);
                 else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler)
-                    && !(SendMouseMessage(target, "OnMouseDown") & SendMouseMessage(target, "OnMouseUp")))
+                    && !TapObject(target))
                     Console.WriteLine("> nothing handles a tap on " + rest);
                 break;
             case "wait":
@@ -85,20 +87,43 @@ public static class Program
         return 0f;
     }
 
-    // A click on a world object (a collider, not UI): Unity sends OnMouseDown then OnMouseUp to its scripts.
-    static bool SendMouseMessage(GameObject target, string message)
+    // The first active object at that path, looking through every child of a repeated name (the voxel nodes share theirs).
+    static GameObject FindActive(string path)
     {
-        var sent = false;
-        foreach (var script in target.GetComponents<MonoBehaviour>())
-            for (var type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+        var names = path.Split('/');
+        var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name == names[0]);
+        foreach (var name in names.Skip(1))
+            found = found.SelectMany(t => t.Cast<Transform>()).Where(t => t.name == name);
+        return found.Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy);
+    }
+
+    // A tap on a 3-D object: Unity sends OnMouseDown and OnMouseUp to the behaviours of the collider under the pointer.
+    static bool TapObject(GameObject target)
+    {
+        var handled = false;
+        foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
+            foreach (var behaviour in target.GetComponents<MonoBehaviour>())
             {
-                var method = type.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                MethodInfo method = null;
+                for (var type = behaviour.GetType(); type != typeof(MonoBehaviour) && method == null; type = type.BaseType)
+                    method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 if (method == null) continue;
-                method.Invoke(script, null);
-                sent = true;
-                break;
+                method.Invoke(behaviour, null);
+                handled = true;
             }
-        return sent;
+        return handled;
+    }
+
+    // What the Gameplay scene holds while the game has it loaded: the gameplay camera.
+    static GameObject gameplayCamera;
+
+    static void FollowGameplayScene()
+    {
+        var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
+        if (loaded && gameplayCamera == null)
+            gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
+        else if (!loaded && gameplayCamera != null)
+            UnityEngine.Object.Destroy(gameplayCamera);
     }
 
     static void Print(Transform node, int depth)

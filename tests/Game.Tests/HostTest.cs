@@ -14,6 +14,7 @@ using Garvotor.Utils;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
@@ -25,6 +26,7 @@ namespace Game.Tests
     {
         // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port.
         static readonly int port = TestServer.FreePort();
+        static GameObject gameplayCamera;
         Process server;
 
         protected HostTest()
@@ -69,7 +71,21 @@ namespace Game.Tests
 
         protected static bool RunUntil(Func<bool> condition, float seconds)
         {
-            return Engine.RunUntil(() => { Thread.Sleep(2); return condition(); }, seconds);
+            return Engine.RunUntil(() =>
+            {
+                Thread.Sleep(2);
+                var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
+                if (loaded && gameplayCamera == null)
+                    gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
+                else if (!loaded && gameplayCamera != null)
+                    UnityEngine.Object.Destroy(gameplayCamera);
+                return condition();
+            }, seconds);
+        }
+
+        protected static void Click(Component target)
+        {
+            ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         }
 
         protected static string HUDText(string name)
