@@ -24,17 +24,7 @@ public static class Program
         Engine.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "persistent");
         Console.WriteLine("Commands: tap <object path> | wait <seconds> | screen | quit");
 
-        SceneManager.LoadScene("Main");
-        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
-        managers.SetActive(true);
-        var ui = new GameObject("UIManager");
-        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
-        ui.AddComponent<UIManager>();
-        new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
-        var logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+        var logic = StartScene();
         GameState? state = null;
 
         var input = new BlockingCollection<string>();
@@ -54,6 +44,22 @@ public static class Program
             if (rest > TimeSpan.Zero) Thread.Sleep(rest);
         }
         return 0;
+    }
+
+    // What the start scene holds: the camera, the managers created from Resources, the UI manager with its canvas, the event system, GameLogic.
+    public static GameLogic StartScene()
+    {
+        SceneManager.LoadScene("Main");
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        var managers = new GameObject("Managers");
+        managers.SetActive(false);
+        managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
+        managers.SetActive(true);
+        var ui = new GameObject("UIManager");
+        new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
+        ui.AddComponent<UIManager>();
+        new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
+        return new GameObject("GameLogic").AddComponent<GameLogic>();
     }
 
     static float Run(string command)

@@ -55,18 +55,10 @@ namespace Game.Tests
             internal static void Clear() => instance = null;
         }
 
-        // What the example host's start scene holds.
+        // The example host's start scene.
         protected static void StartScene()
         {
-            var managers = new GameObject("Managers");
-            managers.SetActive(false);
-            managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
-            managers.SetActive(true);
-            var ui = new GameObject("UIManager");
-            new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler)).transform.SetParent(ui.transform, false);
-            ui.AddComponent<UIManager>();
-            new GameObject("EventSystem", typeof(EventSystem), typeof(PixelDragThreshold));
-            new GameObject("GameLogic").AddComponent<GameLogic>();
+            Program.StartScene();
         }
 
         protected static bool RunUntil(Func<bool> condition, float seconds)
