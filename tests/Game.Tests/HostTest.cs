@@ -65,7 +65,7 @@ namespace Game.Tests
         {
             return Engine.RunUntil(() =>
             {
-                Thread.Sleep(2);
+                Thread.Sleep(5);
                 var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
                 if (loaded && gameplayCamera == null)
                     gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
