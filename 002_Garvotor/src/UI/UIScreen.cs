@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace Garvotor.UI
 {
-	public abstract class UIScreen : MonoBehaviour
+	public abstract class UIScreen : UIView
 	{
 		public virtual Transform GetContainer()
 		{
@@ -60,34 +60,6 @@ namespace Garvotor.UI
 		internal void Closed()
 		{
 			OnClose();
-		}
-
-		public void SetButtonVisible(string buttonName, bool visible)
-		{
-			Button button = UIManager.FindButton(gameObject, buttonName);
-			if (button != null) button.gameObject.SetActive(visible);
-		}
-
-		public void SetButtonInteractable(string buttonName, bool interactable)
-		{
-			Button button = UIManager.FindButton(gameObject, buttonName);
-			if (button != null) button.interactable = interactable;
-		}
-
-		public void SetAllButtonsVisible(bool visible)
-		{
-			foreach (Button button in GetComponentsInChildren<Button>(true))
-			{
-				button.gameObject.SetActive(visible);
-			}
-		}
-
-		public void SetAllButtonsInteractable(bool interactable)
-		{
-			foreach (Button button in GetComponentsInChildren<Button>(true))
-			{
-				button.interactable = interactable;
-			}
 		}
 
 		public List<UIGroup> GetGroups(string groupName)
