@@ -24,12 +24,7 @@ namespace Garvotor.Tweening
 			TweenFieldOfView tween = Begin<TweenFieldOfView>(go, duration);
 			tween.from = go.GetComponent<Camera>().fieldOfView;
 			tween.to = value;
-			if (duration <= 0f)
-			{
-				tween.OnUpdate(1f);
-				tween.enabled = false;
-			}
-			return tween;
+			return AppliedIfInstant(tween);
 		}
 
 		protected override void OnUpdate(float value)

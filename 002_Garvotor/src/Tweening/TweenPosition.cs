@@ -26,12 +26,7 @@ namespace Garvotor.Tweening
 			tween.worldSpace = worldSpace;
 			tween.from = worldSpace ? go.transform.position : go.transform.localPosition;
 			tween.to = value;
-			if (duration <= 0f)
-			{
-				tween.OnUpdate(1f);
-				tween.enabled = false;
-			}
-			return tween;
+			return AppliedIfInstant(tween);
 		}
 
 		protected override void OnUpdate(float value)

@@ -24,12 +24,7 @@ namespace Garvotor.Tweening
 			TweenRectPosition tween = Begin<TweenRectPosition>(go, duration);
 			tween.from = (Vector3)go.GetComponent<RectTransform>().anchoredPosition;
 			tween.to = value;
-			if (duration <= 0f)
-			{
-				tween.OnUpdate(1f);
-				tween.enabled = false;
-			}
-			return tween;
+			return AppliedIfInstant(tween);
 		}
 
 		protected override void OnUpdate(float value)

@@ -31,12 +31,7 @@ namespace Garvotor.Tweening
 			TweenRotation tween = Begin<TweenRotation>(go, duration);
 			tween.from = go.transform.localRotation;
 			tween.to = value;
-			if (duration <= 0f)
-			{
-				tween.OnUpdate(1f);
-				tween.enabled = false;
-			}
-			return tween;
+			return AppliedIfInstant(tween);
 		}
 
 		protected override void OnUpdate(float value)

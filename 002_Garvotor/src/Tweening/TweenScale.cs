@@ -24,12 +24,7 @@ namespace Garvotor.Tweening
 			TweenScale tween = Begin<TweenScale>(go, duration);
 			tween.from = go.transform.localScale;
 			tween.to = value;
-			if (duration <= 0f)
-			{
-				tween.OnUpdate(1f);
-				tween.enabled = false;
-			}
-			return tween;
+			return AppliedIfInstant(tween);
 		}
 
 		protected override void OnUpdate(float value)

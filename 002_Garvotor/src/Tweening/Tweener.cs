@@ -57,6 +57,16 @@ namespace Garvotor.Tweening
 			return tween;
 		}
 
+		protected static T AppliedIfInstant<T>(T tween) where T : Tweener
+		{
+			if (tween.duration <= 0f)
+			{
+				tween.OnUpdate(1f);
+				tween.enabled = false;
+			}
+			return tween;
+		}
+
 		public Tweener SetPlayMethod(Method playMethod)
 		{
 			method = playMethod;
