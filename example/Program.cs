@@ -1,6 +1,7 @@
 // The host: creates what the start scene holds, runs the frame loop in real time and passes typed taps to the game.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,7 +23,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Engine.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "persistent");
-        Console.WriteLine("Commands: tap <object path> | wait <seconds> | screen | quit");
+        Console.WriteLine("Commands: tap <object path> | drag <object path> <dx> <dy> | type <object path> <text> | choose <object path> <option index> | shake | back | wait <seconds> | screen | quit");
 
         var logic = StartScene();
         GameState? state = null;
@@ -34,10 +35,9 @@ public static class Program
         while (!Engine.QuitRequested)
         {
             var frameStart = DateTime.UtcNow;
-            if (Time.time >= waitUntil && input.TryTake(out var command))
+            if (!GestureStep() && Time.time >= waitUntil && input.TryTake(out var command))
                 waitUntil = Run(command.Trim());
             if (Engine.QuitRequested) break;
-            FollowGameplayScene();
             Engine.Step();
             if (logic.State != state) Console.WriteLine("> game state: " + (state = logic.State));
             var rest = TimeSpan.FromSeconds(Engine.FrameTime) - (DateTime.UtcNow - frameStart);
@@ -62,7 +62,19 @@ public static class Program
         return new GameObject("GameLogic").AddComponent<GameLogic>();
     }
 
-    static float Run(string command)
+    // The steps of a gesture that lasts several frames, one per frame.
+    static readonly Queue<Action> gesture = new Queue<Action>();
+
+    // Before a frame: the next step of the gesture under way; false when there is none.
+    public static bool GestureStep()
+    {
+        if (gesture.Count == 0) return false;
+        gesture.Dequeue()();
+        return true;
+    }
+
+    // One typed line; answers the game time until which the next line waits.
+    public static float Run(string command)
     {
         var verb = command.Split(' ')[0];
         var rest = command.Substring(verb.Length).Trim();
@@ -75,8 +87,35 @@ public static class Program
                     && !TapObject(target))
                     Console.WriteLine("> nothing handles a tap on " + rest);
                 break;
+            case "drag":
+                var args = rest.Split(' ');
+                var dragged = FindActive(args[0]);
+                if (dragged == null) Console.WriteLine("> nothing at " + args[0]);
+                else Drag(dragged, new Vector2(Parse(args[1]), Parse(args[2])));
+                break;
+            case "type":
+                var field = FindActive(rest.Split(' ')[0])?.GetComponent<InputField>();
+                if (field == null) Console.WriteLine("> no input field at " + rest.Split(' ')[0]);
+                else
+                {
+                    ExecuteEvents.Execute(field.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                    field.text = rest.Substring(rest.IndexOf(' ') + 1);
+                    field.DeactivateInputField();
+                }
+                break;
+            case "choose":
+                var dropdown = FindActive(rest.Split(' ')[0])?.GetComponent<TMP_Dropdown>();
+                if (dropdown == null) Console.WriteLine("> no dropdown at " + rest.Split(' ')[0]);
+                else dropdown.value = int.Parse(rest.Split(' ')[1]);
+                break;
+            case "shake":
+                Engine.Shake(0.5f);
+                break;
+            case "back":
+                Engine.PressKey(KeyCode.Escape);
+                break;
             case "wait":
-                return Time.time + float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+                return Time.time + Parse(rest);
             case "screen":
                 foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name))
                     Print(root, 0);
@@ -91,6 +130,38 @@ public static class Program
                 break;
         }
         return 0f;
+    }
+
+    static float Parse(string number) => float.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
+
+    // A swipe: the finger goes down on the object and moves by (dx, dy) screen pixels over a third of a second, through the drag handlers above it.
+    static void Drag(GameObject target, Vector2 delta)
+    {
+        const int steps = 10;
+        var handler = ExecuteEvents.GetEventHandler<IDragHandler>(target);
+        var pointer = new PointerEventData(EventSystem.current) { position = target.transform.position, pressPosition = target.transform.position, pointerDrag = handler };
+        var start = pointer.position;
+        gesture.Enqueue(() =>
+        {
+            ExecuteEvents.Execute(handler, pointer, ExecuteEvents.initializePotentialDrag);
+            ExecuteEvents.Execute(handler, pointer, ExecuteEvents.beginDragHandler);
+            pointer.dragging = true;
+        });
+        for (int i = 1; i <= steps; i++)
+        {
+            var position = start + delta * i / steps;
+            gesture.Enqueue(() =>
+            {
+                pointer.delta = position - pointer.position;
+                pointer.position = position;
+                ExecuteEvents.Execute(handler, pointer, ExecuteEvents.dragHandler);
+            });
+        }
+        gesture.Enqueue(() =>
+        {
+            ExecuteEvents.Execute(handler, pointer, ExecuteEvents.endDragHandler);
+            pointer.dragging = false;
+        });
     }
 
     // The first active object at that path, looking through every child of a repeated name (the voxel nodes share theirs).
@@ -118,18 +189,6 @@ public static class Program
                 handled = true;
             }
         return handled;
-    }
-
-    // What the Gameplay scene holds while the game has it loaded: the gameplay camera.
-    static GameObject gameplayCamera;
-
-    static void FollowGameplayScene()
-    {
-        var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
-        if (loaded && gameplayCamera == null)
-            gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
-        else if (!loaded && gameplayCamera != null)
-            UnityEngine.Object.Destroy(gameplayCamera);
     }
 
     static void Print(Transform node, int depth)

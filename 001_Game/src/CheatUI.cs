@@ -117,8 +117,8 @@ public class CheatUI : MonoBehaviourSingleton<CheatUI> {
     {
         if (isEnabled)
         {
-            ShowUI();
             uiGameObjectsParent.gameObject.SetActive(true);
+            ShowUI();
         }
         else
         {

@@ -59,7 +59,6 @@ namespace Game.Tests
             var challenge = new RandomChallengeDefinition(JSONNode.Parse("{\"blueprintId\":\"duck\",\"blueprintVersion\":2,\"rules\":" + rulesJson + "}"));
             GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
                 new BlueprintDefinition(JSONNode.Parse(blueprint)), new GameplayMechanicFactory().GetDefaultGameModeDefinition()));
-            UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Prefabs/Screens/Gameplay/GameplayCamera"));
             Engine.Step(10);
             return GameLogic.Instance.GetGameStateGamePlay().Constructor;
         }

@@ -26,7 +26,6 @@ namespace Game.Tests
     {
         // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port.
         static readonly int port = TestServer.FreePort();
-        static GameObject gameplayCamera;
         Process server;
 
         protected HostTest()
@@ -65,12 +64,8 @@ namespace Game.Tests
         {
             return Engine.RunUntil(() =>
             {
+                Program.GestureStep();
                 Thread.Sleep(5);
-                var loaded = SceneManager.GetSceneByName("Gameplay").IsValid();
-                if (loaded && gameplayCamera == null)
-                    gameplayCamera = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/Gameplay/GameplayCamera"));
-                else if (!loaded && gameplayCamera != null)
-                    UnityEngine.Object.Destroy(gameplayCamera);
                 return condition();
             }, seconds);
         }

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 10: Home's Hypercube card plays the server's random challenge; building its model wins it into the inventory.
+    // Job 10: a swipe brings Home's Hypercube card to the centre (a tap on it does not), and Play plays the server's random challenge; building its model wins it into the inventory.
     public class HypercubeTests : HostTest
     {
         [Fact]
@@ -25,12 +25,16 @@ namespace Game.Tests
                 && Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
 
             var card = Object.FindObjectsOfType<CarouselItemView>().Single(i => i.Identifier.Id == "hypercube");
+            var home = Object.FindObjectOfType<HomeScreen>();
             Click(card.EnterButton);
-            Assert.True(RunUntil(() => true, 1));
-            Click(card.EnterButton);
+            Assert.False(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 1, 1));
+            Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
+            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f, 5));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
 
             var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
+            Assert.Same(Object.FindObjectOfType<GameCameraController>(), GameLogic.Instance.GetGameStateGamePlay().Camera);
             var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
             foreach (var _ in model)
             {
@@ -47,6 +51,9 @@ namespace Game.Tests
             var models = ServerState(player.GetUserId(), player.GetUserToken())["inventory"]["models"];
             Assert.Equal("cube", models[0]["blueprintId"].Value);
             Assert.True(AbstractFacade<InventoryFacade>.Instance.IsModelAlreadyOnInventory("cube"));
+
+            Program.Run("tap UIManager/Canvas/PopupsContainer/WinRandomPopup/ContinueButton");
+            Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.Home && Object.FindObjectOfType<GameCameraController>() == null, 10));
         }
     }
 }

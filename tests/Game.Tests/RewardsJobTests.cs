@@ -62,28 +62,37 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SettingsLanguageChoiceSetsTheGamesLanguageAndTheSupportPrivacyAndTermsLinksOpenTheirPages()
+        public void SettingsTapsToggleTheSoundsChooseTheLanguageAndOpenTheSupportPrivacyAndTermsPages()
         {
             StartServer();
             StartScene();
             Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.Home && UnityEngine.Object.FindObjectOfType<MainHUD>() != null, 60));
-            Tap(UnityEngine.Object.FindObjectOfType<MainHUD>().SettingsButton.gameObject);
+            const string popup = "UIManager/Canvas/FrontContainer/SettingsPopup/";
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/MainHUDContainer/MainHUD(Clone)/SettingsButton");
             SettingsPopup settings = null;
             Assert.True(RunUntil(() => (settings = UIManager.Instance.GetActivePopups().OfType<SettingsPopup>().FirstOrDefault()) != null, 10));
             Assert.Equal("English", settings.Languages.Dropdown.options[settings.Languages.Dropdown.value].text);
+            var sound = Garvotor.Utils.MonoBehaviourSingleton<Garvotor.Sound.SoundManager>.Instance;
+            RunUntil(() => false, 0.5f);
 
-            settings.Languages.Dropdown.value = settings.Languages.Dropdown.options.FindIndex(o => o.text == "Español");
-            settings.Languages.OnValueChanged();
+            Program.Run("tap " + popup + "FxToggle");
+            Program.Run("tap " + popup + "MusicToggle");
+            Assert.Equal(new[] { 0f, 0f, 0f }, new[] { sound.FXVolume, sound.UIVolume, sound.MusicVolume });
+            Assert.True(settings.FxToggle.transform.Find("SwickOff").gameObject.activeSelf);
+            Program.Run("tap " + popup + "MusicToggle");
+            Assert.Equal(1f, sound.MusicVolume);
+            Assert.False(settings.MusicToggle.transform.Find("SwickOff").gameObject.activeSelf);
+
+            Program.Run("choose " + popup + "Languages 1");
             Assert.Equal(LocalizationManager.Language.es, LocalizationManager.Instance.CurrentLanguage);
+            Assert.Equal("ID de jugador: " + AbstractFacade<PlayerFacade>.Instance.GetUserId(), settings.transform.Find("UserId").GetComponent<TMPro.TMP_Text>().text);
 
             var log = new StringWriter();
             var stdout = Console.Out;
             Console.SetOut(log);
             try
             {
-                settings.OnSupportClick();
-                settings.OnPrivacyPolicyButtonClicked();
-                settings.OnToSButtonClicked();
+                foreach (var link in new[] { "SupportButton", "PrivacyButton", "TermsButton" }) Program.Run("tap " + popup + link);
             }
             finally
             {

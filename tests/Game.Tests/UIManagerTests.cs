@@ -58,10 +58,25 @@ namespace Game.Tests
             HelpPopup.Show(Record("help"));
             Assert.Equal(2, manager.OpenenedPopupsCount);
 
-            manager.OnBackKey();
+            Engine.PressKey(KeyCode.Escape);
+            Engine.Step();
+            Engine.Step();
 
             Assert.Equal(new[] { "help:HelpPopup:CANCEL" }, closed);
             Assert.Equal("LockedIslandInfoPopup", Top.name);
+        }
+
+        [Fact]
+        public void LevelUpPopupClosesWhenItsClipRaisesFinishAtItsEnd()
+        {
+            Engine.ResourcesPath = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
+            var popup = manager.ShowPopup("LevelUpPopup", null, Record("level"));
+
+            Engine.Advance(1.9f);
+            Assert.False(popup.IsClosing);
+            Assert.True(Engine.RunUntil(() => popup.IsClosing, 0.2f));
+            Assert.True(Engine.RunUntil(() => closed.Count > 0, 1f));
+            Assert.Equal(new[] { "level:LevelUpPopup:CLOSED" }, closed);
         }
 
         [Fact]

@@ -100,8 +100,13 @@ namespace UnityStandIn
             if (value is Object o) return map.TryGetValue(o, out var mapped) ? mapped : o;
             var type = value.GetType();
             if (type.IsValueType || value is string || value is Delegate) return value;
-            if (IsUnityEvent(type)) return Activator.CreateInstance(type, true);
             if (depth >= MaxDepth) return value;
+            if (IsUnityEvent(type))
+            {
+                var copy = Activator.CreateInstance(type, true);
+                CopyFields(value, copy, type, map, depth + 1);
+                return copy;
+            }
             if (value is Array array)
             {
                 var copy = Array.CreateInstance(type.GetElementType(), array.Length);

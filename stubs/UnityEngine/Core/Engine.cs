@@ -84,6 +84,7 @@ namespace UnityStandIn
                 Scheduler.RunPhase(Scheduler.Phase.Fixed);
                 Lifecycle.RunUpdates(Msg.Update);
                 Scheduler.RunPhase(Scheduler.Phase.Update);
+                Animator.UpdateAll();
                 Lifecycle.RunUpdates(Msg.LateUpdate);
                 s_Stage = 2;
                 Scheduler.RunPhase(Scheduler.Phase.EndOfFrame);
@@ -93,6 +94,19 @@ namespace UnityStandIn
             {
                 s_Stage = 0;
             }
+        }
+
+        // A phone's key (the Android back key is KeyCode.Escape) held down for the next frame.
+        public static void PressKey(KeyCode key)
+        {
+            Input.s_Key = key;
+            Input.s_KeyFrame = Frame + 1;
+        }
+
+        // The device shaken for that long: Input.acceleration reads well above gravity.
+        public static void Shake(float seconds)
+        {
+            Input.s_ShakenUntil = Time.s_UnscaledTime + seconds;
         }
 
         public static void Quit()
@@ -119,6 +133,8 @@ namespace UnityStandIn
             PlayerPrefs.Reload();
             Time.Reset();
             Frame = 0;
+            Input.s_KeyFrame = -1;
+            Input.s_ShakenUntil = -1;
             QuitRequested = false;
             Paused = false;
         }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.SceneManagement: keeps the list of loaded scenes by name, no scene content (engine stand-in; see README).
+// Stand-in for Unity's UnityEngine.SceneManagement: keeps the list of loaded scenes by name; a scene's contents are the objects its view
+// description "Scenes/<name>" holds, created when it loads and destroyed when it unloads (engine stand-in; see README).
 using System;
 using System.Collections.Generic;
 
@@ -28,6 +29,7 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly List<string> s_Loaded = new List<string>();
         static readonly HashSet<string> s_Pending = new HashSet<string>();
+        static readonly Dictionary<string, GameObject> s_Contents = new Dictionary<string, GameObject>();
         static string s_Active;
 
         public static int sceneCount => s_Loaded.Count;
@@ -56,12 +58,19 @@ namespace UnityEngine.SceneManagement
                 s_Pending.Remove(sceneName);
                 if (mode == LoadSceneMode.Single)
                 {
+                    foreach (var loaded in s_Loaded.ToArray()) DestroyContents(loaded);
                     s_Loaded.Clear();
                     s_Active = sceneName;
                     Time.s_LevelLoadTime = Time.s_Time;
                 }
                 if (!s_Loaded.Contains(sceneName)) s_Loaded.Add(sceneName);
                 if (s_Active == null) s_Active = sceneName;
+                var contents = Resources.Load<GameObject>("Scenes/" + sceneName);
+                if (contents != null && !s_Contents.ContainsKey(sceneName))
+                {
+                    s_Contents[sceneName] = Object.Instantiate(contents);
+                    s_Contents[sceneName].name = sceneName;
+                }
             });
         }
 
@@ -75,14 +84,22 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation(() =>
             {
                 if (!s_Loaded.Remove(sceneName)) return;
+                DestroyContents(sceneName);
                 if (s_Active == sceneName) s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
             });
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
 
+        static void DestroyContents(string sceneName)
+        {
+            if (s_Contents.TryGetValue(sceneName, out var contents)) Object.Destroy(contents);
+            s_Contents.Remove(sceneName);
+        }
+
         internal static void Reset()
         {
+            s_Contents.Clear();
             s_Loaded.Clear();
             s_Pending.Clear();
             s_Active = null;

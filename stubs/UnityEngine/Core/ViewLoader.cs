@@ -123,6 +123,8 @@ namespace UnityStandIn
                 if (s.StartsWith("@")) return Reference(s.Substring(1), type, root);
                 if (s.StartsWith("$res:")) return Resources.Load(s.Substring(5), type);
             }
+            if (value is JArray calls && typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type))
+                return PersistentCalls(calls, type, root);
             if (value is JArray array && (type.IsArray || IsList(type)))
             {
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
@@ -146,6 +148,34 @@ namespace UnityStandIn
             }
             if (typeof(Object).IsAssignableFrom(type)) return null;
             return value.ToObject(type);
+        }
+
+        // The calls the inspector wires into an event: [{ "target": "@path", "method": "Namespace.Component.Method", "arg": fixed argument (optional) }].
+        static object PersistentCalls(JArray calls, Type type, GameObject root)
+        {
+            var unityEvent = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(type, true);
+            foreach (var call in calls.OfType<JObject>())
+            {
+                var method = (string)call["method"];
+                var dot = method.LastIndexOf('.');
+                var componentType = FindType(method.Substring(0, dot));
+                var target = componentType == null ? null : Reference(((string)call["target"] ?? "@").Substring(1), componentType, root) as Object;
+                if (target == null)
+                {
+                    Debug.LogWarning("View " + root.name + ": no " + method.Substring(0, dot) + " at " + call["target"] + " for a persistent call");
+                    continue;
+                }
+                var name = method.Substring(dot + 1);
+                object argument = null;
+                if (call["arg"] != null)
+                {
+                    var parameter = componentType.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 1)?.GetParameters()[0].ParameterType;
+                    argument = Convert(call["arg"], parameter ?? typeof(object), root);
+                }
+                unityEvent.AddPersistentCall(target, name, call["arg"] != null, argument);
+            }
+            return unityEvent;
         }
 
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);

@@ -30,7 +30,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (var call in PrepareInvoke())
+            foreach (var call in PrepareInvoke(arg0))
                 ((UnityAction<T0>)call)(arg0);
         }
     }
@@ -46,7 +46,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
-            foreach (var call in PrepareInvoke())
+            foreach (var call in PrepareInvoke(arg0, arg1))
                 ((UnityAction<T0, T1>)call)(arg0, arg1);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input: no input device here, so nothing is pressed and there are no touches (engine stand-in; see README).
+// Stand-in for Unity's UnityEngine.Input: no touches; a key pressed or a shake comes only from the host, through UnityStandIn.Engine (engine stand-in; see README).
 using System;
 
 namespace UnityEngine
@@ -6,6 +6,9 @@ namespace UnityEngine
     public class Input
     {
         static readonly Touch[] NoTouches = new Touch[0];
+        internal static KeyCode s_Key;
+        internal static int s_KeyFrame = -1;
+        internal static double s_ShakenUntil = -1;
 
         public static int touchCount => 0;
         public static Touch[] touches => NoTouches;
@@ -17,8 +20,8 @@ namespace UnityEngine
             throw new ArgumentException("Index out of bounds.");
         }
 
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => GetKeyDown(key);
+        public static bool GetKeyDown(KeyCode key) => key == s_Key && Time.frameCount == s_KeyFrame;
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(string name) => false;
@@ -38,6 +41,6 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => 0f;
         public static float GetAxisRaw(string axisName) => 0f;
 
-        public static Vector3 acceleration => Vector3.zero;
+        public static Vector3 acceleration => Time.unscaledTime < s_ShakenUntil ? new Vector3(3f, 0f, 0f) : Vector3.zero;
     }
 }
