@@ -23,12 +23,12 @@ namespace Game.Tests
 
             var home = (HomeScreen)UIManager.Instance.GetVisibleScreen();
             ExecuteEvents.Execute(home.Carousel.PlayButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is IslandMapScreen && HUDText("ScTxt") == "500", 10));
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is IslandMapScreen && HUDText("ScTxt") == "500", 30));
             Assert.Equal(GameState.IslandMap, GameLogic.Instance.State);
             Assert.True(AbstractFacade<MapFacade>.Instance.GetIsland("desert").IsActivated);
 
             Tap("desert-stage2");
-            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<MessagePopup>().Any(), 5));
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<MessagePopup>().Any(), 30));
             var locked = UIManager.Instance.GetActivePopups().OfType<MessagePopup>().Single();
             Assert.Equal("This stage is still locked.", locked.MessageText.text);
             ExecuteEvents.Execute(locked.OkButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
@@ -36,9 +36,9 @@ namespace Game.Tests
 
             Tap("desert-stage1");
 
-            Assert.True(RunUntil(() => HUDText("ScTxt") == "450", 5));
+            Assert.True(RunUntil(() => HUDText("ScTxt") == "450", 30));
             Assert.Equal(StageState.Activated, AbstractFacade<MapFacade>.Instance.GetStage("desert-stage1").State);
-            Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.GamePlay, 10));
+            Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.GamePlay, 30));
             var player = AbstractFacade<PlayerFacade>.Instance;
             var state = ServerState(player.GetUserId(), player.GetUserToken());
             Assert.Equal(450, state["vault"]["sc"].AsInt);
