@@ -50,7 +50,7 @@ public static class Program
     public static GameLogic StartScene()
     {
         SceneManager.LoadScene("Main");
-        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        new GameObject("Main Camera", typeof(Camera), typeof(Game.BackgroundFader)) { tag = "MainCamera" };
         var managers = new GameObject("Managers");
         managers.SetActive(false);
         managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
@@ -134,10 +134,11 @@ public static class Program
 
     static float Parse(string number) => float.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
 
-    // A swipe: the finger goes down on the object and moves by (dx, dy) screen pixels over a third of a second, through the drag handlers above it.
+    // A swipe: the finger goes down on the object, moves by (dx, dy) screen pixels over two thirds of a second and rests a moment
+    // before it lifts, through the drag handlers above it.
     static void Drag(GameObject target, Vector2 delta)
     {
-        const int steps = 10;
+        const int steps = 20, rest = 5;
         var handler = ExecuteEvents.GetEventHandler<IDragHandler>(target);
         var pointer = new PointerEventData(EventSystem.current) { position = target.transform.position, pressPosition = target.transform.position, pointerDrag = handler };
         var start = pointer.position;
@@ -147,9 +148,9 @@ public static class Program
             ExecuteEvents.Execute(handler, pointer, ExecuteEvents.beginDragHandler);
             pointer.dragging = true;
         });
-        for (int i = 1; i <= steps; i++)
+        for (int i = 1; i <= steps + rest; i++)
         {
-            var position = start + delta * i / steps;
+            var position = start + delta * Math.Min(i, steps) / steps;
             gesture.Enqueue(() =>
             {
                 pointer.delta = position - pointer.position;

@@ -55,11 +55,12 @@ namespace Game.Tests
         {
             new StateResponse().Receive(JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TestResources", "Data", "state", "player-state.json"))));
             UnityEngine.Object.Instantiate(AssetsManager.LoadPrefab("Managers/CheatUI"));
+            new GameObject("Main Camera", typeof(Camera), typeof(BackgroundFader)) { tag = "MainCamera" };
             Engine.Step();
             var challenge = new RandomChallengeDefinition(JSONNode.Parse("{\"blueprintId\":\"duck\",\"blueprintVersion\":2,\"rules\":" + rulesJson + "}"));
             GameLogic.Instance.SwitchToState(GameState.GamePlay, new GameStateGamePlayParameters(GameState.Home, challenge,
                 new BlueprintDefinition(JSONNode.Parse(blueprint)), new GameplayMechanicFactory().GetDefaultGameModeDefinition()));
-            Engine.Step(10);
+            Engine.RunUntil(() => GameLogic.Instance.GetGameStateGamePlay().Constructor?.IsPlaying == true, 5);
             return GameLogic.Instance.GetGameStateGamePlay().Constructor;
         }
 

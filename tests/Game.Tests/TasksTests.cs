@@ -46,6 +46,19 @@ namespace Game.Tests
             }
         }
 
+        // The game's own task scripts parse, and every task its gameplay runs by name is there (a missing one only logs and ends).
+        [Fact]
+        public void GamesTaskConfigDefinesEveryTaskTheGameplayRuns()
+        {
+            Engine.ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+            Run(new TaskSettingsParser("Data/task-config").Parse());
+
+            Assert.Empty(errors);
+            foreach (var task in new[] { "ButtonPressed", "SetInputEnabled", "CollectAllFx", "RandomPreChallenge", "GameplayPreChallenge",
+                "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform" })
+                Assert.True(Tasks.HasTask(task), task);
+        }
+
         [Fact]
         public void ConfiguredTaskRunsItsSubtasksInOrderAndSucceeds()
         {
