@@ -14,7 +14,7 @@ namespace Game.Api.PowerUps
 
         protected override Validation Validate()
         {
-            if (_powerUp.Quantity <= 0)
+            if (_powerUp.Quantity < 0)
             {
                 return new Validation(RejectCause.OutOfStock);
             }
