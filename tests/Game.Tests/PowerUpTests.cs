@@ -1,0 +1,53 @@
+using System.Linq;
+using Game.Facades;
+using Game.Logic;
+using Game.PowerUp.Presentation;
+using Game.UI.Home;
+using Game.UI.Popups.Gameplay;
+using Garvotor.UI;
+using Garvotor.Utils;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 15: in a Hypercube game the power-up button is used (its popup's clip consumes it) and counted down on the server; once none is left, its tooltip buys five with gems.
+    public class PowerUpTests : HostTest
+    {
+        const string Button = "UIManager/Canvas/MainContainer/GameplayScreen/PowerUps/PowerUpButton(Clone)";
+
+        [Fact]
+        public void APowerUpUsedInAHypercubeIsCountedDownOnTheServerAndWhenNoneIsLeftItsTooltipBuysFiveWithGems()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
+                && Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
+            var card = Object.FindObjectsOfType<CarouselItemView>().Single(i => i.Identifier.Id == "hypercube");
+            var home = Object.FindObjectOfType<HomeScreen>();
+            Assert.True(RunUntil(() => Object.FindObjectsOfType<CarouselItemView>().Any(i => Mathf.Abs(i.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f), 5));
+            Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -400 0");
+            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f, 5));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            JSONNode ServerPowerUp() => ServerState(player.GetUserId(), player.GetUserToken(), "powerups")["powerUps"].Childs.First(p => p["id"].Value == "Colorless");
+            var quantity = Object.FindObjectsOfType<PowerUpButton>().Single(b => b.ComponentId == "powerUp_Colorless").QuantityText;
+            Assert.Equal("1", quantity.text);
+            Assert.Equal(1, ServerPowerUp()["quantity"].AsInt);
+
+            Program.Run("tap " + Button);
+            Assert.True(RunUntil(() => quantity.text == "0" && ServerPowerUp()["quantity"].AsInt == 0, 5));
+
+            RunUntil(() => false, ServerPowerUp()["cooldown"].AsInt);
+            Program.Run("tap " + Button);
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<BuyPowerUpTooltip>().Any(), 5));
+            Program.Run("tap UIManager/Canvas/PopupsContainer/ToolTipPowerUp/Container/BuyButton");
+            Assert.True(RunUntil(() => quantity.text == "5" && ServerPowerUp()["quantity"].AsInt == 5, 5));
+            Assert.Equal(5, AbstractFacade<WalletFacade>.Instance.GetHardCurrency());
+            Assert.Equal(5, ServerState(player.GetUserId(), player.GetUserToken())["vault"]["hc"].AsInt);
+        }
+    }
+}
