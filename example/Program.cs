@@ -46,11 +46,12 @@ public static class Program
         return 0;
     }
 
-    // What the start scene holds: the camera, the managers created from Resources, the UI manager with its canvas, the event system, GameLogic.
+    // What the start scene holds: the camera with its background fader, the managers created from Resources, the UI manager with its canvas, the event system, GameLogic.
     public static GameLogic StartScene()
     {
         SceneManager.LoadScene("Main");
-        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        new GameObject("Background", typeof(Game.BackgroundFader)).transform.SetParent(camera.transform, false);
         var managers = new GameObject("Managers");
         managers.SetActive(false);
         managers.AddComponent<ManagersInstantiatorFromResources>().ResourcesPath = "Managers";
