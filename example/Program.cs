@@ -46,7 +46,7 @@ public static class Program
         return 0;
     }
 
-    // What the start scene holds: the camera, the managers created from Resources, the UI manager with its canvas, the event system, GameLogic.
+    // What the start scene holds: the camera with its background fader, the managers created from Resources, the UI manager with its canvas, the event system, GameLogic.
     public static GameLogic StartScene()
     {
         SceneManager.LoadScene("Main");
