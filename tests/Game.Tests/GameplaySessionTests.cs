@@ -22,17 +22,7 @@ namespace Game.Tests
         {
             StartServer();
             StartScene();
-            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
-                && Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
-            var card = Object.FindObjectsOfType<CarouselItemView>().Single(i => i.Identifier.Id == "hypercube");
-            var home = Object.FindObjectOfType<HomeScreen>();
-            Click(card.EnterButton);
-            RunUntil(() => false, 1);
-            Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
-            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f, 5));
-            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
-            return GameLogic.Instance.GetGameStateGamePlay().Constructor;
+            return PlayHypercubeFromHome();
         }
 
         void Tap(string path, float seconds = 0.3f)

@@ -8,6 +8,8 @@ using System.Reflection;
 using System.Threading;
 using Game.Facades;
 using Game.Logic;
+using Game.Logic.Gameplay.Constructor;
+using Game.UI.Home;
 using Game.UI;
 using Garvotor.UI;
 using Garvotor.Utils;
@@ -68,6 +70,21 @@ namespace Game.Tests
                 Thread.Sleep(5);
                 return condition();
             }, seconds);
+        }
+
+        // From Home to a Hypercube game as a player gets there: once the carousel has settled, a swipe brings its card to the centre, then Play.
+        protected static GameVoxelConstructor PlayHypercubeFromHome()
+        {
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
+                && UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
+            var center = UnityEngine.Object.FindObjectOfType<HomeScreen>().Carousel.CenterAnchor;
+            var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Single(i => i.Identifier.Id == "hypercube");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Any(i => Mathf.Abs(i.transform.position.x - center.position.x) < 0.01f), 5));
+            Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
+            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - center.position.x) < 0.01f, 5));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            return GameLogic.Instance.GetGameStateGamePlay().Constructor;
         }
 
         protected static void Click(Component target)

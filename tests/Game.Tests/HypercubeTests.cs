@@ -28,12 +28,7 @@ namespace Game.Tests
             var home = Object.FindObjectOfType<HomeScreen>();
             Click(card.EnterButton);
             Assert.False(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 1, 1));
-            Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
-            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f, 5));
-            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
-
-            var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
+            var constructor = PlayHypercubeFromHome();
             Assert.Same(Object.FindObjectOfType<GameCameraController>(), GameLogic.Instance.GetGameStateGamePlay().Camera);
             var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
             foreach (var _ in model)

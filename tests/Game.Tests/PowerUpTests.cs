@@ -22,15 +22,7 @@ namespace Game.Tests
         {
             StartServer();
             StartScene();
-            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
-                && Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
-            var card = Object.FindObjectsOfType<CarouselItemView>().Single(i => i.Identifier.Id == "hypercube");
-            var home = Object.FindObjectOfType<HomeScreen>();
-            Assert.True(RunUntil(() => Object.FindObjectsOfType<CarouselItemView>().Any(i => Mathf.Abs(i.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f), 5));
-            Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -400 0");
-            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f, 5));
-            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            PlayHypercubeFromHome();
 
             var player = AbstractFacade<PlayerFacade>.Instance;
             JSONNode ServerPowerUp() => ServerState(player.GetUserId(), player.GetUserToken(), "powerups")["powerUps"].Childs.First(p => p["id"].Value == "Colorless");
