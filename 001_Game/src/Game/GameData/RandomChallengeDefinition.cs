@@ -96,6 +96,7 @@ namespace Game.GameData
             _effects = effects;
             WaitServerResponse = false;
             AbstractFacade<PlayerFacade>.Instance.CheckPlayerState();
+            GameInstances.commandsManager.GetRandomChallenge(null, null);
         }
 
         public override void ShowWinPopup(WinPopupParameters parameters)

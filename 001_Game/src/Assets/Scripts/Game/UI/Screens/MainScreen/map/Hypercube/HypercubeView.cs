@@ -1,6 +1,7 @@
 using Garvotor.Game.UI.Popups.NoMoreHypercubesPopup;
 using Garvotor.UI;
 using Garvotor.Utils;
+using Game.Facades;
 using Game.Logic;
 using Game.Utils;
 using UnityEngine;
@@ -9,6 +10,14 @@ namespace Assets.Scripts.Game.UI.Screens.MainScreen.map.Hypercube
 {
     public class HypercubeView : MonoBehaviour
     {
+        private void OnEnable()
+        {
+            if (!AbstractFacade<PlayerFacade>.Instance.RandomChallengeAvailable())
+            {
+                GameInstances.commandsManager.GetRandomChallenge(null, null);
+            }
+        }
+
         public void OnHypercubeClicked()
         {
             var hypercubeService = GameInstances.hypercubeService;
@@ -17,7 +26,10 @@ namespace Assets.Scripts.Game.UI.Screens.MainScreen.map.Hypercube
                 MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(NoMoreHypercubesPopup.POPUP_NAME);
                 return;
             }
-            hypercubeService.StartChallenge();
+            if (AbstractFacade<PlayerFacade>.Instance.RandomChallengeAvailable())
+            {
+                hypercubeService.StartChallenge();
+            }
             new ChallengeNavigationService().PlayRandomLevel(() => { }, GameState.Home);
         }
     }
