@@ -1042,6 +1042,7 @@ namespace Game.Logic.Gameplay.Constructor
         {
             MonoBehaviourSingleton<UIManager>.Instance.SetWaitBlockerVisibility(true);
             while (LvlDefinition.WaitServerResponse) yield return null;
+            MonoBehaviourSingleton<UIManager>.Instance.SetWaitBlockerVisibility(false);
             action();
         }
 
