@@ -38,6 +38,7 @@ namespace Game.Tests
             AbstractFacade<PlayerFacade>.Instance.ClearAll();
             Game.Utils.TimeHelper.Reset();
             Game.Utils.GameInstances.dailyRewardBoards.Put(null);
+            Game.Utils.GameInstances.hypercubeService = null;
         }
 
         public override void Dispose()

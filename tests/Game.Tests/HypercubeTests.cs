@@ -1,4 +1,6 @@
 using System.Linq;
+using Assets.Scripts.Game.Hypercube.Details;
+using Assets.Scripts.Game.Hypercube.Infrastructure;
 using Game.Facades;
 using Game.Inputs;
 using Game.Logic;
@@ -6,6 +8,8 @@ using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
 using Game.UI;
 using Game.UI.Home;
+using Game.Utils;
+using Garvotor.Game.UI.Popups.NoMoreHypercubesPopup;
 using Garvotor.UI;
 using Garvotor.Utils;
 using UnityEngine;
@@ -13,12 +17,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 10: a swipe brings Home's Hypercube card to the centre (a tap on it does not), and Play plays the server's random challenge; building its model wins it into the inventory.
+    // Job 10: a swipe brings Home's Hypercube card to the centre (a tap on it does not), and Play plays the server's random challenge; building its model wins it
+    // into the inventory, the next challenge is fetched, and each game spends a try (two left here, set in the game's own storage) until the no-more-tries popup.
     public class HypercubeTests : HostTest
     {
         [Fact]
-        public void HypercubeFromHomeBuiltVoxelByVoxelIsWonAndTheServerAddsItsModelToTheInventory()
+        public void TwoHypercubesInARowAreWonIntoTheServersInventoryEachSpendingATryThenTheNoMoreHypercubesPopupOpens()
         {
+            new PrefsHypercubeStorage(GameInstances.storage).Put(new HypercubeDetails(2, null));
             StartServer();
             StartScene();
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
@@ -29,31 +35,53 @@ namespace Game.Tests
             Click(card.EnterButton);
             Assert.False(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 1, 1));
             Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
-            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f, 5));
-            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            Assert.True(RunUntil(HypercubeCentred, 5));
 
-            var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
-            Assert.Same(Object.FindObjectOfType<GameCameraController>(), GameLogic.Instance.GetGameStateGamePlay().Camera);
-            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
-            foreach (var _ in model)
-            {
-                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
-                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
-                InputManager.Instance.MouseDown(node);
-                InputManager.Instance.MouseUp(node);
-                RunUntil(() => true, 0.1f);
-            }
-            Assert.Equal(new[] { model.Count, 0 }, new[] { constructor.GameStateData.CurrentCorrectVoxels, constructor.GameStateData.CurrentIncorrectVoxels });
-
-            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<WinRandomPopup>().Any(), 30));
             var player = AbstractFacade<PlayerFacade>.Instance;
-            var models = ServerState(player.GetUserId(), player.GetUserToken())["inventory"]["models"];
-            Assert.Equal("cube", models[0]["blueprintId"].Value);
-            Assert.True(AbstractFacade<InventoryFacade>.Instance.IsModelAlreadyOnInventory("cube"));
+            foreach (var (blueprint, triesLeft) in new[] { ("cube", 1), ("duck", 0) })
+            {
+                Assert.True(RunUntil(() => player.GetRandomChallenge()?.BlueprintId == blueprint && HypercubeCentred(), 10));
+                Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+                Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+                Assert.Equal(triesLeft, GameInstances.hypercubeService.Get().Tries);
 
-            Program.Run("tap UIManager/Canvas/PopupsContainer/WinRandomPopup/ContinueButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.Home && Object.FindObjectOfType<GameCameraController>() == null, 10));
+                var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
+                Assert.Same(Object.FindObjectOfType<GameCameraController>(), GameLogic.Instance.GetGameStateGamePlay().Camera);
+                var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
+                foreach (var _ in model)
+                {
+                    var node = constructor.GetComponentsInChildren<VoxelNodeController>()
+                        .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
+                    InputManager.Instance.MouseDown(node);
+                    InputManager.Instance.MouseUp(node);
+                    RunUntil(() => true, 0.1f);
+                }
+                Assert.Equal(new[] { model.Count, 0 }, new[] { constructor.GameStateData.CurrentCorrectVoxels, constructor.GameStateData.CurrentIncorrectVoxels });
+
+                Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<WinRandomPopup>().Any(), 30));
+                var models = ServerState(player.GetUserId(), player.GetUserToken())["inventory"]["models"].Childs.Select(m => m["blueprintId"].Value);
+                Assert.Contains(blueprint, models);
+                Assert.True(AbstractFacade<InventoryFacade>.Instance.IsModelAlreadyOnInventory(blueprint));
+
+                Program.Run("tap UIManager/Canvas/PopupsContainer/WinRandomPopup/ContinueButton");
+                Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.Home && Object.FindObjectOfType<GameCameraController>() == null
+                    && Object.FindObjectOfType<HomeScreen>() != null, 10));
+                Assert.False(UIManager.Instance.waitBlocker.activeSelf);
+            }
+            Assert.True(RunUntil(() => Object.FindObjectOfType<RewardItemView>() != null, 3));
+
+            Assert.True(RunUntil(HypercubeCentred, 5));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<NoMoreHypercubesPopup>().Any(), 2));
+            Assert.Equal(GameState.Home, GameLogic.Instance.State);
+            Assert.Equal(0, GameInstances.hypercubeService.Get().Tries);
+        }
+
+        static bool HypercubeCentred()
+        {
+            var home = Object.FindObjectOfType<HomeScreen>();
+            var card = Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == "hypercube");
+            return home != null && card != null && Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f;
         }
     }
 }
