@@ -107,9 +107,11 @@ namespace Game.Tests
             var until = DateTime.UtcNow.AddSeconds(30);
             while (true)
             {
-                try { using (new TcpClient("127.0.0.1", port)) return; }
+                try { using (new TcpClient("127.0.0.1", port)) break; }
                 catch (SocketException) when (DateTime.UtcNow < until && !server.HasExited) { Thread.Sleep(100); }
             }
+            // A first sign-up warms the server up, so the game's boot, which counts game time, does not wait on a cold start.
+            using (var http = new HttpClient()) http.PostAsync($"http://127.0.0.1:{port}/api/signup/guest", new StringContent("{}")).Wait();
         }
 
         protected JSONNode ServerState(string userId, string token, string path = "state")
