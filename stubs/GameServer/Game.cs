@@ -1,7 +1,9 @@
 // Stand-in for the game's HTTP server (see README): the answer to each path the game's commands call, from the seed and the users' state.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -29,6 +31,22 @@ namespace GameServer
         {
             User user;
             return Users.TryGetValue(id, out user) ? user : null;
+        }
+
+        // The users outlive the program in a state file, as a real server's database does.
+        static readonly JsonSerializerOptions StateFormat = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
+        static string statePath;
+
+        public static void Load(string path)
+        {
+            statePath = path;
+            if (!File.Exists(path)) return;
+            foreach (var user in JsonSerializer.Deserialize<Dictionary<string, User>>(File.ReadAllText(path), StateFormat)) Users[user.Key] = user.Value;
+        }
+
+        public static void Save()
+        {
+            File.WriteAllText(statePath, JsonSerializer.Serialize(Users, StateFormat));
         }
 
         static void Api(string method, string path, Func<Request, Reply> handle) => Program.Map(method, Program.ApiPrefix + "/" + path, handle);

@@ -84,11 +84,13 @@ namespace GameServer
             var baseUrl = "http://127.0.0.1:" + port;
             var seedText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("{base}", baseUrl);
             new Game(JsonNode.Parse(seedText).AsObject()).MapRoutes();
+            var statePath = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "state.json");
+            Game.Load(statePath);
 
             var listener = new HttpListener();
             listener.Prefixes.Add(baseUrl + "/");
             listener.Start();
-            Console.WriteLine("Game server stand-in: game API {0}/{1}/, platform {0}/{2}", baseUrl, ApiPrefix, PlatformPrefix);
+            Console.WriteLine("Game server stand-in: game API {0}/{1}/, platform {0}/{2}, users kept in {3}", baseUrl, ApiPrefix, PlatformPrefix, statePath);
             while (true)
             {
                 var context = listener.GetContext();
@@ -115,6 +117,7 @@ namespace GameServer
             try { reply = Dispatch(request); }
             catch (Reply thrown) { reply = thrown; }
             catch (Exception e) { reply = new Reply(500, "internal", e.Message); }
+            if (request.Method != "GET") Game.Save();
 
             var response = context.Response;
             response.StatusCode = reply.Status;

@@ -1,7 +1,8 @@
-// Stand-in for the game's HTTP server (see README): one player's state, kept in memory.
+// Stand-in for the game's HTTP server (see README): one player's state, kept in memory and saved in the state file.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -43,12 +44,14 @@ namespace GameServer
         public List<JsonObject> Devices = new List<JsonObject>();
         public int PendingAds;
 
+        [JsonIgnore]
         public int Sc
         {
             get => (int)Vault["sc"];
             set => Vault["sc"] = value;
         }
 
+        [JsonIgnore]
         public int Hc
         {
             get => (int)Vault["hc"];

@@ -46,8 +46,18 @@ namespace Game.Tests
         {
             base.Dispose();
             ProcessWideTaskTriggers.Clear();
-            if (server != null && !server.HasExited) server.Kill();
+            StopServer();
+        }
+
+        protected void StopServer()
+        {
+            if (server != null && !server.HasExited)
+            {
+                server.Kill();
+                server.WaitForExit();
+            }
             server?.Dispose();
+            server = null;
         }
 
         // The boot installs the game's GameTaskTriggersService process-wide; the next test starts from none, as a new process would.
@@ -59,6 +69,17 @@ namespace Game.Tests
         // The example host's start scene.
         protected static void StartScene()
         {
+            Program.StartScene();
+        }
+
+        // The host started again on the same persistent folder, as a second process: a fresh world, the player's credentials read back from its storage.
+        protected static void StartSceneAgain()
+        {
+            Engine.Reset();
+            ProcessWideTaskTriggers.Clear();
+            Game.PlayerData.Player.Instance.Restart();
+            Game.Utils.TimeHelper.Reset();
+            Game.Utils.GameInstances.dailyRewardBoards.Put(null);
             Program.StartScene();
         }
 
@@ -101,7 +122,8 @@ namespace Game.Tests
         protected void StartServer()
         {
             var dll = typeof(HostTest).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
-            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port}") { RedirectStandardOutput = true, UseShellExecute = false });
+            var state = Path.Combine(Engine.PersistentDataPath, "server-state.json");
+            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port} \"{state}\"") { RedirectStandardOutput = true, UseShellExecute = false });
             server.BeginOutputReadLine();
             var until = DateTime.UtcNow.AddSeconds(30);
             while (true)
