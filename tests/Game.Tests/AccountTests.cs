@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Game.Facades;
 using Game.Logic;
+using Game.Metrics;
+using Garvotor.Analytics;
 using Game.UI.Home;
 using Garvotor.UI;
 using UnityEngine;
@@ -53,6 +56,18 @@ namespace Game.Tests
             Assert.True(RunUntil(AtHome, 60));
             Assert.Equal(userId, AbstractFacade<PlayerFacade>.Instance.GetUserId());
             Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void ThePlayersIdReachesAnalyticsWhenThePlayerIsLoaded()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(AtHome, 60));
+
+            var analytics = Object.FindObjectOfType<AnalyticsManager>();
+            var tagger = (EventTagger)typeof(AnalyticsManager).GetField("eventTagger", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(analytics);
+            Assert.Equal(AbstractFacade<PlayerFacade>.Instance.GetUserId(), tagger.UserId);
         }
 
         sealed class ExceptionCollector : ILogHandler
