@@ -67,7 +67,7 @@ namespace GameServer
 
             Api("GET", "users/{userId}/state", r => Ok(r.User.State(ChallengeJson(r.User), seed["sellRewards"].AsObject(), Now())));
             Api("POST", "users/{userId}/profile", CreateProfile);
-            Api("POST", "users/{userId}/devices", r => { r.User.Devices.Add(r.Json.AsObject()); return Ok(); });
+            Api("POST", "users/{userId}/devices", RegisterDevice);
             Api("PUT", "users/{userId}/preferences/{key}", r => { r.User.Preferences[r["key"]] = r.Body; return Ok(); });
             Api("PUT", "users/{userId}/state/played-free-mode", r => Flag(r, "playedFreeMode"));
             Api("PUT", "users/{userId}/state/model-replaced", r => Flag(r, "modelReplaced"));
@@ -308,6 +308,14 @@ namespace GameServer
             {
                 ["name"] = name, ["age"] = body["age"]?.DeepClone(), ["gender"] = body["gender"]?.DeepClone(), ["avatar"] = body["avatar"]?.DeepClone()
             };
+            return Ok();
+        }
+
+        static Reply RegisterDevice(Request r)
+        {
+            var device = r.Json.AsObject();
+            r.User.Devices.RemoveAll(d => (string)d["id"] == (string)device["id"]);
+            r.User.Devices.Add(device);
             return Ok();
         }
 

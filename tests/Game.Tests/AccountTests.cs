@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Game.Facades;
 using Game.Logic;
 using Game.Metrics;
+using Game.Notifications;
 using Garvotor.Analytics;
 using Game.UI.Home;
 using Garvotor.UI;
@@ -68,6 +70,25 @@ namespace Game.Tests
             var analytics = Object.FindObjectOfType<AnalyticsManager>();
             var tagger = (EventTagger)typeof(AnalyticsManager).GetField("eventTagger", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(analytics);
             Assert.Equal(AbstractFacade<PlayerFacade>.Instance.GetUserId(), tagger.UserId);
+        }
+
+        [Fact]
+        public void ThePushTokenRegistersTheDeviceOnTheServer()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(AtHome, 60));
+
+            var token = FirebaseManager.Instance.Token;
+            Assert.False(string.IsNullOrEmpty(token));
+            Assert.True(RunUntil(() => ServerStateFile().Contains(token), 5));
+        }
+
+        // The server stand-in's users as it keeps them, in its state file.
+        static string ServerStateFile()
+        {
+            try { return File.ReadAllText(Path.Combine(UnityStandIn.Engine.PersistentDataPath, "server-state.json")); }
+            catch (IOException) { return ""; }
         }
 
         sealed class ExceptionCollector : ILogHandler

@@ -52,6 +52,7 @@ namespace Game.Notifications
         protected override void Initialize()
         {
             CreateNotificationService();
+            FirebaseManager.Instance.TokenChanged += token => StartCoroutine(RegisterDevice(token));
             ClearNotifications();
             providers = GetProviders().ToList();
             providers.ForEach(provider =>
