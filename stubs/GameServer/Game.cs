@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -11,6 +13,7 @@ namespace GameServer
     public class Game
     {
         const long Day = 24L * 3600 * 1000;
+        const string StoreSigningKey = "valdelin-play-store-stand-in";
         static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
         static readonly Dictionary<string, User> Users = new Dictionary<string, User>();
@@ -755,19 +758,20 @@ namespace GameServer
         JsonNode Product(string id) => seed["products"]["hc"].AsArray().Concat(seed["products"]["sc"].AsArray())
             .FirstOrDefault(p => (string)p["id"] == id || (string)p["promotion"]?["id"] == id);
 
+        // Coins for gems (the valdelin market) are paid from the user's gems; gems are granted only for a store receipt of that product,
+        // one that the Unity IAP stand-in's Google Play signed, once per order.
         Reply Reclaim(Request r)
         {
             var body = r.Json;
             var productId = (string)body["productId"];
             var product = Product(productId) ?? throw NotFound("product " + productId);
-            string transactionId = null;
-            try { transactionId = (string)JsonNode.Parse((string)body["data"] ?? "{}")?["transactionId"]; }
-            catch (Exception) { }
-            if (transactionId != null && !r.User.Transactions.Add(transactionId)) return Ok(Effects());
-
             var quantity = (int)product["quantity"];
             if (seed["products"]["sc"].AsArray().Contains(product))
             {
+                string transactionId = null;
+                try { transactionId = (string)JsonNode.Parse((string)body["data"] ?? "{}")?["transactionId"]; }
+                catch (Exception) { }
+                if (transactionId != null && !r.User.Transactions.Add(transactionId)) return Ok(Effects());
                 var gems = int.Parse((string)product["cost"]["amount"]);
                 if (gems > r.User.Hc) return Conflict("not_enough_hc", productId + " costs " + gems + " gems");
                 r.User.Hc -= gems;
@@ -775,10 +779,26 @@ namespace GameServer
                 r.User.Count("purchases");
                 return Ok(Effects(Effect("REMOVE_HARD_CURRENCY", "quantity", gems), Effect("ADD_SOFT_CURRENCY", "quantity", quantity)));
             }
+            var order = StoreOrder(body["data"], productId) ?? throw new Reply(409, "invalid_receipt", "No store receipt of " + productId);
+            if (!r.User.Transactions.Add(order)) return Ok(Effects());
             r.User.Hc += quantity;
             r.User.Count("purchases");
             r.User.Count("profitablePurchases");
             return Ok(Effects(Effect("ADD_HARD_CURRENCY", "quantity", quantity)));
+        }
+
+        // The order id of a Google Play receipt ({"json": purchase, "signature"}) of that product with the store's signature, else null.
+        static string StoreOrder(JsonNode data, string productId)
+        {
+            try
+            {
+                var purchase = (string)data["json"];
+                using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(StoreSigningKey)))
+                    if (Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(purchase))) != (string)data["signature"]) return null;
+                var order = JsonNode.Parse(purchase);
+                return (string)order["productId"] == productId ? (string)order["orderId"] : null;
+            }
+            catch (Exception) { return null; }
         }
 
         Reply AddFunds(Request r)

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's UnityEngine.Purchasing.StandardPurchasingModule and AppStore: no app store is set up on this platform (Unity IAP stand-in, see README).
+// Stand-in for Unity IAP's UnityEngine.Purchasing.StandardPurchasingModule and AppStore: the module of the store the game targets, Google Play (Unity IAP stand-in, see README).
 namespace UnityEngine.Purchasing
 {
     public enum AppStore
@@ -27,7 +27,7 @@ namespace UnityEngine.Purchasing
 
         public AppStore appStore
         {
-            get { return AppStore.NotSpecified; }
+            get { return AppStore.GooglePlay; }
         }
 
         public static StandardPurchasingModule Instance()

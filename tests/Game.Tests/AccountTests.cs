@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Game.Facades;
 using Game.Logic;
 using Game.Metrics;
 using Game.Notifications;
+using Game.UI;
 using Garvotor.Analytics;
 using Game.UI.Home;
 using Garvotor.UI;
@@ -58,6 +60,43 @@ namespace Game.Tests
             Assert.True(RunUntil(AtHome, 60));
             Assert.Equal(userId, AbstractFacade<PlayerFacade>.Instance.GetUserId());
             Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void AGemPurchaseEndsUnpaidWithNoGemsAndNoReclaimAndAPaidOneIsCountedInByTheServer()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(AtHome, 60));
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            var gems = ServerState(player.GetUserId(), player.GetUserToken())["vault"]["hc"].AsInt;
+
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/ShopButton");
+            Assert.True(RunUntil(() => Object.FindObjectsOfType<ShopProductView>().Length == 4, 10));
+            var shop = Object.FindObjectOfType<ShopPopup>();
+            Assert.Equal(new[] { "€1.99", "€7.99" }, shop.HCGrid.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name == "Cost").Select(t => t.text));
+
+            Program.Run("tap UIManager/Canvas/FrontContainer/ShopPopup/HCGrid/ShopProduct(Clone)/BtnBuy");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<MessagePopup>() != null, 5));
+            var failed = Object.FindObjectOfType<MessagePopup>();
+            Assert.Equal("The purchase could not be completed.", failed.MessageText.text);
+            var state = ServerState(player.GetUserId(), player.GetUserToken());
+            Assert.Equal(gems, state["vault"]["hc"].AsInt);
+            Assert.Equal(0, state["stats"]["purchases"].AsInt);
+            Assert.Equal(gems.ToString(), HUDText("HcTxt"));
+            Click(failed.OkButton);
+
+            UnityStandIn.PlayStore.PaysPurchases = true;
+            try
+            {
+                Program.Run("tap UIManager/Canvas/FrontContainer/ShopPopup/HCGrid/ShopProduct(Clone)/BtnBuy");
+                Assert.True(RunUntil(() => HUDText("HcTxt") == (gems + 50).ToString(), 5));
+            }
+            finally
+            {
+                UnityStandIn.PlayStore.PaysPurchases = false;
+            }
+            Assert.Equal(gems + 50, ServerState(player.GetUserId(), player.GetUserToken())["vault"]["hc"].AsInt);
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace Game.Tests
 
             var home = (HomeScreen)UIManager.Instance.GetVisibleScreen();
             ExecuteEvents.Execute(home.ShopButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopProductView>().Length == 2, 10));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopProductView>().Length == 4, 10));
             var shop = UIManager.Instance.GetActivePopups().OfType<ShopPopup>().Single();
             Assert.Equal(new[] { "500", "3000" }, shop.SCGrid.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name == "Quantity").Select(t => t.text));
         }

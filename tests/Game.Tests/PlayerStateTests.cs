@@ -17,10 +17,6 @@ using Game.PlayerData;
 using Game.PowerUp.Domain;
 using Game.Utils;
 using Game.Utils.Infrastructure;
-using Game.Shop;
-using Game.Shop.Markets;
-using Game.Shop.Products;
-using Game.Shop.Strategies;
 using System.Collections.Generic;
 using Game.Trades;
 using Game.Utils.Http;
@@ -362,21 +358,6 @@ namespace Game.Tests
             Assert.Equal("bp-duck", day2.GetRewardBlueprintId());
             Assert.Equal(PowerUpType.Burst, ((AddPowerUpPrize)board.GetByDay(3).Prizes[0]).PowerUpType);
             Assert.True(board.GetByDay(3).IsLocked());
-        }
-    }
-
-    public class NativeShopTests : EngineTest
-    {
-        [Fact]
-        public void NoNativePurchaseSucceedsWhileNoAppStoreIsSetUp()
-        {
-            var strategy = new CompoundShopStrategy(new List<IShopStrategy> { new NativeShopStrategy() });
-            var product = new ShopProduct(ProductItem.HardCurrency, Market.GoogleStore,
-                JSON.Parse("{\"id\":\"gems_100\",\"quantity\":100,\"cost\":{\"currency\":\"EUR\",\"amount\":1.99}}"));
-
-            Assert.False(strategy.Supports(Market.GoogleStore));
-            var purchase = strategy.Purchase(product);
-            Assert.True(purchase.Failed);
         }
     }
 }
