@@ -40,11 +40,13 @@ namespace GameServer
         static readonly JsonSerializerOptions StateFormat = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
         static string statePath;
 
-        public static void Load(string path)
+        public void Load(string path)
         {
             statePath = path;
-            if (!File.Exists(path)) return;
-            foreach (var user in JsonSerializer.Deserialize<Dictionary<string, User>>(File.ReadAllText(path), StateFormat)) Users[user.Key] = user.Value;
+            if (File.Exists(path))
+                foreach (var user in JsonSerializer.Deserialize<Dictionary<string, User>>(File.ReadAllText(path), StateFormat)) Users[user.Key] = user.Value;
+            foreach (var friend in seed["facebookFriends"].AsArray())
+                if (FacebookUser((string)friend["socialId"]) == null) AddFacebookFriend(friend);
         }
 
         public static void Save()
@@ -244,10 +246,47 @@ namespace GameServer
             return Credentials(owner ?? r.User);
         }
 
+        const string Facebook = "FACEBOOK";
+
+        static User FacebookUser(string socialId) => Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(Facebook, out var id) && id == socialId);
+
+        // The seed's Facebook friends (those of the Facebook stand-in's user) play the game too; a friend with a model challenges each
+        // player who signs in with Facebook for the first time.
+        void AddFacebookFriend(JsonNode friend)
+        {
+            var user = NewUser();
+            user.Profile = new JsonObject { ["name"] = friend["name"].DeepClone() };
+            user.Socials[Facebook] = (string)friend["socialId"];
+            if (friend["model"] == null) return;
+            var blueprint = (JsonObject)friend["model"].DeepClone();
+            blueprint["id"] = "personal-" + user.Id + "-1";
+            user.Personal.Add(new PersonalModel { Blueprint = blueprint, UpdatedAt = Now() });
+            user.Count("personalModels");
+        }
+
+        static JsonObject SocialChallenge(User from, string network, JsonNode blueprintId, JsonNode blueprintVersion, JsonNode displayName) => new JsonObject
+        {
+            ["id"] = Guid.NewGuid().ToString("N").Substring(0, 8),
+            ["accountId"] = from.Id,
+            ["socialId"] = from.Socials.TryGetValue(network, out var own) ? own : from.Id,
+            ["socialNetwork"] = network,
+            ["blueprintId"] = blueprintId?.DeepClone(),
+            ["blueprintVersion"] = blueprintVersion?.DeepClone(),
+            ["displayName"] = displayName?.DeepClone()
+        };
+
         Reply SocialLogin(Request r)
         {
             var body = r.Json;
-            r.User.Socials[(string)body["network"]] = (string)body["socialId"];
+            var network = (string)body["network"];
+            var first = !r.User.Socials.ContainsKey(network);
+            r.User.Socials[network] = (string)body["socialId"];
+            if (first && network == Facebook)
+                foreach (var friend in seed["facebookFriends"].AsArray().Where(f => f["model"] != null).Select(f => FacebookUser((string)f["socialId"])))
+                {
+                    var model = friend.Personal[0].Blueprint;
+                    r.User.SocialChallenges.Add(SocialChallenge(friend, network, model["id"], model["version"], model["displayName"]));
+                }
             return Ok();
         }
 
@@ -256,19 +295,7 @@ namespace GameServer
             var body = r.Json;
             var network = (string)body["socialNetwork"];
             var friend = Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(network, out var id) && id == (string)body["socialId"]);
-            if (friend != null)
-            {
-                friend.SocialChallenges.Add(new JsonObject
-                {
-                    ["id"] = Guid.NewGuid().ToString("N").Substring(0, 8),
-                    ["accountId"] = r.User.Id,
-                    ["socialId"] = r.User.Socials.TryGetValue(network, out var own) ? own : r.User.Id,
-                    ["socialNetwork"] = network,
-                    ["blueprintId"] = body["blueprintId"]?.DeepClone(),
-                    ["blueprintVersion"] = body["blueprintVersion"]?.DeepClone(),
-                    ["displayName"] = body["displayName"]?.DeepClone()
-                });
-            }
+            friend?.SocialChallenges.Add(SocialChallenge(r.User, network, body["blueprintId"], body["blueprintVersion"], body["displayName"]));
             return Ok(Effects());
         }
 

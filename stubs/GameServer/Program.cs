@@ -83,9 +83,10 @@ namespace GameServer
             var port = args.Length > 0 ? int.Parse(args[0]) : 5170;
             var baseUrl = "http://127.0.0.1:" + port;
             var seedText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("{base}", baseUrl);
-            new Game(JsonNode.Parse(seedText).AsObject()).MapRoutes();
+            var game = new Game(JsonNode.Parse(seedText).AsObject());
+            game.MapRoutes();
             var statePath = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "state.json");
-            Game.Load(statePath);
+            game.Load(statePath);
 
             var listener = new HttpListener();
             listener.Prefixes.Add(baseUrl + "/");

@@ -4,13 +4,19 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Game.Facades;
+using Game.GameData;
+using Game.Inputs;
 using Game.Logic;
+using Game.Logic.Gameplay.Constructor;
 using Game.Metrics;
 using Game.Notifications;
+using Game.Social;
 using Game.UI;
-using Garvotor.Analytics;
 using Game.UI.Home;
+using Game.Utils;
+using Garvotor.Analytics;
 using Garvotor.UI;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -97,6 +103,65 @@ namespace Game.Tests
                 UnityStandIn.PlayStore.PaysPurchases = false;
             }
             Assert.Equal(gems + 50, ServerState(player.GetUserId(), player.GetUserToken())["vault"]["hc"].AsInt);
+        }
+
+        [Fact]
+        public void AFacebookLoginReachesTheServerAChallengeSentToFriendsIsOnTheServerAndOneReceivedIsWonFromTheInbox()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(AtHome, 60));
+            var player = AbstractFacade<PlayerFacade>.Instance;
+
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/MainHUDContainer/MainHUD(Clone)/SettingsButton");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<SettingsPopup>() != null, 5));
+            Program.Run("tap UIManager/Canvas/FrontContainer/SettingsPopup/Facebook/Login");
+            Assert.True(RunUntil(() => player.GetSocialNetworks().Contains(SocialNetwork.Facebook), 5));
+            Assert.True(Object.FindObjectOfType<SettingsPopup>().LogoutGO.activeSelf);
+            Assert.Contains("\"FACEBOOK\":\"10000001\"", ServerStateFile());
+
+            // A personal model of the player's, challenged to the friends as its preview's Challenge does.
+            string modelId = null;
+            GameInstances.commandsManager.SaveNewUserModel(new BlueprintDefinition(JSON.Parse(
+                "{\"displayName\":\"Stick\",\"version\":1,\"size\":{\"x\":1,\"y\":1,\"z\":1},\"palette\":[\"FFFFFF\"],\"voxels\":[{\"position\":\"0|0|0\",\"color\":0}]}")),
+                id => modelId = id);
+            Assert.True(RunUntil(() => modelId != null, 5));
+            List<SocialFriend> challenged = null;
+            UIManager.Instance.ShowPopup("SelectableFriendsPopup", new FriendsPopupParameters
+            {
+                BlueprintId = modelId, BlueprintVersion = 1, DisplayName = "Stick", OnComplete = friends => challenged = friends
+            });
+            Assert.True(RunUntil(() => Object.FindObjectsOfType<SelectableFriendItemView>().Length == 2, 5));
+            Assert.Equal(new[] { "Ana", "Bruno" }, Object.FindObjectsOfType<SelectableFriendItemView>().Select(f => f.NameText.text).OrderBy(n => n));
+            Program.Run("tap UIManager/Canvas/PopupsContainer/SelectableFriendsPopup/ShareBtn");
+            Assert.Equal(2, challenged.Count);
+            Assert.True(RunUntil(() => ServerStateFile().Contains("\"blueprintId\":\"" + modelId + "\""), 5));
+
+            // Ana, a friend, challenged the player at their first Facebook login: the next start lists it in the inbox.
+            StartSceneAgain();
+            Assert.True(RunUntil(() => AtHome() && player.GetPlayer().PlayerUserChallenges.GetAllUserChallenges().Count == 1, 60));
+            var coins = ServerState(player.GetUserId(), player.GetUserToken())["vault"]["sc"].AsInt;
+            UIManager.Instance.ShowPopup("SocialNewsfeedPopup", (UIPopupParameters)null, UIPopupShowMode.SHOW_IMMEDIATELY);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<SocialChallengeItemView>()?.NameText.text == "Ana", 5));
+            Program.Run("tap UIManager/Canvas/PopupsContainer/SocialNewsfeedPopup/LoopScroll/Content/UserChallengeItem(Clone)/ExecuteBtn");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
+            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
+            foreach (var _ in model)
+            {
+                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
+                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
+                InputManager.Instance.MouseDown(node);
+                InputManager.Instance.MouseUp(node);
+                RunUntil(() => true, 0.1f);
+            }
+            Assert.True(RunUntil(() => Object.FindObjectOfType<WinSocialChallengePopup>() != null, 30));
+            var win = Object.FindObjectOfType<WinSocialChallengePopup>();
+            Assert.Equal("Ana", win.FriendName.text);
+            Assert.Equal("Ana's bench", win.DisplayName.text);
+            Assert.Equal(coins + 40, ServerState(player.GetUserId(), player.GetUserToken())["vault"]["sc"].AsInt);
+            Program.Run("tap UIManager/Canvas/PopupsContainer/WinSocialChallengePopup/ContinueButton");
+            Assert.True(RunUntil(() => GameLogic.Instance.State != GameState.GamePlay, 10));
         }
 
         [Fact]

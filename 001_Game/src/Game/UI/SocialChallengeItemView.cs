@@ -47,6 +47,7 @@ namespace Game.UI
         void OnFriendRequestComplete(SocialFriend socialFriend)
         {
             _socialFriend = socialFriend;
+            RefreshText();
             StartCoroutine(FacebookService.DownloadOrCreateThumbnail(_socialFriend, OnThumbnailDownloaded));
         }
 
