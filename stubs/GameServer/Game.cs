@@ -1,7 +1,11 @@
 // Stand-in for the game's HTTP server (see README): the answer to each path the game's commands call, from the seed and the users' state.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -9,6 +13,7 @@ namespace GameServer
     public class Game
     {
         const long Day = 24L * 3600 * 1000;
+        const string StoreSigningKey = "valdelin-play-store-stand-in";
         static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
         static readonly Dictionary<string, User> Users = new Dictionary<string, User>();
@@ -31,6 +36,24 @@ namespace GameServer
             return Users.TryGetValue(id, out user) ? user : null;
         }
 
+        // The users outlive the program in a state file, as a real server's database does.
+        static readonly JsonSerializerOptions StateFormat = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
+        static string statePath;
+
+        public void Load(string path)
+        {
+            statePath = path;
+            if (File.Exists(path))
+                foreach (var user in JsonSerializer.Deserialize<Dictionary<string, User>>(File.ReadAllText(path), StateFormat)) Users[user.Key] = user.Value;
+            foreach (var friend in seed["facebookFriends"].AsArray())
+                if (FacebookUser((string)friend["socialId"]) == null) AddFacebookFriend(friend);
+        }
+
+        public static void Save()
+        {
+            File.WriteAllText(statePath, JsonSerializer.Serialize(Users, StateFormat));
+        }
+
         static void Api(string method, string path, Func<Request, Reply> handle) => Program.Map(method, Program.ApiPrefix + "/" + path, handle);
 
         public void MapRoutes()
@@ -49,7 +72,7 @@ namespace GameServer
 
             Api("GET", "users/{userId}/state", r => Ok(r.User.State(ChallengeJson(r.User), seed["sellRewards"].AsObject(), Now())));
             Api("POST", "users/{userId}/profile", CreateProfile);
-            Api("POST", "users/{userId}/devices", r => { r.User.Devices.Add(r.Json.AsObject()); return Ok(); });
+            Api("POST", "users/{userId}/devices", RegisterDevice);
             Api("PUT", "users/{userId}/preferences/{key}", r => { r.User.Preferences[r["key"]] = r.Body; return Ok(); });
             Api("PUT", "users/{userId}/state/played-free-mode", r => Flag(r, "playedFreeMode"));
             Api("PUT", "users/{userId}/state/model-replaced", r => Flag(r, "modelReplaced"));
@@ -223,10 +246,47 @@ namespace GameServer
             return Credentials(owner ?? r.User);
         }
 
+        const string Facebook = "FACEBOOK";
+
+        static User FacebookUser(string socialId) => Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(Facebook, out var id) && id == socialId);
+
+        // The seed's Facebook friends (those of the Facebook stand-in's user) play the game too; a friend with a model challenges each
+        // player who signs in with Facebook for the first time.
+        void AddFacebookFriend(JsonNode friend)
+        {
+            var user = NewUser();
+            user.Profile = new JsonObject { ["name"] = friend["name"].DeepClone() };
+            user.Socials[Facebook] = (string)friend["socialId"];
+            if (friend["model"] == null) return;
+            var blueprint = (JsonObject)friend["model"].DeepClone();
+            blueprint["id"] = "personal-" + user.Id + "-1";
+            user.Personal.Add(new PersonalModel { Blueprint = blueprint, UpdatedAt = Now() });
+            user.Count("personalModels");
+        }
+
+        static JsonObject SocialChallenge(User from, string network, JsonNode blueprintId, JsonNode blueprintVersion, JsonNode displayName) => new JsonObject
+        {
+            ["id"] = Guid.NewGuid().ToString("N").Substring(0, 8),
+            ["accountId"] = from.Id,
+            ["socialId"] = from.Socials.TryGetValue(network, out var own) ? own : from.Id,
+            ["socialNetwork"] = network,
+            ["blueprintId"] = blueprintId?.DeepClone(),
+            ["blueprintVersion"] = blueprintVersion?.DeepClone(),
+            ["displayName"] = displayName?.DeepClone()
+        };
+
         Reply SocialLogin(Request r)
         {
             var body = r.Json;
-            r.User.Socials[(string)body["network"]] = (string)body["socialId"];
+            var network = (string)body["network"];
+            var first = !r.User.Socials.ContainsKey(network);
+            r.User.Socials[network] = (string)body["socialId"];
+            if (first && network == Facebook)
+                foreach (var friend in seed["facebookFriends"].AsArray().Where(f => f["model"] != null).Select(f => FacebookUser((string)f["socialId"])))
+                {
+                    var model = friend.Personal[0].Blueprint;
+                    r.User.SocialChallenges.Add(SocialChallenge(friend, network, model["id"], model["version"], model["displayName"]));
+                }
             return Ok();
         }
 
@@ -235,19 +295,7 @@ namespace GameServer
             var body = r.Json;
             var network = (string)body["socialNetwork"];
             var friend = Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(network, out var id) && id == (string)body["socialId"]);
-            if (friend != null)
-            {
-                friend.SocialChallenges.Add(new JsonObject
-                {
-                    ["id"] = Guid.NewGuid().ToString("N").Substring(0, 8),
-                    ["accountId"] = r.User.Id,
-                    ["socialId"] = r.User.Socials.TryGetValue(network, out var own) ? own : r.User.Id,
-                    ["socialNetwork"] = network,
-                    ["blueprintId"] = body["blueprintId"]?.DeepClone(),
-                    ["blueprintVersion"] = body["blueprintVersion"]?.DeepClone(),
-                    ["displayName"] = body["displayName"]?.DeepClone()
-                });
-            }
+            friend?.SocialChallenges.Add(SocialChallenge(r.User, network, body["blueprintId"], body["blueprintVersion"], body["displayName"]));
             return Ok(Effects());
         }
 
@@ -290,6 +338,14 @@ namespace GameServer
             {
                 ["name"] = name, ["age"] = body["age"]?.DeepClone(), ["gender"] = body["gender"]?.DeepClone(), ["avatar"] = body["avatar"]?.DeepClone()
             };
+            return Ok();
+        }
+
+        static Reply RegisterDevice(Request r)
+        {
+            var device = r.Json.AsObject();
+            r.User.Devices.RemoveAll(d => (string)d["id"] == (string)device["id"]);
+            r.User.Devices.Add(device);
             return Ok();
         }
 
@@ -729,19 +785,20 @@ namespace GameServer
         JsonNode Product(string id) => seed["products"]["hc"].AsArray().Concat(seed["products"]["sc"].AsArray())
             .FirstOrDefault(p => (string)p["id"] == id || (string)p["promotion"]?["id"] == id);
 
+        // Coins for gems (the valdelin market) are paid from the user's gems; gems are granted only for a store receipt of that product,
+        // one that the Unity IAP stand-in's Google Play signed, once per order.
         Reply Reclaim(Request r)
         {
             var body = r.Json;
             var productId = (string)body["productId"];
             var product = Product(productId) ?? throw NotFound("product " + productId);
-            string transactionId = null;
-            try { transactionId = (string)JsonNode.Parse((string)body["data"] ?? "{}")?["transactionId"]; }
-            catch (Exception) { }
-            if (transactionId != null && !r.User.Transactions.Add(transactionId)) return Ok(Effects());
-
             var quantity = (int)product["quantity"];
             if (seed["products"]["sc"].AsArray().Contains(product))
             {
+                string transactionId = null;
+                try { transactionId = (string)JsonNode.Parse((string)body["data"] ?? "{}")?["transactionId"]; }
+                catch (Exception) { }
+                if (transactionId != null && !r.User.Transactions.Add(transactionId)) return Ok(Effects());
                 var gems = int.Parse((string)product["cost"]["amount"]);
                 if (gems > r.User.Hc) return Conflict("not_enough_hc", productId + " costs " + gems + " gems");
                 r.User.Hc -= gems;
@@ -749,10 +806,26 @@ namespace GameServer
                 r.User.Count("purchases");
                 return Ok(Effects(Effect("REMOVE_HARD_CURRENCY", "quantity", gems), Effect("ADD_SOFT_CURRENCY", "quantity", quantity)));
             }
+            var order = StoreOrder(body["data"], productId) ?? throw new Reply(409, "invalid_receipt", "No store receipt of " + productId);
+            if (!r.User.Transactions.Add(order)) return Ok(Effects());
             r.User.Hc += quantity;
             r.User.Count("purchases");
             r.User.Count("profitablePurchases");
             return Ok(Effects(Effect("ADD_HARD_CURRENCY", "quantity", quantity)));
+        }
+
+        // The order id of a Google Play receipt ({"json": purchase, "signature"}) of that product with the store's signature, else null.
+        static string StoreOrder(JsonNode data, string productId)
+        {
+            try
+            {
+                var purchase = (string)data["json"];
+                using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(StoreSigningKey)))
+                    if (Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(purchase))) != (string)data["signature"]) return null;
+                var order = JsonNode.Parse(purchase);
+                return (string)order["productId"] == productId ? (string)order["orderId"] : null;
+            }
+            catch (Exception) { return null; }
         }
 
         Reply AddFunds(Request r)
