@@ -148,7 +148,7 @@ namespace Game.Map   //IslandMapController.cs
             if (!island.IsCompleted)
             {
                 IEnumerable<Stage> stagesForAnimate = island.Stages.Where(
-                   stage => stage.State == StageState.Active && !stage.AnimateActivatedDone);
+                   stage => stage.State == StageState.Deactivated && !stage.AnimateActivatedDone);
 
                 foreach (Stage stage in stagesForAnimate)
                 {

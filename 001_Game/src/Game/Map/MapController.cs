@@ -78,7 +78,7 @@ namespace Game.Map
                 var island = MapFacade.GetIsland(controller.IslandNumber);
                 if (!island.IsCompleted)
                 {
-                    var stages = island.Stages.Where(stage => stage.State == StageState.Inactive && !stage.AnimateActivatedDone);
+                    var stages = island.Stages.Where(stage => stage.State == StageState.Deactivated && !stage.AnimateActivatedDone);
                                         
                     foreach (var stage in stages)
                     {

@@ -2,10 +2,7 @@ namespace Game.PlayerData
 {
     public enum StageState
     {
-        Inactive,
-        Unlocked,
         Deactivated,
-        Active,
         Activated,
         Completed
     }

@@ -31,7 +31,7 @@ namespace Game.Tasks
             string stageId = GetParameterValue<string>("stageId");
 
             var stage = AbstractFacade<MapFacade>.Instance.GetStage(stageId);
-            if (stage.State == StageState.Unlocked)
+            if (stage.State == StageState.Deactivated)
             {
                 ActivateStage(stageId);
             }
