@@ -6,6 +6,7 @@ using Game.GameData;
 using Game.Logic.Gameplay.GameModes.Definitions;
 using Game.Social;
 using Game.Utils;
+using Garvotor.Tasks;
 
 namespace Game.PlayerData
 {
@@ -81,6 +82,11 @@ namespace Game.PlayerData
             base.UpdateXP(level, xp, maxXp);
             if (XPChanged != null)
                 XPChanged();
+        }
+
+        protected override void LevelUp()
+        {
+            TaskConfiguredManager.Instance.Execute("LevelUp");
         }
 
         public override void Restart()
