@@ -55,7 +55,8 @@ namespace Game.Tests
 
             Assert.Empty(errors);
             foreach (var task in new[] { "ButtonPressed", "SetInputEnabled", "CollectAllFx", "RandomPreChallenge", "GameplayPreChallenge",
-                "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform" })
+                "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
+                "MapPostChallenge", "ShowActivatedIsland", "LevelUp" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 
