@@ -1,0 +1,168 @@
+using System.Linq;
+using Game.Facades;
+using Game.Logic;
+using Game.Map;
+using Game.PlayerData;
+using Game.UI;
+using Game.UI.Home;
+using Game.Utils;
+using Garvotor.UI;
+using Garvotor.Utils;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 7, 8, 9 and 31: story stages on the desert map built and won through the host's typed lines, against the server stand-in.
+    public class StageTests : HostTest
+    {
+        const string FloorNode = "tap EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/FloorVoxel(Clone)/Spheres/VoxelNode(Clone)";
+        const string InnerNode = "tap EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/InnerVoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)";
+
+        [Fact]
+        public void AStageWonShowsTheWinPopupAndContinueGoesBackToTheMapWithItsGradeAndTheNextStageOpened()
+        {
+            StartOnTheDesertMap();
+
+            var popup = WinStage(1, 1, 4);
+            Assert.Equal("Cactus", popup.modelNameTxt.text);
+            Assert.Equal("Voxels: 5", Label(popup.gameObject, "Voxels"));
+            Continue(popup);
+
+            StageController completed = null;
+            Assert.True(RunUntil(() => (completed = Object.FindObjectsOfType<StageController>().FirstOrDefault(s => s.ComponentId == "desert-stage1")) != null, 15));
+            var grade = completed.GetComponentInChildren<GradeViewController>(true);
+            Assert.Equal("StagesContentCompleted(Clone)", completed.name);
+            Assert.True(RunUntil(() => grade.GradesIcons.All(star => star.transform.localScale == Vector3.one), 10));
+            var next = AbstractFacade<MapFacade>.Instance.GetStage("desert-stage2");
+            Assert.True(RunUntil(() => next.AnimateActivatedDone, 10));
+            Assert.Equal(StageState.Deactivated, next.State);
+            Assert.False(next.IsLocked);
+            Assert.Equal("Buy", Label(Object.FindObjectsOfType<StageController>().Single(s => s.ComponentId == "desert-stage2").gameObject, "State"));
+        }
+
+        [Fact]
+        public void WithAProfileTheWinShowsTheRankingBeforeTheMap()
+        {
+            StartOnTheDesertMap();
+            CreateProfile();
+
+            var popup = WinStage(1, 1, 4);
+            Continue(popup);
+            RankingView ranking = null;
+            Assert.True(RunUntil(() => (ranking = popup.GetComponentInChildren<RankingView>()) != null, 5));
+            var names = ranking.GetComponentsInChildren<RankingItemView>().Select(i => i.PlayerNameText.text).ToList();
+            Assert.Equal(9, names.Count);
+            Assert.Contains("Tester", names);
+            Assert.True(RunUntil(() => ranking.UserRankingPlayer.Position <= 5 && popup == null && GameLogic.Instance.State == GameState.IslandMap, 15));
+            Assert.Equal(1, GameInstances.storage.GetInt("TimesRankingShown_cactus", 0));
+        }
+
+        [Fact]
+        public void ACompletedStagePreviewsItsStatsAndItsRebuildSendsTheCompletionAgain()
+        {
+            StartOnTheDesertMap();
+            CreateProfile();
+            Continue(WinStage(1, 1, 4));
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().Count == 0 && GameLogic.Instance.State == GameState.IslandMap
+                && GameLogic.Instance.GetGameStateIslandMap().PostChallengeActionsFinished, 20));
+
+            Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContentCompleted(Clone)");
+            StageModelPreviewPopup preview = null;
+            Assert.True(RunUntil(() => (preview = UIManager.Instance.GetActivePopups().OfType<StageModelPreviewPopup>().FirstOrDefault()) != null
+                && Label(preview.gameObject, "Voxels") == "Voxels: 5", 10));
+            Assert.Equal("Cactus", Label(preview.gameObject, "Name"));
+            Assert.Equal("Desert", Label(preview.gameObject, "IslandName"));
+
+            Program.Run("tap UIManager/Canvas/PopupsContainer/StageModelPreviewPopup/BtnRebuild");
+            var popup = Build(1, 4);
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["stats"]["builtCount"].AsInt);
+            Continue(popup);
+            Assert.True(RunUntil(() => popup == null && GameLogic.Instance.State == GameState.IslandMap, 15));
+        }
+
+        [Fact]
+        public void TheLevelReachedOpensTheLevelUpPopupAndUnlocksTheSecondIslandWhoseMapHomeThenOpens()
+        {
+            StartOnTheDesertMap();
+            Continue(WinStage(1, 1, 4));
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.PostChallengeActionsFinished == true, 20));
+            Assert.True(AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsLocked);
+
+            Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage2/StagesContent(Clone)");
+            string levelUp = null;
+            var win = Build(4, 1, () => levelUp = levelUp ?? UIManager.Instance.GetActivePopups().OfType<LevelUpPopUp>().Select(p => Label(p.gameObject, "Level")).FirstOrDefault());
+            Assert.Equal("Level 2!", levelUp);
+            Continue(win);
+
+            UnlockedGameFeaturePopup unlocked = null;
+            Assert.True(RunUntil(() => (unlocked = UIManager.Instance.GetActivePopups().OfType<UnlockedGameFeaturePopup>().FirstOrDefault()) != null, 20));
+            Assert.Equal("Volcano is unlocked!", Label(unlocked.gameObject, "Message"));
+            Assert.False(AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsLocked);
+            Program.Run("tap UIManager/Canvas/PopupsContainer/UnlockedGameFeaturePopup/IslandUnlocked/ConfirmButton");
+            Assert.True(RunUntil(() => unlocked == null && UIManager.Instance.GetVisibleScreen() is HomeScreen home && Object.FindObjectsOfType<CarouselItemView>()
+                .Any(i => i.Identifier.Id == "volcano" && Mathf.Abs(i.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f), 15));
+
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.GetIslandId() == "volcano"
+                && AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsActivated, 15));
+            Assert.NotNull(GameObject.Find("IslandMap(Clone)/map_2(Clone)/Stages/Stage1/StagesContent(Clone)"));
+        }
+
+        void StartOnTheDesertMap()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen && HUDText("ScTxt") == "500", 60));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is IslandMapScreen && Object.FindObjectsOfType<StageController>().Length == 3, 30));
+        }
+
+        // The profile's own command, as the profile popup sends it: the ranking and the completed stage's preview are for a player with a profile.
+        void CreateProfile()
+        {
+            var done = false;
+            GameInstances.commandsManager.CreateProfile("Tester", UserGender.FEMALE, 20, UserAvatar.AVATAR_B, null, () => done = true, null);
+            Assert.True(RunUntil(() => done, 10));
+        }
+
+        WinStagePopup WinStage(int stage, int floorTaps, int innerTaps)
+        {
+            Program.Run($"tap IslandMap(Clone)/map_1(Clone)/Stages/Stage{stage}/StagesContent(Clone)");
+            return Build(floorTaps, innerTaps);
+        }
+
+        // The model built as the README types it: voxel nodes on the floor, then on the voxels placed (the next colour comes by itself).
+        WinStagePopup Build(int floorTaps, int innerTaps, System.Action whileWaiting = null)
+        {
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            foreach (var line in Enumerable.Repeat(FloorNode, floorTaps).Concat(Enumerable.Repeat(InnerNode, innerTaps)))
+            {
+                Program.Run(line);
+                RunUntil(() => false, 0.3f);
+            }
+            WinStagePopup popup = null;
+            Assert.True(RunUntil(() =>
+            {
+                whileWaiting?.Invoke();
+                return (popup = UIManager.Instance.GetActivePopups().OfType<WinStagePopup>().FirstOrDefault()) != null;
+            }, 30));
+            return popup;
+        }
+
+        // Continue answers once the popup's entrance clip has ended ("OnEnterFinished").
+        static void Continue(WinStagePopup popup)
+        {
+            Assert.True(RunUntil(() => popup.PopupAnimator.GetCurrentAnimatorStateInfo(0).IsName("Enter")
+                && popup.PopupAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1, 10));
+            Program.Run("tap UIManager/Canvas/PopupsContainer/WinStagePopup/BtnBackToMain");
+        }
+
+        static string Label(GameObject root, string name)
+        {
+            return root.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == name).text;
+        }
+    }
+}
