@@ -97,7 +97,7 @@ namespace Game.Logic
             var stageChallenge = (StageChallengeDefinition) challengeDefinition;
             var nextIsland = AbstractFacade<MapFacade>.Instance.GetIsland(stageChallenge.Stage.Island.Number + 1);
 
-            return nextIsland != null && !nextIsland.IsLocked;
+            return nextIsland != null && !nextIsland.IsLocked && !nextIsland.IsActivated;
         }
 
         private static bool AnimateMapPostChallenge(bool won, bool isReplay,
