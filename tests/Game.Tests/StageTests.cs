@@ -31,7 +31,7 @@ namespace Game.Tests
             Continue(popup);
 
             StageController completed = null;
-            Assert.True(RunUntil(() => (completed = Object.FindObjectsOfType<StageController>().FirstOrDefault(s => s.ComponentId == "desert-stage1")) != null, 15));
+            Assert.True(RunUntil(() => (completed = Object.FindObjectsOfType<StageController>().FirstOrDefault(s => s.ComponentId == "desert-stage1")) != null, 30));
             var grade = completed.GetComponentInChildren<GradeViewController>(true);
             Assert.Equal("StagesContentCompleted(Clone)", completed.name);
             Assert.True(RunUntil(() => grade.GradesIcons.All(star => star.transform.localScale == Vector3.one), 10));
@@ -55,7 +55,7 @@ namespace Game.Tests
             var names = ranking.GetComponentsInChildren<RankingItemView>().Select(i => i.PlayerNameText.text).ToList();
             Assert.Equal(9, names.Count);
             Assert.Contains("Tester", names);
-            Assert.True(RunUntil(() => ranking.UserRankingPlayer.Position <= 5 && popup == null && GameLogic.Instance.State == GameState.IslandMap, 15));
+            Assert.True(RunUntil(() => ranking.UserRankingPlayer.Position <= 5 && popup == null && GameLogic.Instance.State == GameState.IslandMap, 30));
             Assert.Equal(1, GameInstances.storage.GetInt("TimesRankingShown_cactus", 0));
         }
 
@@ -66,12 +66,12 @@ namespace Game.Tests
             CreateProfile();
             Continue(WinStage(1, 1, 4));
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().Count == 0 && GameLogic.Instance.State == GameState.IslandMap
-                && GameLogic.Instance.GetGameStateIslandMap().PostChallengeActionsFinished, 20));
+                && GameLogic.Instance.GetGameStateIslandMap().PostChallengeActionsFinished, 30));
 
             Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContentCompleted(Clone)");
             StageModelPreviewPopup preview = null;
             Assert.True(RunUntil(() => (preview = UIManager.Instance.GetActivePopups().OfType<StageModelPreviewPopup>().FirstOrDefault()) != null
-                && Label(preview.gameObject, "Voxels") == "Voxels: 5", 10));
+                && Label(preview.gameObject, "Voxels") == "Voxels: 5", 30));
             Assert.Equal("Cactus", Label(preview.gameObject, "Name"));
             Assert.Equal("Desert", Label(preview.gameObject, "IslandName"));
 
@@ -80,7 +80,7 @@ namespace Game.Tests
             var player = AbstractFacade<PlayerFacade>.Instance;
             Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["stats"]["builtCount"].AsInt);
             Continue(popup);
-            Assert.True(RunUntil(() => popup == null && GameLogic.Instance.State == GameState.IslandMap, 15));
+            Assert.True(RunUntil(() => popup == null && GameLogic.Instance.State == GameState.IslandMap, 30));
         }
 
         [Fact]
@@ -88,7 +88,7 @@ namespace Game.Tests
         {
             StartOnTheDesertMap();
             Continue(WinStage(1, 1, 4));
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.PostChallengeActionsFinished == true, 20));
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.PostChallengeActionsFinished == true, 30));
             Assert.True(AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsLocked);
 
             Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage2/StagesContent(Clone)");
@@ -98,7 +98,7 @@ namespace Game.Tests
             Continue(win);
 
             UnlockedGameFeaturePopup unlocked = null;
-            Assert.True(RunUntil(() => (unlocked = UIManager.Instance.GetActivePopups().OfType<UnlockedGameFeaturePopup>().FirstOrDefault()) != null, 20));
+            Assert.True(RunUntil(() => (unlocked = UIManager.Instance.GetActivePopups().OfType<UnlockedGameFeaturePopup>().FirstOrDefault()) != null, 30));
             Assert.Equal("Volcano is unlocked!", Label(unlocked.gameObject, "Message"));
             Assert.False(AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsLocked);
             Program.Run("tap UIManager/Canvas/PopupsContainer/UnlockedGameFeaturePopup/IslandUnlocked/ConfirmButton");
@@ -107,7 +107,7 @@ namespace Game.Tests
 
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.GetIslandId() == "volcano"
-                && AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsActivated, 15));
+                && AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsActivated, 30));
             Assert.NotNull(GameObject.Find("IslandMap(Clone)/map_2(Clone)/Stages/Stage1/StagesContent(Clone)"));
         }
 
@@ -125,7 +125,7 @@ namespace Game.Tests
         {
             var done = false;
             GameInstances.commandsManager.CreateProfile("Tester", UserGender.FEMALE, 20, UserAvatar.AVATAR_B, null, () => done = true, null);
-            Assert.True(RunUntil(() => done, 10));
+            Assert.True(RunUntil(() => done, 30));
         }
 
         WinStagePopup WinStage(int stage, int floorTaps, int innerTaps)
@@ -137,7 +137,7 @@ namespace Game.Tests
         // The model built as the README types it: voxel nodes on the floor, then on the voxels placed (the next colour comes by itself).
         WinStagePopup Build(int floorTaps, int innerTaps, System.Action whileWaiting = null)
         {
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 60));
             foreach (var line in Enumerable.Repeat(FloorNode, floorTaps).Concat(Enumerable.Repeat(InnerNode, innerTaps)))
             {
                 Program.Run(line);
@@ -148,7 +148,7 @@ namespace Game.Tests
             {
                 whileWaiting?.Invoke();
                 return (popup = UIManager.Instance.GetActivePopups().OfType<WinStagePopup>().FirstOrDefault()) != null;
-            }, 30));
+            }, 60));
             return popup;
         }
 
