@@ -56,7 +56,8 @@ namespace Game.Tests
             Assert.Empty(errors);
             foreach (var task in new[] { "ButtonPressed", "SetInputEnabled", "CollectAllFx", "RandomPreChallenge", "GameplayPreChallenge",
                 "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
-                "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "RandomRewardAnimation" })
+                "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "RandomRewardAnimation",
+                "MapPostChallenge", "ShowActivatedIsland", "LevelUp" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 
