@@ -88,10 +88,21 @@ namespace UnityStandIn
             for (var t = type; t != null && !IsEngineBase(t); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (!Serialized(f)) continue;
                     f.SetValue(dst, Map(f.GetValue(src), map, depth));
                 }
             if (src is Behaviour b) ((Behaviour)dst).m_Enabled = b.m_Enabled;
+        }
+
+        // Unity copies an engine component's whole state, but only the serialized fields of a script: public or [SerializeField], not
+        // read-only, of a type it serializes; the others keep the values the clone's constructor gave them.
+        static bool Serialized(FieldInfo f)
+        {
+            if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+            if (f.DeclaringType.Assembly == typeof(Object).Assembly) return true;
+            if (f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) return false;
+            var type = f.FieldType;
+            return !type.IsGenericType || type.GetGenericTypeDefinition() == typeof(List<>) || type.Namespace != "System.Collections.Generic";
         }
 
         static object Map(object value, Dictionary<Object, Object> map, int depth)
