@@ -19,12 +19,13 @@ namespace UnityEngine.UI
         public Action<GameObject> OnItemCreated;
         public Action<GameObject> OnItemReturned;
 
-        private ILoopScrollContainer container;
-        private readonly Dictionary<string, string> prefabPaths = new Dictionary<string, string>();
-        private readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        private readonly Dictionary<string, Stack<GameObject>> pool = new Dictionary<string, Stack<GameObject>>();
-        private readonly Dictionary<int, Cell> cells = new Dictionary<int, Cell>();
-        private readonly List<float> starts = new List<float>();
+        // Runtime state, not serialized: each instance of a view keeps its own.
+        [NonSerialized] private ILoopScrollContainer container;
+        [NonSerialized] private readonly Dictionary<string, string> prefabPaths = new Dictionary<string, string>();
+        [NonSerialized] private readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        [NonSerialized] private readonly Dictionary<string, Stack<GameObject>> pool = new Dictionary<string, Stack<GameObject>>();
+        [NonSerialized] private readonly Dictionary<int, Cell> cells = new Dictionary<int, Cell>();
+        [NonSerialized] private readonly List<float> starts = new List<float>();
         private Action onBeginDrag;
         private Action onEndDrag;
         private bool dragging;
