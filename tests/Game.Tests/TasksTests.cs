@@ -56,7 +56,7 @@ namespace Game.Tests
             Assert.Empty(errors);
             foreach (var task in new[] { "ButtonPressed", "SetInputEnabled", "CollectAllFx", "RandomPreChallenge", "GameplayPreChallenge",
                 "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
-                "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode" })
+                "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "ButtonRandomPressed" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 

@@ -18,12 +18,14 @@ namespace Game.UI
         public GameObject InventoryNoti;
         public HomeButton HomeButton;
         public InventoryButton InventoryButton;
+        public ChangeMainSceneButton ChangeMainSceneButton;
 
         private Assets.Scripts.Game.UI.Screens.MainScreen.map.Hypercube.HypercubeView _hypercube;
         private BannerManager _bannerManager;
         
         void Awake()
         {
+            ChangeMainSceneButton.OnAwake();
             HomeButton.gameObject.SetActive(true);
             RefreshInventoryNotificationValue(false);
         }
@@ -35,6 +37,7 @@ namespace Game.UI
 
         public void OnInit()
         {
+            ChangeMainSceneButton.Initialize(ParentBaseBuildingScreen);
             _bannerManager = gameObject.GetComponent<BannerManager>();
             _bannerManager.SetBannerPlacement("banner{platform}");
             Debug.Log("Basebuilding screen show banner 1");
@@ -72,6 +75,7 @@ namespace Game.UI
 
         public void Destroy()
         {
+            ChangeMainSceneButton.OnDestroy();
             if (ParentBaseBuildingScreen.CanShowMapButton)
             {
                 _bannerManager.HideBanner();
