@@ -2,8 +2,8 @@ namespace Game.UI
 {
     public enum InventorySelectionState
     {
-        NONE,
         NORMAL,
+        NONE,
         LOCATE,
         REPLACE
     }
