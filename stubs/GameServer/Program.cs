@@ -80,10 +80,20 @@ namespace GameServer
 
         public static void Main(string[] args)
         {
+            // Positional: the port, then the state file; "<feature>=on|off" anywhere after the port switches a seed feature.
+            var switches = args.Where(a => a.Contains('=')).Select(a => a.Split('=')).ToArray();
+            args = args.Where(a => !a.Contains('=')).ToArray();
             var port = args.Length > 0 ? int.Parse(args[0]) : 5170;
             var baseUrl = "http://127.0.0.1:" + port;
             var seedText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("{base}", baseUrl);
-            var game = new Game(JsonNode.Parse(seedText).AsObject());
+            var seed = JsonNode.Parse(seedText).AsObject();
+            foreach (var option in switches)
+            {
+                var feature = seed["features"].AsArray().FirstOrDefault(f => (string)f["name"] == option[0]);
+                if (feature == null) Console.WriteLine("No feature {0} in the seed", option[0]);
+                else feature["active"] = option[1] == "on";
+            }
+            var game = new Game(seed);
             game.MapRoutes();
             var statePath = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "state.json");
             game.Load(statePath);

@@ -120,11 +120,12 @@ namespace Game.Tests
             return hud == null ? null : hud.GetComponentsInChildren<TMPro.TextMeshProUGUI>().FirstOrDefault(t => t.name == name)?.text;
         }
 
-        protected void StartServer()
+        // The server's own options may follow, e.g. "tutorial=on" (a seed feature switched on).
+        protected void StartServer(string options = "")
         {
             var dll = typeof(HostTest).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
             var state = Path.Combine(Engine.PersistentDataPath, "server-state.json");
-            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port} \"{state}\"") { RedirectStandardOutput = true, UseShellExecute = false });
+            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port} \"{state}\" {options}") { RedirectStandardOutput = true, UseShellExecute = false });
             server.BeginOutputReadLine();
             var until = DateTime.UtcNow.AddSeconds(30);
             while (true)
