@@ -82,9 +82,16 @@ public static class Program
         {
             case "tap":
                 var target = FindActive(rest);
-                if (target == null) Console.WriteLine("> nothing at " + rest);
-                else if (!ExecuteEvents.ExecuteHierarchy(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler)
-                    && !TapObject(target))
+                if (target == null)
+                {
+                    Console.WriteLine("> nothing at " + rest);
+                    break;
+                }
+                // As Unity's input module: the finger goes down and up, then the click.
+                var tap = new PointerEventData(EventSystem.current);
+                ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerUpHandler);
+                if (!ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerClickHandler) && !TapObject(target))
                     Console.WriteLine("> nothing handles a tap on " + rest);
                 break;
             case "drag":
