@@ -57,7 +57,8 @@ namespace Game.Tests
             foreach (var task in new[] { "ButtonPressed", "SetInputEnabled", "CollectAllFx", "RandomPreChallenge", "GameplayPreChallenge",
                 "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
                 "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "RandomRewardAnimation",
-                "MapPostChallenge", "ShowActivatedIsland", "LevelUp", "ButtonRandomPressed" })
+                "MapPostChallenge", "ShowActivatedIsland", "LevelUp", "ButtonRandomPressed",
+                "WaitFirstModelsFinishedNewFlow", "FirstStageFinish", "SecondStageFinish" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 
