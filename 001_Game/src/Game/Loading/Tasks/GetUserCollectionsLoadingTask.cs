@@ -20,7 +20,7 @@ namespace Game.Loading.Tasks
         protected override IEnumerator Update()
         {
             var _done = false;
-            var cacheResults = new List<AsyncResult<Texture2D>>();
+            List<AsyncResult<Texture2D>> cacheResults = null;
             GameInstances.commandsManager.GetUserCollections(
                     collections =>
                     {
@@ -36,7 +36,7 @@ namespace Game.Loading.Tasks
                     });
             while (!_done)
             {
-                if (cacheResults.Count <= cacheResults.Count(result => result.IsDone))
+                if (cacheResults != null && cacheResults.Count <= cacheResults.Count(result => result.IsDone))
                 {
                     _done = true;
                 }
@@ -51,6 +51,8 @@ namespace Game.Loading.Tasks
             Player.Instance.Collections.Collections.ForEach(collection => results
                 .Add(MonoBehaviourSingleton<BlueprintsManager>.Instance.GetCollectionThumbnail(
                     collection.CollectionId, string.Format(url, collection.ResourcesUrl, collection.CollectionId))));
+            Player.Instance.Collections.Collections.ForEach(collection => MonoBehaviourSingleton<BlueprintsManager>.Instance
+                .DownloadCompletedCollectionThumbnail(collection.CollectionId, string.Format(url, collection.ResourcesUrl, collection.CollectionId + "_completed")));
             return results;
         }
     }
