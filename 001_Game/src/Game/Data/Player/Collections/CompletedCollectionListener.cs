@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Game.Utils;
 
 namespace Game.Data.Player.Collections
 {
     public class CompletedCollectionListener
     {
-        private readonly HashSet<string> _completedAtStart = new HashSet<string>();
-        private readonly Dictionary<string, HashSet<string>> _notified = new Dictionary<string, HashSet<string>>();
+        private const string NotifiedKeyFormat = "COLLECTION_COMPLETED_{0}_{1}";
+
+        private readonly HashSet<string> _claimedAtStart = new HashSet<string>();
 
         private static PlayerCollections Collections
         {
@@ -16,30 +18,23 @@ namespace Game.Data.Player.Collections
 
         public void Initilalize()
         {
-            _completedAtStart.Clear();
-            _notified.Clear();
-            foreach (var collection in Collections.Collections.Where(collection => collection.IsCompleted))
+            _claimedAtStart.Clear();
+            foreach (var collection in Collections.Collections.Where(collection => collection.Claimed))
             {
-                _completedAtStart.Add(collection.CollectionId);
+                _claimedAtStart.Add(collection.CollectionId);
             }
         }
 
         public void OnCollectionCompleted(string feature, Action<string> onCompleted)
         {
-            HashSet<string> notified;
-            if (!_notified.TryGetValue(feature, out notified))
-            {
-                notified = new HashSet<string>();
-                _notified[feature] = notified;
-            }
             var completed = Collections.Collections
                 .Where(collection => collection.IsCompleted)
                 .Select(collection => collection.CollectionId)
-                .Where(id => !_completedAtStart.Contains(id) && !notified.Contains(id))
+                .Where(id => !_claimedAtStart.Contains(id) && !GameInstances.storage.HasKey(string.Format(NotifiedKeyFormat, feature, id)))
                 .ToList();
             foreach (var collectionId in completed)
             {
-                notified.Add(collectionId);
+                GameInstances.storage.SetInt(string.Format(NotifiedKeyFormat, feature, collectionId), 1);
                 onCompleted(collectionId);
             }
         }
