@@ -65,6 +65,7 @@ namespace Game.Tests
             WinTheCubeAndGoToTheBase();
 
             Program.Run("tap " + Screen + "InventoryButton");
+            Program.Run("tap UIManager/Canvas/PopupsContainer/InventoryPopup/Inventory/HypercubeButton");
             PreviewTheCubeAndPlaceIt();
 
             Assert.Empty(UIManager.Instance.GetActivePopups());
@@ -79,6 +80,7 @@ namespace Game.Tests
             WinTheCubeAndGoToTheBase();
 
             Program.Run("tap " + Screen + "InventoryButton");
+            Program.Run("tap UIManager/Canvas/PopupsContainer/InventoryPopup/Inventory/HypercubeButton");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<InventoryItemView>().Any(v => v.ItemGameobjectsParent.activeSelf), 5));
             Program.Run("tap " + CubeItem);
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<InventoryModelPreviewPopup>().Any(), 5));

@@ -3,7 +3,7 @@ namespace Game.UI
     public enum InventorySelectionState
     {
         NORMAL,
-        NONE,
+        NONE = NORMAL,
         LOCATE,
         REPLACE
     }
