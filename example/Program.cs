@@ -165,13 +165,19 @@ public static class Program
         });
     }
 
-    // The first active object at that path, looking through every child of a repeated name (the voxel nodes share theirs).
+    // The first active object at that path, looking through every child of a repeated name (the voxel nodes share theirs);
+    // "name#n" takes only the n-th child of that name under its parent (the items of a list share theirs).
     static GameObject FindActive(string path)
     {
         var names = path.Split('/');
         var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name == names[0]);
-        foreach (var name in names.Skip(1))
-            found = found.SelectMany(t => t.Cast<Transform>()).Where(t => t.name == name);
+        foreach (var segment in names.Skip(1))
+        {
+            var hash = segment.LastIndexOf('#');
+            int n = 0;
+            var name = hash > 0 && int.TryParse(segment.Substring(hash + 1), out n) ? segment.Substring(0, hash) : segment;
+            found = found.SelectMany(t => t.Cast<Transform>().Where(c => c.name == name).Skip(n > 0 ? n - 1 : 0).Take(n > 0 ? 1 : int.MaxValue));
+        }
         return found.Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy);
     }
 

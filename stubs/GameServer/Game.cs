@@ -66,7 +66,7 @@ namespace GameServer
             Api("GET", "users/cheats/presets/{presetId}", Preset);
             Api("GET", "gameplay-settings", r => Ok(seed["gameplaySettings"].DeepClone()));
             Api("GET", "edit-rules", r => Ok(seed["editRules"].DeepClone()));
-            Api("GET", "blueprints/{id}", r => Ok(SeedBlueprint(r["id"]) ?? throw NotFound("blueprint " + r["id"])));
+            Api("GET", "blueprints/{id}", r => Ok(SeedBlueprint(r["id"]) ?? AnyPersonal(null, r["id"])?.Blueprint.DeepClone() ?? throw NotFound("blueprint " + r["id"])));
             Api("GET", "blueprints", r => Ok(new JsonArray(Ids(r).Select(SeedBlueprint).Where(b => b != null).ToArray<JsonNode>())));
             Api("POST", "ratings/{modelId}/{valuation}", Rate);
 
@@ -96,7 +96,7 @@ namespace GameServer
 
             Api("PUT", "users/{userId}/inventory/{modelId}/sell", SellModel);
             Api("GET", "users/{userId}/inventory/personal", PersonalModels);
-            Api("PUT", "users/{userId}/share-reward", r => Ok(Effects(Reward(r.User, seed["shareReward"]))));
+            Api("PUT", "users/{userId}/share-reward", r => Ok(Effects(Reward(r.User, ShareReward((string)r.Json?["modelId"])))));
             Api("PUT", "users/{userId}/blueprint", SaveModel);
             Api("GET", "users/{userId}/blueprint", r => Ok(new JsonObject { ["blueprints"] = new JsonArray(Ids(r).Select(id => AnyPersonal(r.User, id)).Where(m => m != null).Select(m => m.Blueprint.DeepClone()).ToArray()) }));
             Api("GET", "users/{userId}/blueprint/{id}", r => Ok((AnyPersonal(r.User, r["id"]) ?? throw NotFound("blueprint " + r["id"])).Blueprint.DeepClone()));
@@ -480,6 +480,15 @@ namespace GameServer
             return Effect("ADD_MODEL", "model", model);
         }
 
+        // The coins a share or a video brings, as the game shows them: a Hypercube model's win reward, else the sell reward of the
+        // rarity the game names (a stage's model exceptional, a collection's shiny model shiny, a personal model common).
+        JsonNode ShareReward(string modelId)
+        {
+            var rarity = seed["islands"].AsArray().Any(i => i["stages"].AsArray().Any(s => (string)s["blueprintId"] == modelId)) ? "EXCEPTIONAL"
+                : seed["collections"].AsArray().Any(c => (string)c["shinyBlueprintId"] == modelId) ? "SHINY" : "COMMON";
+            return seed["challenges"].AsArray().FirstOrDefault(c => (string)c["blueprintId"] == modelId)?["reward"] ?? seed["sellRewards"][rarity];
+        }
+
         string RarityOf(string blueprintId) => (string)seed["challenges"].AsArray().FirstOrDefault(c => (string)c["blueprintId"] == blueprintId)?["rarity"] ?? "COMMON";
 
         Reply CompleteChallenge(Request r)
@@ -494,6 +503,7 @@ namespace GameServer
             {
                 user.Count("wonRandom");
                 effects.Add(AddModel(user, (string)challenge["blueprintId"], (string)challenge["rarity"]));
+                effects.AddRange(Reward(user, challenge["reward"]));
                 var level = AddXp(user, Int(challenge["xp"]));
                 if (level != null) effects.Add(level);
                 user.ChallengeIndex++;
@@ -552,7 +562,10 @@ namespace GameServer
             });
         }
 
-        static PersonalModel AnyPersonal(User user, string id) => user.PersonalModel(id) ?? Users.Values.Select(u => u.PersonalModel(id)).FirstOrDefault(m => m != null);
+        // A personal model's update time, after every other of the user's, so each page of the list ends between two models.
+        static long Updated(User user) => Math.Max(Now(), user.Personal.Select(m => m.UpdatedAt).DefaultIfEmpty(0).Max() + 1);
+
+        static PersonalModel AnyPersonal(User user, string id) => user?.PersonalModel(id) ?? Users.Values.Select(u => u.PersonalModel(id)).FirstOrDefault(m => m != null);
 
         static JsonObject BlueprintBody(Request r)
         {
@@ -568,7 +581,7 @@ namespace GameServer
             var id = "personal-" + r.User.Id + "-" + (r.User.Personal.Count + 1) + "-" + Guid.NewGuid().ToString("N").Substring(0, 4);
             blueprint["id"] = id;
             blueprint["version"] = 1;
-            r.User.Personal.Add(new PersonalModel { Blueprint = blueprint, UpdatedAt = Now() });
+            r.User.Personal.Add(new PersonalModel { Blueprint = blueprint, UpdatedAt = Updated(r.User) });
             r.User.Count("personalModels");
             return Ok(new JsonObject { ["id"] = id });
         }
@@ -582,7 +595,7 @@ namespace GameServer
             blueprint["id"] = model.Id;
             blueprint["version"] = model.Version + 1;
             model.Blueprint = blueprint;
-            model.UpdatedAt = Now();
+            model.UpdatedAt = Updated(r.User);
             return Ok(new JsonObject { ["version"] = model.Version });
         }
 
@@ -592,7 +605,7 @@ namespace GameServer
             if (string.IsNullOrWhiteSpace(r.Body)) throw new Reply(400, "bad_request", "The body is the new name");
             model.Blueprint["displayName"] = r.Body;
             model.Blueprint["version"] = model.Version + 1;
-            model.UpdatedAt = Now();
+            model.UpdatedAt = Updated(r.User);
             return Ok(new JsonObject { ["version"] = model.Version });
         }
 

@@ -57,7 +57,7 @@ namespace Game.Tests
             foreach (var task in new[] { "ButtonPressed", "SetInputEnabled", "CollectAllFx", "RandomPreChallenge", "GameplayPreChallenge",
                 "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
                 "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "RandomRewardAnimation",
-                "MapPostChallenge", "ShowActivatedIsland", "LevelUp", "ButtonRandomPressed" })
+                "MapPostChallenge", "ShowActivatedIsland", "LevelUp", "ButtonRandomPressed", "FreeModePreChallenge" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 

@@ -10,12 +10,17 @@ public static class ColorUtils
 
 	public static string FormatColorString(string color)
 	{
+		return "#" + Digits(color);
+	}
+
+	private static string Digits(string color)
+	{
 		return color.Trim().TrimStart('#').ToUpperInvariant();
 	}
 
 	public static Color HexToColor(string hex)
 	{
-		string digits = FormatColorString(hex);
+		string digits = Digits(hex);
 		int r = int.Parse(digits.Substring(0, 2), NumberStyles.HexNumber);
 		int g = int.Parse(digits.Substring(2, 2), NumberStyles.HexNumber);
 		int b = int.Parse(digits.Substring(4, 2), NumberStyles.HexNumber);

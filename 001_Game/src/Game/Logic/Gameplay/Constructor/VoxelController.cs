@@ -612,7 +612,7 @@ namespace Game.Logic.Gameplay.Constructor
         {
             foreach (VoxelNodeController child in voxelNodes)
             {
-                child.GetComponentInChildren<Renderer>().gameObject.SetActive(false);
+                child.GetComponentInChildren<Renderer>(true).gameObject.SetActive(false);
             }
         }
 
