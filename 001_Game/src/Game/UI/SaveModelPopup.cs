@@ -118,6 +118,7 @@ namespace Game.UI
         {
             string res = string.IsNullOrEmpty (ModelNameInput.text) ? "PERSONAL_MODEL_NAME_EMPTY" : ModelNameInput.text.Length < 3 ? "PERSONAL_MODEL_NAME_MINIMUM" : string.Empty;
             if (!string.IsNullOrEmpty (res)) {
+                SaveButton.interactable = true;
                 MessagePopup.Show ("ERROR", res, null);
                 return true;
             }
