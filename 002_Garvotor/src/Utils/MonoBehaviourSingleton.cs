@@ -37,6 +37,10 @@ namespace Garvotor.Utils
 				instance = this as T;
 				InitializeOnce();
 			}
+			else if (instance != this)
+			{
+				Destroy(gameObject);
+			}
 		}
 
 		protected virtual void Initialize()
