@@ -1,4 +1,5 @@
 using System.Collections;
+using Game.Metrics;
 using Game.Utils;
 using UnityEngine;
 
@@ -40,6 +41,8 @@ namespace Garvotor.Game.VideoAds
         private IEnumerator ShowWhenLoaded()
         {
             var adsManager = GameInstances.adsManager;
+            if (adsManager.IsAllowed(AdsManager.AdType.Banner) && !adsManager.HasBanner(_placement))
+                GameInstances.analyticsManager.SendEvent(MetricEvents.EVENT_MON_BANNER_NOT_READY, MetricsDataGenerator.DataForBannerShown());
             while (!adsManager.HasBanner(_placement))
             {
                 if (!adsManager.IsAllowed(AdsManager.AdType.Banner))
@@ -47,7 +50,10 @@ namespace Garvotor.Game.VideoAds
                 yield return null;
             }
             _showing = null;
-            SetBackgroundActive(adsManager.ShowBanner(_placement) && _backgroundEnabled);
+            var shown = adsManager.ShowBanner(_placement);
+            if (shown)
+                GameInstances.analyticsManager.SendEvent(MetricEvents.EVENT_MON_BANNER, MetricsDataGenerator.DataForBannerShown());
+            SetBackgroundActive(shown && _backgroundEnabled);
         }
 
         private void StopShowing()
