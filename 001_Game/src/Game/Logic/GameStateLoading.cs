@@ -22,6 +22,7 @@ using Game.UI;
 using UnityEngine;
 using Game.GameData;
 using Game.Blueprints;
+using Game.Tasks.Popups;
 
 namespace Game.Logic
 {
@@ -124,6 +125,9 @@ namespace Game.Logic
             Loader.AddTask(GET_USER_MODELS_ID, new GetUserModelsLoadingTask()).AddDependencies(GET_PLAYER_STATE_ID);
             Loader.AddTask(GET_USER_COLLECTIONS_ID, new GetUserCollectionsLoadingTask(3)).AddDependencies(GET_PLAYER_STATE_ID);
             Loader.AddTask(INIT_NOTIFICATIONS, new InitNotificationsLoadingTask(1));
+            Loader.AddTask(INIT_APPBOY, new InitAppboyLoadingTask(1));
+            Loader.AddTask(CACHE_BLUEPRINTS_ID, new CacheBlueprintsLoadingTask()).AddDependencies(GET_PLAYER_STATE_ID);
+            Loader.AddTask(SHOW_GDPR_POPUP, new ShowGDPRPopupSubTask()).AddDependencies(LOAD_SETTINGS_ID);
             Loader.Execute();
         }
 
