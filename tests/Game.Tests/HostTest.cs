@@ -67,10 +67,13 @@ namespace Game.Tests
             internal static void Clear() => instance = null;
         }
 
-        // The example host's start scene.
+        // The example host's start scene; a new guest's first boot waits on the terms popup (ShowGDPRPopupSubTask), accepted here.
         protected static void StartScene()
         {
             Program.StartScene();
+            if (GDPRPopUp.Accepted) return;
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<GDPRPopUp>() != null, 10));
+            Program.Run("tap GDPRPopUp(Clone)/AcceptButton");
         }
 
         // The host started again on the same persistent folder, as a second process: a fresh world, the player's credentials read back from its storage.
