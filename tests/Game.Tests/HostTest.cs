@@ -137,7 +137,10 @@ namespace Game.Tests
                 catch (SocketException) when (DateTime.UtcNow < until && !server.HasExited) { Thread.Sleep(100); }
             }
             // A first sign-up warms the server up, so the game's boot, which counts game time, does not wait on a cold start.
-            using (var http = new HttpClient()) http.PostAsync($"http://127.0.0.1:{port}/api/signup/guest", new StringContent("{}")).Wait();
+            using (var http = new HttpClient())
+                for (var tries = 5; ; tries--)
+                    try { http.PostAsync($"http://127.0.0.1:{port}/api/signup/guest", new StringContent("{}")).Wait(); break; }
+                    catch (AggregateException) when (tries > 0 && !server.HasExited) { Thread.Sleep(200); }
         }
 
         protected JSONNode ServerState(string userId, string token, string path = "state")
