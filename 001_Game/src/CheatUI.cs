@@ -180,7 +180,7 @@ public class CheatUI : MonoBehaviourSingleton<CheatUI> {
         newButton.transform.SetParent(parent.transform, false);
         newButton.name = !string.IsNullOrEmpty(CheatTool.Instance.GetText(name)) ? CheatTool.Instance.GetText(name) : name;
         newButton.GetComponent<RectTransform>().anchoredPosition = GetPosition(idx);
-        newButton.GetComponent<Button>().onClick.AddListener(() => { onPress(); });
+        newButton.GetComponent<Button>().onClick.AddListener(() => { onPress(); SetDirty(); });
         newButton.GetComponentInChildren<Text>().text = newButton.name;
     }
 

@@ -57,8 +57,18 @@ namespace Game.Utils
 
         public static ICommandsManager commandsManager
         {
-            get { return _commandsManager ?? (_commandsManager = new CommandsManager()); }
+            get
+            {
+                return _commandsManager ?? (_commandsManager = CheatsAllowed
+                    ? new DebugCommandsManager(new CommandsManager())
+                    : (ICommandsManager) new CommandsManager());
+            }
             set { _commandsManager = value; }
+        }
+
+        private static bool CheatsAllowed
+        {
+            get { return (Game.Settings.LocalProperties.GetBool("allowCheats") ?? false) || UnityEngine.Debug.isDebugBuild; }
         }
 
         public static IAnalyticsManager analyticsManager

@@ -34,7 +34,7 @@ namespace Game.Loading.Tasks
 
         private void OnClose(Garvotor.UI.UIPopup popup, UIPopupResult result)
         {
-            _completed = !result.Equals(UIPopupResult.OK);
+            _completed = true;
         }
 
         private bool _completed;
