@@ -101,12 +101,15 @@ public static class Program
                 else Drag(dragged, new Vector2(Parse(args[1]), Parse(args[2])));
                 break;
             case "type":
-                var field = FindActive(rest.Split(' ')[0])?.GetComponent<InputField>();
+                // The path may hold spaces (a cheat group's name): the shortest start of the line that is an input field.
+                InputField field = null;
+                var cut = rest.IndexOf(' ');
+                while (cut > 0 && (field = FindActive(rest.Substring(0, cut))?.GetComponent<InputField>()) == null) cut = rest.IndexOf(' ', cut + 1);
                 if (field == null) Console.WriteLine("> no input field at " + rest.Split(' ')[0]);
                 else
                 {
                     ExecuteEvents.Execute(field.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-                    field.text = rest.Substring(rest.IndexOf(' ') + 1);
+                    field.text = rest.Substring(cut + 1);
                     field.DeactivateInputField();
                 }
                 break;

@@ -515,7 +515,8 @@ namespace GameServer
 
         Reply CustomChallenge(Request r)
         {
-            var model = r.User.Model(r["modelId"]) ?? throw NotFound("model " + r["modelId"] + " in the inventory");
+            // A model of the inventory (its rebuild), or any seed blueprint (the cheat panel's Editor).
+            var model = r.User.Model(r["modelId"]) ?? ModelJson(r["modelId"], RarityOf(r["modelId"]));
             var seeded = seed["challenges"].AsArray().FirstOrDefault(c => (string)c["blueprintId"] == (string)model["blueprintId"]);
             return Ok(new JsonObject
             {
