@@ -97,6 +97,13 @@ namespace Game.Tests
         // From Home to a Hypercube game as a player gets there: once the carousel has settled, a swipe brings its card to the centre, then Play.
         protected static GameVoxelConstructor PlayHypercubeFromHome()
         {
+            TapPlayOnTheHypercube();
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            return GameLogic.Instance.GetGameStateGamePlay().Constructor;
+        }
+
+        protected static void TapPlayOnTheHypercube()
+        {
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
                 && UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
             var center = UnityEngine.Object.FindObjectOfType<HomeScreen>().Carousel.CenterAnchor;
@@ -105,8 +112,6 @@ namespace Game.Tests
             Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
             Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - center.position.x) < 0.01f, 5));
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
-            return GameLogic.Instance.GetGameStateGamePlay().Constructor;
         }
 
         protected static void Click(Component target)

@@ -58,7 +58,7 @@ namespace Game.Tests
                 "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
                 "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "RandomRewardAnimation",
                 "MapPostChallenge", "ShowActivatedIsland", "LevelUp", "ButtonRandomPressed",
-                "WaitFirstModelsFinishedNewFlow", "FirstStageFinish", "SecondStageFinish" })
+                "WaitFirstModelsFinishedNewFlow", "FirstStageFinish", "SecondStageFinish", "AutoWinChallenge", "AutoTutorialIslandUnlocked" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 
