@@ -58,7 +58,8 @@ namespace Game.Tests
                 "PlaceVoxel", "PlaceVoxelWrong", "PlaceExploitVoxel", "PlaceBurstVoxel", "TimeAlert", "FinishChallengeWon", "ShakeCamera", "ChangePlatform",
                 "GameModePreChallenge", "LeakVoxel", "ForceVoxelWrong", "BeginRushMode", "FinishRushMode", "RandomRewardAnimation",
                 "MapPostChallenge", "ShowActivatedIsland", "LevelUp", "ButtonRandomPressed",
-                "WaitFirstModelsFinishedNewFlow", "FirstStageFinish", "SecondStageFinish", "FreeModePreChallenge" })
+                "WaitFirstModelsFinishedNewFlow", "FirstStageFinish", "SecondStageFinish", "FreeModePreChallenge", "AutoWinChallenge",
+                "AutoTutorialIslandUnlocked" })
                 Assert.True(Tasks.HasTask(task), task);
         }
 
