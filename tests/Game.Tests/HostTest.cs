@@ -92,7 +92,7 @@ namespace Game.Tests
             return Engine.RunUntil(() =>
             {
                 Program.GestureStep();
-                Thread.Sleep(5);
+                Thread.Sleep(2);
                 return condition();
             }, seconds);
         }
