@@ -23,7 +23,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Engine.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "persistent");
-        Console.WriteLine("Commands: tap <object path> | drag <object path> <dx> <dy> | type <object path> <text> | choose <object path> <option index> | shake | back | wait <seconds> | screen | quit");
+        Console.WriteLine("Commands: tap <object path> | drag <object path> <dx> <dy> | type <object path> <text> | choose <object path> <option index> | touch <x> <y> | shake | back | wait <seconds> | screen | quit");
 
         var logic = StartScene();
         GameState? state = null;
@@ -117,6 +117,9 @@ public static class Program
                 var dropdown = FindActive(rest.Split(' ')[0])?.GetComponent<TMP_Dropdown>();
                 if (dropdown == null) Console.WriteLine("> no dropdown at " + rest.Split(' ')[0]);
                 else dropdown.value = int.Parse(rest.Split(' ')[1]);
+                break;
+            case "touch":
+                Engine.Touch(new Vector2(Parse(rest.Split(' ')[0]), Parse(rest.Split(' ')[1])));
                 break;
             case "shake":
                 Engine.Shake(0.5f);

@@ -34,6 +34,28 @@ namespace Game.Tests
             internal static void Reload() => done = false;
         }
 
+        // The user-info cheat opens on a Z drawn by four taps in the screen's quarters; the same taps in another order do not open it.
+        [Fact]
+        public void AZOfFourTouchesOpensTheUserInfoCheatPopup()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 60));
+            void Touch(params string[] points)
+            {
+                foreach (var point in points)
+                {
+                    Program.Run("touch " + point);
+                    RunUntil(() => false, 0.2f);
+                }
+            }
+
+            Touch("810 1440", "810 480", "270 480", "810 1440");
+            Assert.Empty(UIManager.Instance.GetActivePopups().OfType<Game.UI.Popups.UserInfoCheatPopup.UserInfoCheatPopup>());
+            Touch("270 1440", "810 1440", "270 480", "810 480");
+            Assert.Single(UIManager.Instance.GetActivePopups().OfType<Game.UI.Popups.UserInfoCheatPopup.UserInfoCheatPopup>());
+        }
+
         [Fact]
         public void AShakeOpensThePanelAndItsAutoCompleteWinsTheHypercubeOnTheServer()
         {

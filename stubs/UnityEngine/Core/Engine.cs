@@ -103,6 +103,13 @@ namespace UnityStandIn
             Input.s_KeyFrame = Frame + 1;
         }
 
+        // A finger's tap on the screen at that point: down in the next frame, lifted in the one after.
+        public static void Touch(Vector2 position)
+        {
+            Input.s_Touch = new Touch { position = position, rawPosition = position };
+            Input.s_TouchFrame = Frame + 1;
+        }
+
         // The device shaken for that long: Input.acceleration reads well above gravity.
         public static void Shake(float seconds)
         {
@@ -135,6 +142,7 @@ namespace UnityStandIn
             Frame = 0;
             Input.s_KeyFrame = -1;
             Input.s_ShakenUntil = -1;
+            Input.s_TouchFrame = -1;
             QuitRequested = false;
             Paused = false;
         }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input: no touches; a key pressed or a shake comes only from the host, through UnityStandIn.Engine (engine stand-in; see README).
+// Stand-in for Unity's UnityEngine.Input: a finger's touch, a key pressed or a shake comes only from the host, through UnityStandIn.Engine (engine stand-in; see README).
 using System;
 
 namespace UnityEngine
@@ -9,15 +9,31 @@ namespace UnityEngine
         internal static KeyCode s_Key;
         internal static int s_KeyFrame = -1;
         internal static double s_ShakenUntil = -1;
+        internal static Touch s_Touch;
+        internal static int s_TouchFrame = -1;
 
-        public static int touchCount => 0;
-        public static Touch[] touches => NoTouches;
-        public static bool touchSupported => false;
+        public static int touchCount => touches.Length;
+        public static Touch[] touches => Time.frameCount == s_TouchFrame || Time.frameCount == s_TouchFrame + 1 ? new[] { CurrentTouch } : NoTouches;
+        public static bool touchSupported => true;
         public static bool multiTouchEnabled { get; set; } = true;
+
+        // A tap: the finger goes down in one frame and lifts in the next.
+        static Touch CurrentTouch
+        {
+            get
+            {
+                var touch = s_Touch;
+                touch.phase = Time.frameCount == s_TouchFrame ? TouchPhase.Began : TouchPhase.Ended;
+                touch.tapCount = 1;
+                return touch;
+            }
+        }
 
         public static Touch GetTouch(int index)
         {
-            throw new ArgumentException("Index out of bounds.");
+            var current = touches;
+            if (index < 0 || index >= current.Length) throw new ArgumentException("Index out of bounds.");
+            return current[index];
         }
 
         public static bool GetKey(KeyCode key) => GetKeyDown(key);

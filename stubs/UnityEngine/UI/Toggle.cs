@@ -14,8 +14,32 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null) m_Group.UnregisterToggle(this);
+                m_Group = value;
+                if (m_Group != null && IsActive()) m_Group.RegisterToggle(this);
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_Group != null) m_Group.RegisterToggle(this);
+        }
+
+        protected override void OnDisable()
+        {
+            if (m_Group != null) m_Group.UnregisterToggle(this);
+            base.OnDisable();
+        }
 
         public bool isOn
         {
@@ -33,7 +57,12 @@ namespace UnityEngine.UI
             if (m_IsOn == value)
                 return;
             m_IsOn = value;
-            if (sendCallback)
+            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive() && (m_IsOn || !m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+            {
+                m_IsOn = true;
+                m_Group.NotifyToggleOn(this);
+            }
+            if (sendCallback && m_IsOn == value)
                 onValueChanged.Invoke(m_IsOn);
         }
 
