@@ -146,15 +146,7 @@ namespace Game.Tests
             Program.Run("tap UIManager/Canvas/PopupsContainer/SocialNewsfeedPopup/LoopScroll/Content/UserChallengeItem(Clone)/ExecuteBtn");
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
             var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
-            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
-            foreach (var _ in model)
-            {
-                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
-                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
-                InputManager.Instance.MouseDown(node);
-                InputManager.Instance.MouseUp(node);
-                RunUntil(() => true, 0.1f);
-            }
+            BuildModel(constructor);
             Assert.True(RunUntil(() => Object.FindObjectOfType<WinSocialChallengePopup>() != null, 30));
             var win = Object.FindObjectOfType<WinSocialChallengePopup>();
             Assert.Equal("Ana", win.FriendName.text);

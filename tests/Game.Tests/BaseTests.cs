@@ -132,15 +132,7 @@ namespace Game.Tests
             StartServer();
             StartScene();
             var constructor = PlayHypercubeFromHome();
-            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
-            foreach (var _ in model)
-            {
-                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
-                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
-                InputManager.Instance.MouseDown(node);
-                InputManager.Instance.MouseUp(node);
-                RunUntil(() => true, 0.1f);
-            }
+            BuildModel(constructor);
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<WinRandomPopup>().Any(), 30));
             Program.Run("tap UIManager/Canvas/PopupsContainer/WinRandomPopup/ContinueButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 10));

@@ -38,7 +38,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
             var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
             Assert.Equal("star", constructor.BluePrintDefinition.Id);
-            Build(constructor);
+            BuildModel(constructor);
 
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<WinShinyPopup>().Any(), 30));
             Assert.True(ServerState(player.GetUserId(), player.GetUserToken(), "collections")["collections"][0]["claimed"].AsBool);
@@ -59,7 +59,7 @@ namespace Game.Tests
 
         static void WinAndContinue(GameVoxelConstructor constructor)
         {
-            Build(constructor);
+            BuildModel(constructor);
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<WinRandomPopup>().Any(), 30));
             Program.Run("tap " + Popups + "WinRandomPopup/ContinueButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 10));
@@ -70,19 +70,6 @@ namespace Game.Tests
             var home = UnityEngine.Object.FindObjectOfType<HomeScreen>();
             var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == "hypercube");
             return home != null && card != null && UnityEngine.Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f;
-        }
-
-        static void Build(GameVoxelConstructor constructor)
-        {
-            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
-            foreach (var _ in model)
-            {
-                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
-                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
-                InputManager.Instance.MouseDown(node);
-                InputManager.Instance.MouseUp(node);
-                RunUntil(() => true, 0.1f);
-            }
         }
     }
 }

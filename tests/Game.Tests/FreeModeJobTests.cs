@@ -150,15 +150,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => done, 30));
 
             var constructor = PlayHypercubeFromHome();
-            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
-            foreach (var _ in model)
-            {
-                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
-                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
-                InputManager.Instance.MouseDown(node);
-                InputManager.Instance.MouseUp(node);
-                RunUntil(() => true, 0.1f);
-            }
+            BuildModel(constructor);
             WinRandomPopup win = null;
             Assert.True(RunUntil(() => (win = UIManager.Instance.GetActivePopups().OfType<WinRandomPopup>().FirstOrDefault()) != null, 30));
             Assert.True(win.ShowVideoButton.ShowBtn.gameObject.activeSelf);

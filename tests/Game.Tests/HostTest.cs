@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -26,8 +27,24 @@ namespace Game.Tests
     // Base of the tests that run the game from the example host's scene against the server stand-in (stubs/GameServer) started on a free port.
     public abstract class HostTest : EngineTest
     {
-        // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port.
-        static readonly int port = TestServer.FreePort();
+        // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port: one below the system's
+        // ephemeral range, so that no in-process TestServer (port 0) is given it while the server stand-in is down between two tests.
+        static readonly int port = Enumerable.Range(20000 + Environment.ProcessId % 8000, 2000).First(Free);
+
+        static bool Free(int candidate)
+        {
+            try
+            {
+                var probe = new TcpListener(System.Net.IPAddress.Loopback, candidate);
+                probe.Start();
+                probe.Stop();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
         Process server;
 
         protected HostTest()
@@ -115,6 +132,21 @@ namespace Game.Tests
             Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
             Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - center.position.x) < 0.01f, 5));
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+        }
+
+        // A player's taps on the voxel nodes that face the model's next voxels, until it is built; answers the model's positions.
+        protected static List<Vector3> BuildModel(GameVoxelConstructor constructor)
+        {
+            var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
+            foreach (var _ in model)
+            {
+                var node = constructor.GetComponentsInChildren<VoxelNodeController>()
+                    .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
+                Game.Inputs.InputManager.Instance.MouseDown(node);
+                Game.Inputs.InputManager.Instance.MouseUp(node);
+                RunUntil(() => true, 0.1f);
+            }
+            return model;
         }
 
         protected static void Click(Component target)

@@ -47,15 +47,7 @@ namespace Game.Tests
 
                 var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
                 Assert.Same(Object.FindObjectOfType<GameCameraController>(), GameLogic.Instance.GetGameStateGamePlay().Camera);
-                var model = constructor.BluePrintDefinition.VoxelsDef.Select(v => v.Position).ToList();
-                foreach (var _ in model)
-                {
-                    var node = constructor.GetComponentsInChildren<VoxelNodeController>()
-                        .First(n => n.Visible && n.isActiveAndEnabled && model.Contains(n.NeighborDefinition.Position));
-                    InputManager.Instance.MouseDown(node);
-                    InputManager.Instance.MouseUp(node);
-                    RunUntil(() => true, 0.1f);
-                }
+                var model = BuildModel(constructor);
                 Assert.Equal(new[] { model.Count, 0 }, new[] { constructor.GameStateData.CurrentCorrectVoxels, constructor.GameStateData.CurrentIncorrectVoxels });
 
                 Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<WinRandomPopup>().Any(), 30));
