@@ -78,10 +78,21 @@ namespace Game.Tests
             server = null;
         }
 
-        // The boot installs the game's GameTaskTriggersService process-wide; the next test starts from none, as a new process would.
+        // The boot installs the game's GameTaskTriggersService and its triggers process-wide; the next test starts from none, and its boot
+        // reads the task scripts and triggers again, as a new process would.
         sealed class ProcessWideTaskTriggers : Garvotor.TaskTriggers.TaskTriggersService
         {
-            internal static void Clear() => instance = null;
+            internal static void Clear()
+            {
+                instance = null;
+                triggers.Clear();
+                TaskScriptsOfThisProcess.Reload();
+            }
+        }
+
+        sealed class TaskScriptsOfThisProcess : Game.Loading.LoadLocksAndTasksLoadingTask
+        {
+            internal static void Reload() => done = false;
         }
 
         // The example host's start scene; a new guest's first boot waits on the terms popup (ShowGDPRPopupSubTask), accepted here.
@@ -166,18 +177,13 @@ namespace Game.Tests
             var dll = typeof(HostTest).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
             var state = Path.Combine(Engine.PersistentDataPath, "server-state.json");
             server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {port} \"{state}\" {options}") { RedirectStandardOutput = true, UseShellExecute = false });
+            // The server says when it listens; a connection that reaches .NET's HttpListener while it is starting can crash it.
+            var listening = new ManualResetEventSlim();
+            server.OutputDataReceived += (sender, line) => { if (line.Data?.StartsWith("Game server stand-in") == true) listening.Set(); };
             server.BeginOutputReadLine();
-            var until = DateTime.UtcNow.AddSeconds(30);
-            while (true)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) break; }
-                catch (SocketException) when (DateTime.UtcNow < until && !server.HasExited) { Thread.Sleep(100); }
-            }
+            Assert.True(listening.Wait(TimeSpan.FromSeconds(30)), "the server stand-in did not start");
             // A first sign-up warms the server up, so the game's boot, which counts game time, does not wait on a cold start.
-            using (var http = new HttpClient())
-                for (var tries = 5; ; tries--)
-                    try { http.PostAsync($"http://127.0.0.1:{port}/api/signup/guest", new StringContent("{}")).Wait(); break; }
-                    catch (AggregateException) when (tries > 0 && !server.HasExited) { Thread.Sleep(200); }
+            using (var http = new HttpClient()) http.PostAsync($"http://127.0.0.1:{port}/api/signup/guest", new StringContent("{}")).Wait();
         }
 
         protected JSONNode ServerState(string userId, string token, string path = "state")

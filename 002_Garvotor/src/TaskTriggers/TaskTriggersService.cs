@@ -10,7 +10,7 @@ namespace Garvotor.TaskTriggers
         private const string KeyPrefix = "taskTrigger-";
 
         protected static TaskTriggersService instance;
-        private static readonly Dictionary<string, TaskTrigger> triggers = new Dictionary<string, TaskTrigger>();
+        protected static readonly Dictionary<string, TaskTrigger> triggers = new Dictionary<string, TaskTrigger>();
 
         private readonly HashSet<string> running = new HashSet<string>();
         private bool initialized;
