@@ -64,12 +64,5 @@ namespace Game.Tests
             Program.Run("tap " + Popups + "WinRandomPopup/ContinueButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 10));
         }
-
-        static bool HypercubeCentred()
-        {
-            var home = UnityEngine.Object.FindObjectOfType<HomeScreen>();
-            var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == "hypercube");
-            return home != null && card != null && UnityEngine.Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f;
-        }
     }
 }

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Game.Facades;
@@ -27,24 +26,8 @@ namespace Game.Tests
     // Base of the tests that run the game from the example host's scene against the server stand-in (stubs/GameServer) started on a free port.
     public abstract class HostTest : EngineTest
     {
-        // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port: one below the system's
-        // ephemeral range, so that no in-process TestServer (port 0) is given it while the server stand-in is down between two tests.
-        static readonly int port = Enumerable.Range(20000 + Environment.ProcessId % 8000, 2000).First(Free);
-
-        static bool Free(int candidate)
-        {
-            try
-            {
-                var probe = new TcpListener(System.Net.IPAddress.Loopback, candidate);
-                probe.Start();
-                probe.Stop();
-                return true;
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
+        // The game reads its settings once per process (LoadSettingsLoadingTask), so every boot here uses one port.
+        static readonly int port = TestServer.FreePort();
         Process server;
 
         protected HostTest()
@@ -138,11 +121,17 @@ namespace Game.Tests
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen
                 && UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "hypercube"), 60));
             var center = UnityEngine.Object.FindObjectOfType<HomeScreen>().Carousel.CenterAnchor;
-            var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Single(i => i.Identifier.Id == "hypercube");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<CarouselItemView>().Any(i => Mathf.Abs(i.transform.position.x - center.position.x) < 0.01f), 5));
             Program.Run("drag UIManager/Canvas/MainContainer/HomeScreen/Carousel/Scroll -600 0");
-            Assert.True(RunUntil(() => Mathf.Abs(card.transform.position.x - center.position.x) < 0.01f, 5));
+            Assert.True(RunUntil(HypercubeCentred, 5));
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+        }
+
+        protected static bool HypercubeCentred()
+        {
+            var home = UnityEngine.Object.FindObjectOfType<HomeScreen>();
+            var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == "hypercube");
+            return home != null && card != null && Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f;
         }
 
         // A player's taps on the voxel nodes that face the model's next voxels, until it is built; answers the model's positions.

@@ -68,12 +68,5 @@ namespace Game.Tests
             Assert.Equal(GameState.Home, GameLogic.Instance.State);
             Assert.Equal(0, GameInstances.hypercubeService.Get().Tries);
         }
-
-        static bool HypercubeCentred()
-        {
-            var home = Object.FindObjectOfType<HomeScreen>();
-            var card = Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == "hypercube");
-            return home != null && card != null && Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f;
-        }
     }
 }
