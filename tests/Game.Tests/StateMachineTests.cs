@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Game.Logic;
+using Game.UI;
+using Garvotor.UI;
 using Garvotor.Utils;
 using UnityEngine;
 using UnityStandIn;
@@ -14,7 +16,10 @@ namespace Game.Tests
         class RecordingState : GameStateLogic
         {
             protected override void OnEnterState() { log.Add("enter " + Name); }
-            protected override void OnExitState() { log.Add("exit " + Name); }
+            protected override void OnExitState()
+            {
+                log.Add("exit " + Name + (UIManager.IsAvailable() ? " " + UIManager.Instance.GetActiveScreen(LoaderScreen.SCREEN_NAME)?.name : ""));
+            }
             protected override void OnUpdateState()
             {
                 log.Add("update " + Name + " " + stateUpdatesCount);
@@ -76,6 +81,23 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "exit Home", "enter Home", "update Home 1" }, log);
             Assert.Equal(GameState.Home, machine.State);
+        }
+
+        [Fact]
+        public void LeavingAStateClosesTheScreensTheLoaderCoversBeforeItsExit()
+        {
+            var machine = MonoBehaviourSingleton<Machine>.Instance;
+            Engine.Step();
+            var manager = UIManager.Instance;
+            manager.ShowScreen(LoaderScreen.SCREEN_NAME);
+            var loader = manager.ShowScreen("GlitchLoader", UIScreenShowMode.STACK);
+            log.Clear();
+
+            machine.SwitchToState(GameState.Home);
+
+            Assert.Equal(new[] { "exit Loading ", "enter Home" }, log);
+            Assert.Same(loader, manager.GetVisibleScreen());
+            Assert.True(loader.gameObject.activeSelf);
         }
     }
 }

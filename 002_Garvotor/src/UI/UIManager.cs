@@ -281,6 +281,15 @@ namespace Garvotor.UI
 			}
 		}
 
+		internal void CloseCoveredScreens()
+		{
+			activeScreens.RemoveAll(screen => screen == null);
+			while (activeScreens.Count > 1)
+			{
+				CloseScreen(activeScreens[0]);
+			}
+		}
+
 		public UIScreen GetActiveScreen(string name)
 		{
 			activeScreens.RemoveAll(screen => screen == null);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Garvotor.UI;
 using UnityEngine;
 
 namespace Garvotor.Utils
@@ -55,6 +56,10 @@ namespace Garvotor.Utils
 			}
 			if (StateLogic != null)
 			{
+				if (MonoBehaviourSingleton<UIManager>.IsAvailable())
+				{
+					MonoBehaviourSingleton<UIManager>.Instance.CloseCoveredScreens();
+				}
 				StateLogic.Exit();
 			}
 			State = state;

@@ -179,7 +179,7 @@ namespace Game.UI.FreeMode
 
         protected override void OnClose()
         {
-            AbstractFacade<FreeModeFacade>.Instance.GameState()?.Camera.SetInputEnable(true);
+            AbstractFacade<FreeModeFacade>.Instance.Camera().SetInputEnable(true);
             _bannerManager.HideBanner();
         }
     }
