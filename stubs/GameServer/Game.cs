@@ -573,8 +573,6 @@ namespace GameServer
             var blueprint = r.Json as JsonObject;
             if (blueprint?["voxels"] is not JsonArray || blueprint["size"] is not JsonObject || blueprint["palette"] is not JsonArray)
                 throw new Reply(400, "bad_blueprint", "A blueprint needs size, palette and voxels");
-            // Kept as the seed's blueprints are: colours without their #, as the editor's palette names them.
-            blueprint["palette"] = new JsonArray(blueprint["palette"].AsArray().Select(c => (JsonNode)((string)c).TrimStart('#')).ToArray());
             return blueprint;
         }
 

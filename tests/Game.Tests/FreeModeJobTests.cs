@@ -40,27 +40,33 @@ namespace Game.Tests
             Assert.Equal("Use at least 4 cubes.", UnityEngine.GameObject.Find("UIManager/Canvas/FrontContainer/MessagePopup/Message")?.GetComponent<TMPro.TextMeshProUGUI>().text);
             Program.Run("tap UIManager/Canvas/FrontContainer/MessagePopup/OkButton");
 
-            Program.Run("tap " + Editor + "Colors/Items/ListColorItem(Clone)#2");
-            for (var i = 0; i < 3; i++) Program.Run("tap " + Voxels + "VoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)");
-            Program.Run("tap " + Editor + "SaveButton");
-            Program.Run("tap " + Editor + "SaveButton");
-            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<SaveModelPopup>().Any(), 5));
-            Program.Run("type " + P + "SaveModelPopup/ModelName/NameInput Tower");
-            Program.Run("tap " + P + "SaveModelPopup/SaveButton");
-            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 30));
+            AddThreeCubesAndSave("Tower");
+
+            // A second model in the same session: the editor takes taps again after the first save.
+            OpenThePersonalTab();
+            Program.Run("tap " + Tab + "FreeModeButton");
+            Assert.True(RunUntil(() => EditorShows(0), 30));
+            Program.Run("tap " + Voxels + "FloorVoxelsContainer/FloorVoxel(Clone)/Spheres/VoxelNode(Clone)");
+            AddThreeCubesAndSave("Castle");
 
             var player = AbstractFacade<PlayerFacade>.Instance;
-            var saved = Assert.Single(ServerState(player.GetUserId(), player.GetUserToken(), "inventory/personal")["models"].Childs);
-            var blueprint = ServerState(player.GetUserId(), player.GetUserToken(), "blueprint/" + saved["blueprintId"].Value);
-            Assert.Equal("Tower", blueprint["displayName"].Value);
-            Assert.Equal(4, blueprint["voxels"].Count);
-            Assert.Equal(2, blueprint["palette"].Count);
+            var saved = ServerState(player.GetUserId(), player.GetUserToken(), "inventory/personal")["models"].Childs
+                .Select(m => ServerState(player.GetUserId(), player.GetUserToken(), "blueprint/" + m["blueprintId"].Value)).ToList();
+            Assert.Equal(new[] { "Tower", "Castle" }, saved.Select(b => b["displayName"].Value).OrderByDescending(n => n));
+            Assert.All(saved, b => Assert.Equal(new[] { 4, 2 }, new[] { b["voxels"].Count, b["palette"].Count }));
 
             OpenThePersonalTab();
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<InventoryItemView>().Any(v => v.ItemGameobjectsParent.activeSelf), 5));
             Program.Run("tap " + Tab + "Scroll/Content/InventoryItempersonal(Clone)/Item");
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<InventoryPersonalModelPreviewPopup>().Any(), 5));
-            Assert.Equal("Tower", UnityEngine.GameObject.Find(Preview + "Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("Castle", UnityEngine.GameObject.Find(Preview + "Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            // Its edit in the same session starts from the model the save cached: a cube more is a new version.
+            EditAddingACube();
+            Program.Run("tap " + P + "SaveModelPopup/SaveButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 30));
+            var edited = ServerState(player.GetUserId(), player.GetUserToken(), "blueprint/" + saved.Single(b => b["displayName"].Value == "Castle")["id"].Value);
+            Assert.Equal(new[] { 2, 5, 2 }, new[] { edited["version"].AsInt, edited["voxels"].Count, edited["palette"].Count });
         }
 
         [Fact]
@@ -111,11 +117,7 @@ namespace Game.Tests
             OpenThePersonalTab();
             Program.Run("tap " + Tab + "Scroll/Content/InventoryItempersonal(Clone)/Item");
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<InventoryPersonalModelPreviewPopup>().Any(), 5));
-            Program.Run("tap " + Preview + "BtnEdit");
-            Assert.True(RunUntil(() => EditorShows(4), 30));
-            Program.Run("tap " + Voxels + "VoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)");
-            Program.Run("tap " + Editor + "SaveButton");
-            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<SaveModelPopup>().Any(), 5));
+            EditAddingACube();
             Assert.Equal("Block", UnityEngine.GameObject.Find(P + "SaveModelPopup/EditingModelName/Name").GetComponent<TMPro.TextMeshProUGUI>().text);
             Program.Run("tap " + P + "SaveModelPopup/SaveButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 30));
@@ -163,6 +165,29 @@ namespace Game.Tests
             Assert.False(win.ShowVideoButton.ShowBtn.gameObject.activeSelf);
             var player = AbstractFacade<PlayerFacade>.Instance;
             Assert.Equal(coins + 30, ServerState(player.GetUserId(), player.GetUserToken())["vault"]["sc"].AsInt);
+        }
+
+        // The preview's edit of a four-cube model: a cube more, then its save popup.
+        static void EditAddingACube()
+        {
+            Program.Run("tap " + Preview + "BtnEdit");
+            Assert.True(RunUntil(() => EditorShows(4), 30));
+            Program.Run("tap " + Voxels + "VoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)");
+            Program.Run("tap " + Editor + "SaveButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<SaveModelPopup>().Any(), 5));
+        }
+
+        // Three cubes in the second colour beside the first, then the save under that name, back Home.
+        static void AddThreeCubesAndSave(string name)
+        {
+            Program.Run("tap " + Editor + "Colors/Items/ListColorItem(Clone)#2");
+            for (var i = 0; i < 3; i++) Program.Run("tap " + Voxels + "VoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)");
+            Program.Run("tap " + Editor + "SaveButton");
+            Program.Run("tap " + Editor + "SaveButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<SaveModelPopup>().Any(), 5));
+            Program.Run("type " + P + "SaveModelPopup/ModelName/NameInput " + name);
+            Program.Run("tap " + P + "SaveModelPopup/SaveButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen, 30));
         }
 
         // The editor takes taps (its constructor is this visit's, the last one's is destroyed) and shows that many voxels.
