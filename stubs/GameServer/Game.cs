@@ -46,7 +46,7 @@ namespace GameServer
             if (File.Exists(path))
                 foreach (var user in JsonSerializer.Deserialize<Dictionary<string, User>>(File.ReadAllText(path), StateFormat)) Users[user.Key] = user.Value;
             foreach (var friend in seed["facebookFriends"].AsArray())
-                if (FacebookUser((string)friend["socialId"]) == null) AddFacebookFriend(friend);
+                if (SocialUser(Facebook, (string)friend["socialId"]) == null) AddFacebookFriend(friend);
         }
 
         public static void Save()
@@ -231,7 +231,7 @@ namespace GameServer
             var network = (string)body["network"];
             var socialId = (string)body["data"]?["socialId"];
             if (string.IsNullOrEmpty(network) || string.IsNullOrEmpty(socialId)) throw new Reply(400, "bad_request", "network and data.socialId are needed");
-            var user = Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(network, out var id) && id == socialId) ?? NewUser();
+            var user = SocialUser(network, socialId) ?? NewUser();
             user.Socials[network] = socialId;
             return Credentials(user);
         }
@@ -241,14 +241,14 @@ namespace GameServer
             var body = r.Json;
             var network = (string)body["network"];
             var socialId = (string)body["data"]?["socialId"];
-            var owner = Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(network, out var id) && id == socialId);
+            var owner = SocialUser(network, socialId);
             if (owner == null) r.User.Socials[network] = socialId;
             return Credentials(owner ?? r.User);
         }
 
         const string Facebook = "FACEBOOK";
 
-        static User FacebookUser(string socialId) => Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(Facebook, out var id) && id == socialId);
+        static User SocialUser(string network, string socialId) => Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(network, out var id) && id == socialId);
 
         // The seed's Facebook friends (those of the Facebook stand-in's user) play the game too; a friend with a model challenges each
         // player who signs in with Facebook for the first time.
@@ -282,7 +282,7 @@ namespace GameServer
             var first = !r.User.Socials.ContainsKey(network);
             r.User.Socials[network] = (string)body["socialId"];
             if (first && network == Facebook)
-                foreach (var friend in seed["facebookFriends"].AsArray().Where(f => f["model"] != null).Select(f => FacebookUser((string)f["socialId"])))
+                foreach (var friend in seed["facebookFriends"].AsArray().Where(f => f["model"] != null).Select(f => SocialUser(Facebook, (string)f["socialId"])))
                 {
                     var model = friend.Personal[0].Blueprint;
                     r.User.SocialChallenges.Add(SocialChallenge(friend, network, model["id"], model["version"], model["displayName"]));
@@ -294,7 +294,7 @@ namespace GameServer
         {
             var body = r.Json;
             var network = (string)body["socialNetwork"];
-            var friend = Users.Values.FirstOrDefault(u => u.Socials.TryGetValue(network, out var id) && id == (string)body["socialId"]);
+            var friend = SocialUser(network, (string)body["socialId"]);
             friend?.SocialChallenges.Add(SocialChallenge(r.User, network, body["blueprintId"], body["blueprintVersion"], body["displayName"]));
             return Ok(Effects());
         }
