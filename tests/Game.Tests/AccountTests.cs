@@ -42,8 +42,6 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        static bool AtHome() => GameLogic.Instance.State == GameState.Home && UIManager.Instance.GetVisibleScreen() is HomeScreen && !string.IsNullOrEmpty(HUDText("ScTxt"));
-
         [Fact]
         public void AfterAServerRestartTheReloadAndASecondStartReachHomeAsTheSamePlayer()
         {

@@ -16,7 +16,6 @@ namespace Game.Tests
     public class GameplaySessionTests : HostTest
     {
         const string PausePopup = "UIManager/Canvas/PopupsContainer/PauseGamePopup/";
-        const string FloorNode = "EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/FloorVoxel(Clone)/Spheres/VoxelNode(Clone)";
 
         GameVoxelConstructor StartHypercube()
         {

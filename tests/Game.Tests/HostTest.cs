@@ -149,10 +149,26 @@ namespace Game.Tests
             return model;
         }
 
+        protected const string FloorNode = "EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/FloorVoxel(Clone)/Spheres/VoxelNode(Clone)";
+        const string InnerNode = "EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/InnerVoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)";
+
+        // The model built as the README types it: voxel nodes on the floor, then on the voxels placed (the next colour comes by itself).
+        protected static void TapVoxelNodes(int floorTaps, int innerTaps)
+        {
+            foreach (var node in Enumerable.Repeat(FloorNode, floorTaps).Concat(Enumerable.Repeat(InnerNode, innerTaps)))
+            {
+                Program.Run("tap " + node);
+                RunUntil(() => false, 0.3f);
+            }
+        }
+
         protected static void Click(Component target)
         {
             ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         }
+
+        // Home shown with the player's coins on its HUD.
+        protected static bool AtHome() => GameLogic.Instance.State == GameState.Home && UIManager.Instance.GetVisibleScreen() is HomeScreen && !string.IsNullOrEmpty(HUDText("ScTxt"));
 
         protected static string HUDText(string name)
         {

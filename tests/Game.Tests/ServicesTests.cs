@@ -45,8 +45,6 @@ namespace Game.Tests
             return recorder;
         }
 
-        static bool AtHome() => GameLogic.Instance.State == GameState.Home && UIManager.Instance.GetVisibleScreen() is HomeScreen && !string.IsNullOrEmpty(HUDText("ScTxt"));
-
         [Fact]
         public void TheBannerShownOnTheBaseIsCounted()
         {

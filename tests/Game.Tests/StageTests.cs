@@ -17,9 +17,6 @@ namespace Game.Tests
     // Jobs 7, 8, 9 and 31: story stages on the desert map built and won through the host's typed lines, against the server stand-in.
     public class StageTests : HostTest
     {
-        const string FloorNode = "tap EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/FloorVoxel(Clone)/Spheres/VoxelNode(Clone)";
-        const string InnerNode = "tap EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/InnerVoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)";
-
         [Fact]
         public void AStageWonShowsTheWinPopupAndContinueGoesBackToTheMapWithItsGradeAndTheNextStageOpened()
         {
@@ -134,15 +131,11 @@ namespace Game.Tests
             return Build(floorTaps, innerTaps);
         }
 
-        // The model built as the README types it: voxel nodes on the floor, then on the voxels placed (the next colour comes by itself).
+        // The model built as the README types it, then its win popup.
         WinStagePopup Build(int floorTaps, int innerTaps, System.Action whileWaiting = null)
         {
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 60));
-            foreach (var line in Enumerable.Repeat(FloorNode, floorTaps).Concat(Enumerable.Repeat(InnerNode, innerTaps)))
-            {
-                Program.Run(line);
-                RunUntil(() => false, 0.3f);
-            }
+            TapVoxelNodes(floorTaps, innerTaps);
             WinStagePopup popup = null;
             Assert.True(RunUntil(() =>
             {

@@ -12,8 +12,6 @@ namespace Game.Tests
     // Jobs 13 and 14: the onboarding tutorial (the server started with the tutorial feature on) and the profile popup that ends it.
     public class TutorialTests : HostTest
     {
-        const string FloorNode = "tap EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/FloorVoxel(Clone)/Spheres/VoxelNode(Clone)";
-        const string InnerNode = "tap EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/InnerVoxelsContainer/Voxel(Clone)/Spheres/VoxelNode(Clone)";
         const string Profile = "UIManager/Canvas/PopupsContainer/FillUserProfilePopup";
 
         [Fact]
@@ -104,11 +102,7 @@ namespace Game.Tests
         {
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor is var c && c != null && c.IsPlaying
                 && c.BluePrintDefinition.Id == blueprint, 60));
-            foreach (var line in Enumerable.Repeat(FloorNode, floorTaps).Concat(Enumerable.Repeat(InnerNode, innerTaps)))
-            {
-                Program.Run(line);
-                RunUntil(() => false, 0.3f);
-            }
+            TapVoxelNodes(floorTaps, innerTaps);
         }
 
         static void ContinueStage()
