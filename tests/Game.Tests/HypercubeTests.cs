@@ -18,7 +18,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Job 10: a swipe brings Home's Hypercube card to the centre (a tap on it does not), and Play plays the server's random challenge; building its model wins it
-    // into the inventory, the next challenge is fetched, and each game spends a try (two left here, set in the game's own storage) until the no-more-tries popup.
+    // into the inventory, the next challenge is fetched, and each game spends a try (two left here, set in the game's own storage) until the no-more-tries popup, whose rewarded video gives one more.
     public class HypercubeTests : HostTest
     {
         [Fact]
@@ -61,11 +61,26 @@ namespace Game.Tests
                 Assert.False(UIManager.Instance.waitBlocker.activeSelf);
             }
             Assert.True(RunUntil(() => Object.FindObjectOfType<RewardItemView>() != null, 3));
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().Any(p => p.name == "CompletedCollectionPopup"), 3));
+            Program.Run("tap UIManager/Canvas/PopupsContainer/CompletedCollectionPopup/Close");
+            Assert.True(RunUntil(() => !UIManager.Instance.GetActivePopups().Any(), 2));
 
             Assert.True(RunUntil(HypercubeCentred, 5));
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<NoMoreHypercubesPopup>().Any(), 2));
             Assert.Equal(GameState.Home, GameLogic.Instance.State);
+            Assert.Equal(0, GameInstances.hypercubeService.Get().Tries);
+
+            // The popup's Close gives nothing; its video, once it rewards, gives the one try it offered, and Play spends it.
+            Program.Run("tap UIManager/Canvas/PopupsContainer/NoMoreHypercubesPopup/CloseButton");
+            Assert.True(RunUntil(() => !UIManager.Instance.GetActivePopups().Any(), 2));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<NoMoreHypercubesPopup>().Any(), 2));
+            Assert.Equal(0, GameInstances.hypercubeService.Get().Tries);
+            Program.Run("tap UIManager/Canvas/PopupsContainer/NoMoreHypercubesPopup/VideoButton");
+            Assert.True(RunUntil(() => GameInstances.hypercubeService.Get().Tries == 1, 3));
+            Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
             Assert.Equal(0, GameInstances.hypercubeService.Get().Tries);
         }
     }

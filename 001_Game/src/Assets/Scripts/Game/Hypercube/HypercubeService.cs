@@ -43,6 +43,12 @@ namespace Assets.Scripts.Game.Hypercube
             return hypercube.Status();
         }
 
+        public void AddTry()
+        {
+            var hypercube = GetFromDetails();
+            _storage.Put(new HypercubeDetails(hypercube.Tries + 1, hypercube.StartLoadingDate));
+        }
+
         private Hypercube GetFromDetails()
         {
             var details = _storage.Get();
