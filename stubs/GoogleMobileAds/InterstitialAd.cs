@@ -1,15 +1,20 @@
-// Stand-in for the Google Mobile Ads Unity plugin's GoogleMobileAds.Api.InterstitialAd: a load answers OnAdLoaded and a show opens and closes the ad on the next frames; nothing is drawn (v3 API; SDK stand-in, see README).
+// Stand-in for the Google Mobile Ads Unity plugin's GoogleMobileAds.Api.InterstitialAd: a load answers OnAdLoaded and a show opens and closes the ad on the next frames; a show prints a line with its ad unit; nothing is drawn (v3 API; SDK stand-in, see README).
 using System;
+using UnityEngine;
 using UnityStandIn;
 
 namespace GoogleMobileAds.Api
 {
     public class InterstitialAd
     {
+        private readonly string adUnitId;
         private bool loaded;
         private bool destroyed;
 
-        public InterstitialAd(string adUnitId) { }
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -36,6 +41,7 @@ namespace GoogleMobileAds.Api
         {
             if (!IsLoaded()) return;
             loaded = false;
+            Debug.Log("Google Mobile Ads: interstitial shown, ad unit " + adUnitId);
             SdkCallbacks.NextFrames(
                 () => OnAdOpening?.Invoke(this, EventArgs.Empty),
                 () => OnAdClosed?.Invoke(this, EventArgs.Empty));

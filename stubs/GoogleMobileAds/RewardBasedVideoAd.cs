@@ -1,5 +1,6 @@
-// Stand-in for the Google Mobile Ads Unity plugin's GoogleMobileAds.Api.RewardBasedVideoAd: a load answers OnAdLoaded; a show plays through OnAdOpening, OnAdStarted, OnAdRewarded and OnAdClosed on the next frames; nothing is drawn (v3 API; SDK stand-in, see README).
+// Stand-in for the Google Mobile Ads Unity plugin's GoogleMobileAds.Api.RewardBasedVideoAd: a load answers OnAdLoaded; a show plays through OnAdOpening, OnAdStarted, OnAdRewarded and OnAdClosed on the next frames, printing a line when it is shown and when it rewards; nothing is drawn (v3 API; SDK stand-in, see README).
 using System;
+using UnityEngine;
 using UnityStandIn;
 
 namespace GoogleMobileAds.Api
@@ -11,6 +12,7 @@ namespace GoogleMobileAds.Api
 
         private static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
         private bool loaded;
+        private string adUnitId;
 
         private RewardBasedVideoAd() { }
 
@@ -26,6 +28,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
+            this.adUnitId = adUnitId;
             SdkCallbacks.NextFrame(() =>
             {
                 loaded = true;
@@ -42,10 +45,15 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            Debug.Log("Google Mobile Ads: rewarded video shown, ad unit " + adUnitId);
             SdkCallbacks.NextFrames(
                 () => OnAdOpening?.Invoke(this, EventArgs.Empty),
                 () => OnAdStarted?.Invoke(this, EventArgs.Empty),
-                () => OnAdRewarded?.Invoke(this, new Reward { Type = RewardType, Amount = RewardAmount }),
+                () =>
+                {
+                    Debug.Log("Google Mobile Ads: rewarded video rewarded " + RewardAmount + " " + RewardType);
+                    OnAdRewarded?.Invoke(this, new Reward { Type = RewardType, Amount = RewardAmount });
+                },
                 () => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
     }
