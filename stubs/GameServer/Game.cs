@@ -94,7 +94,6 @@ namespace GameServer
             Api("PUT", "users/{userId}/challenge", CompleteChallenge);
             Api("POST", "users/{userId}/challenge/extendTime", ExtendChallengeTime);
 
-            Api("PUT", "users/{userId}/inventory/{modelId}/sell", SellModel);
             Api("GET", "users/{userId}/inventory/personal", PersonalModels);
             Api("PUT", "users/{userId}/share-reward", r => Ok(Effects(Reward(r.User, ShareReward((string)r.Json?["modelId"])))));
             Api("PUT", "users/{userId}/blueprint", SaveModel);
@@ -157,10 +156,14 @@ namespace GameServer
         // Numbers and flags as the game's SimpleJSON may send them: as JSON numbers or booleans, or as strings.
         static int Int(JsonNode node, int fallback = 0)
         {
+            return node is JsonValue value && value.TryGetValue<int>(out var i) ? i : (int)Number(node, fallback);
+        }
+
+        static double Number(JsonNode node, double fallback = 0)
+        {
             if (node is not JsonValue value) return fallback;
-            if (value.TryGetValue<int>(out var i)) return i;
-            if (value.TryGetValue<double>(out var d)) return (int)d;
-            return value.TryGetValue<string>(out var s) && double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? (int)d : fallback;
+            if (value.TryGetValue<double>(out var d)) return d;
+            return value.TryGetValue<string>(out var s) && double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : fallback;
         }
 
         static bool Bool(JsonNode node)
@@ -411,12 +414,15 @@ namespace GameServer
             return Ok();
         }
 
-        // Grade 3 with no mistakes, 2 with mistakes up to a fifth of the voxels placed, else 1.
-        static int Grade(JsonNode body)
+        // The stage timer's stars: 3 within the stage's third time (its grades' last seconds), 2 within its second, else 1. Mistakes
+        // lower it: with any the grade is 2 at most, with more than a fifth of the voxels placed 1.
+        static int Grade(JsonNode stage, JsonNode body)
         {
+            var seconds = Number(body["seconds"]);
+            var byTime = seconds <= Int(stage["grades"]?[2], int.MaxValue) ? 3 : seconds <= Int(stage["grades"]?[1], int.MaxValue) ? 2 : 1;
             var placed = Int(body["placed"]);
             var mistakes = Int(body["missed"]) + Int(body["glitches"]);
-            return mistakes == 0 ? 3 : mistakes <= Math.Max(1, placed / 5) ? 2 : 1;
+            return Math.Min(byTime, mistakes == 0 ? 3 : mistakes <= Math.Max(1, placed / 5) ? 2 : 1);
         }
 
         JsonObject Complete(User user, JsonObject stage, int grade, JsonNode body = null)
@@ -438,7 +444,7 @@ namespace GameServer
         {
             var stage = StageOf(r);
             var body = r.Json;
-            var grade = Grade(body);
+            var grade = Grade(stage, body);
             var effects = new List<JsonObject> { Effect("SET_GRADE", "grade", new JsonObject { ["value"] = grade, ["stageId"] = r["id"] }) };
             effects.AddRange(Reward(r.User, stage["reward"]));
             var level = Complete(r.User, stage, grade, body);
@@ -534,15 +540,6 @@ namespace GameServer
                 ["blueprintVersion"] = model["blueprintVersion"].DeepClone(), ["rules"] = seeded?["rules"].DeepClone() ?? new JsonArray(),
                 ["firstTime"] = false, ["collectionId"] = seeded?["collectionId"].DeepClone() ?? "", ["rarity"] = model["rarity"].DeepClone()
             });
-        }
-
-        Reply SellModel(Request r)
-        {
-            var model = r.User.Model(r["modelId"]);
-            if (model == null || (int)model["quantity"] < 1) return Conflict("not_owned", "No model " + r["modelId"] + " to sell");
-            model["quantity"] = (int)model["quantity"] - 1;
-            r.User.Sc += Int(seed["sellRewards"][(string)model["rarity"]]?["sc"]);
-            return Ok();
         }
 
         Reply PersonalModels(Request r)

@@ -10,6 +10,7 @@ using Garvotor.UI;
 using Garvotor.Utils;
 using TMPro;
 using UnityEngine;
+using UnityStandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -37,6 +38,21 @@ namespace Game.Tests
             Assert.Equal(StageState.Deactivated, next.State);
             Assert.False(next.IsLocked);
             Assert.Equal("Buy", Label(Object.FindObjectsOfType<StageController>().Single(s => s.ComponentId == "desert-stage2").gameObject, "State"));
+        }
+
+        // The server grades by the stage's own times (the seed's desert-stage1: [90, 60, 40] seconds), as the stage timer's stars show them.
+        [Fact]
+        public void AStageBuiltAfterItsThirdTimeIsGradedTwoByTheServerAndTheWinPopup()
+        {
+            StartOnTheDesertMap();
+
+            Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContent(Clone)");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 60));
+            Engine.RunUntil(() => false, 45);
+            var popup = Build(1, 4);
+            Assert.True(RunUntil(() => popup.ChallengeDataViewController.GradeViewController.GradesIcons.Count(star => star.transform.localScale == Vector3.one) == 2, 10));
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["grade"].AsInt);
         }
 
         [Fact]
