@@ -273,6 +273,7 @@ namespace Garvotor.UI
 			if (index < 0) return;
 			screen.Closing();
 			activeScreens.RemoveAt(index);
+			screen.gameObject.SetActive(false);
 			Destroy(screen.gameObject);
 			screen.Closed();
 			if (index == activeScreens.Count && activeScreens.Count > 0)
@@ -281,10 +282,11 @@ namespace Garvotor.UI
 			}
 		}
 
-		internal void CloseCoveredScreens()
+		// Closes the screens under the top one, or all of them when none is kept.
+		internal void CloseCoveredScreens(int kept = 1)
 		{
 			activeScreens.RemoveAll(screen => screen == null);
-			while (activeScreens.Count > 1)
+			while (activeScreens.Count > kept)
 			{
 				CloseScreen(activeScreens[0]);
 			}

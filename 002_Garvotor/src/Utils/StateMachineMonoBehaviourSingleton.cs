@@ -58,7 +58,9 @@ namespace Garvotor.Utils
 			{
 				if (MonoBehaviourSingleton<UIManager>.IsAvailable())
 				{
-					MonoBehaviourSingleton<UIManager>.Instance.CloseCoveredScreens();
+					// Going back to the default state starts the game over: no screen of the states left stays.
+					var startingOver = EqualityComparer<TStateEnum>.Default.Equals(state, GetDefaultState());
+					MonoBehaviourSingleton<UIManager>.Instance.CloseCoveredScreens(startingOver ? 0 : 1);
 				}
 				StateLogic.Exit();
 			}

@@ -124,7 +124,7 @@ namespace Game.UI.Home
 
         public override bool CanShowPlayButton()
         {
-            return AbstractFacade<MapFacade>.Instance.GetIsland(_islandId)?.IsLocked == false;
+            return !AbstractFacade<MapFacade>.Instance.GetIsland(_islandId).IsLocked;
         }
     }
 }
