@@ -142,7 +142,7 @@ namespace Game.Tests
             UIManager.Instance.ShowPopup("SocialNewsfeedPopup", (UIPopupParameters)null, UIPopupShowMode.SHOW_IMMEDIATELY);
             Assert.True(RunUntil(() => Object.FindObjectOfType<SocialChallengeItemView>()?.NameText.text == "Ana", 5));
             Program.Run("tap UIManager/Canvas/PopupsContainer/SocialNewsfeedPopup/LoopScroll/Content/UserChallengeItem(Clone)/ExecuteBtn");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 30));
             var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
             BuildModel(constructor);
             Assert.True(RunUntil(() => Object.FindObjectOfType<WinSocialChallengePopup>() != null, 30));

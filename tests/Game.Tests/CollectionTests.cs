@@ -35,7 +35,7 @@ namespace Game.Tests
             Program.Run("tap " + Popups + "CompletedCollectionPopup/ConfirmButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<CollectionPreviewPopup>().Any(), 5));
             Program.Run("tap " + Popups + "CollectionPreviewPopup/HypercubeShinyButton");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 30));
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 30));
             var constructor = GameLogic.Instance.GetGameStateGamePlay().Constructor;
             Assert.Equal("star", constructor.BluePrintDefinition.Id);
             BuildModel(constructor);

@@ -162,6 +162,29 @@ namespace Game.Tests
             }
         }
 
+        // A dialogue's lines tapped through until it closes; the lines it showed.
+        protected static List<string> TapDialogueAway()
+        {
+            var lines = new List<string>();
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<DialoguePopup>().Any(), 60));
+            Assert.True(RunUntil(() =>
+            {
+                var dialogue = UIManager.Instance.GetActivePopups().OfType<DialoguePopup>().FirstOrDefault();
+                if (dialogue == null) return true;
+                lines.Add(dialogue.TextRight.TextComponent.text);
+                Program.Run("tap UIManager/Canvas/PopupsContainer/DialoguePopup");
+                return false;
+            }, 30));
+            return lines;
+        }
+
+        // The condition, with a dialogue on screen tapped: a player without a profile has a story game's intro and outro dialogues.
+        protected static Func<bool> TappingDialogues(Func<bool> condition) => () =>
+        {
+            if (UIManager.Instance.GetActivePopups().OfType<DialoguePopup>().Any()) Program.Run("tap UIManager/Canvas/PopupsContainer/DialoguePopup");
+            return condition();
+        };
+
         protected static void Click(Component target)
         {
             ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);

@@ -27,6 +27,7 @@ namespace Game.Tests
             Assert.Equal("Cactus", popup.modelNameTxt.text);
             Assert.Equal("Voxels: 5", Label(popup.gameObject, "Voxels"));
             Continue(popup);
+            Assert.Contains("A cactus in the sand: the desert is coming to life!", TapDialogueAway());
 
             StageController completed = null;
             Assert.True(RunUntil(() => (completed = Object.FindObjectsOfType<StageController>().FirstOrDefault(s => s.ComponentId == "desert-stage1")) != null, 30));
@@ -47,7 +48,7 @@ namespace Game.Tests
             StartOnTheDesertMap();
 
             Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContent(Clone)");
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 60));
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 60));
             Engine.RunUntil(() => false, 45);
             var popup = Build(1, 4);
             Assert.True(RunUntil(() => popup.ChallengeDataViewController.GradeViewController.GradesIcons.Count(star => star.transform.localScale == Vector3.one) == 2, 10));
@@ -101,7 +102,7 @@ namespace Game.Tests
         {
             StartOnTheDesertMap();
             Continue(WinStage(1, 1, 4));
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.PostChallengeActionsFinished == true, 30));
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateIslandMap()?.PostChallengeActionsFinished == true), 30));
             Assert.True(AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsLocked);
 
             Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage2/StagesContent(Clone)");
@@ -109,6 +110,9 @@ namespace Game.Tests
             var win = Build(4, 1, () => levelUp = levelUp ?? UIManager.Instance.GetActivePopups().OfType<LevelUpPopUp>().Select(p => Label(p.gameObject, "Level")).FirstOrDefault());
             Assert.Equal("Level 2!", levelUp);
             Continue(win);
+            var lines = TapDialogueAway();
+            Assert.Contains("The pyramid is standing! The corgi has a new home.", lines);
+            Assert.Contains("One more stage and the desert is complete.", lines);
 
             UnlockedGameFeaturePopup unlocked = null;
             Assert.True(RunUntil(() => (unlocked = UIManager.Instance.GetActivePopups().OfType<UnlockedGameFeaturePopup>().FirstOrDefault()) != null, 30));
@@ -150,7 +154,7 @@ namespace Game.Tests
         // The model built as the README types it, then its win popup.
         WinStagePopup Build(int floorTaps, int innerTaps, System.Action whileWaiting = null)
         {
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true, 60));
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 60));
             TapVoxelNodes(floorTaps, innerTaps);
             WinStagePopup popup = null;
             Assert.True(RunUntil(() =>

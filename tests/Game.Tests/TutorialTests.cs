@@ -37,12 +37,12 @@ namespace Game.Tests
             Assert.False(hand.gameObject.activeSelf);
             ContinueStage();
 
-            TapDialogueAway();
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<HelpingHand>() != null, 10));
+            Assert.Contains("A cactus in the sand: the desert is coming to life!", TapDialogueAway());
+            Assert.True(RunUntil(TappingDialogues(() => UnityEngine.Object.FindObjectOfType<HelpingHand>() != null), 20));
             Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage2/StagesContent(Clone)");
             Build("pyramid", 4, 1);
             ContinueStage();
-            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<UnlockedGameFeaturePopup>().Any(), 30));
+            Assert.True(RunUntil(TappingDialogues(() => UIManager.Instance.GetActivePopups().OfType<UnlockedGameFeaturePopup>().Any()), 30));
             Program.Run("tap UIManager/Canvas/PopupsContainer/UnlockedGameFeaturePopup/IslandUnlocked/ConfirmButton");
 
             TapDialogueAway();
@@ -85,23 +85,11 @@ namespace Game.Tests
             Assert.Equal(0, ServerState(player.GetUserId(), player.GetUserToken())["profile"].Count);
         }
 
-        // A dialogue's lines tapped through until it closes.
-        static void TapDialogueAway()
-        {
-            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<DialoguePopup>().Any(), 60));
-            Assert.True(RunUntil(() =>
-            {
-                if (!UIManager.Instance.GetActivePopups().OfType<DialoguePopup>().Any()) return true;
-                Program.Run("tap UIManager/Canvas/PopupsContainer/DialoguePopup");
-                return false;
-            }, 30));
-        }
-
         // The model built as the README types it once its game has started.
         static void Build(string blueprint, int floorTaps, int innerTaps)
         {
-            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor is var c && c != null && c.IsPlaying
-                && c.BluePrintDefinition.Id == blueprint, 60));
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor is var c && c != null && c.IsPlaying
+                && c.BluePrintDefinition.Id == blueprint), 60));
             TapVoxelNodes(floorTaps, innerTaps);
         }
 

@@ -40,7 +40,6 @@ namespace Game.Tasks.Popups {
 			      if (tids.Length == 0){
 			          tids = MonoBehaviourSingleton<GameLocalizationManager>.Instance.getTextGroupIds(dialogDefId);
 			      }
-			      if (tids.Length == 0) yield break;
 			      MonoBehaviourSingleton<UIManager>.Instance.ShowPopup("DialoguePopup",
 					  new DialoguePopupParameters(String.IsNullOrEmpty(dialogId) ? dialogTids : dialogId, dialogType, tids, replaceObj, showHelpingHand,
 						  helpingHandDelay, showEnterTween, showExitTween), OnPopupClose,
