@@ -31,9 +31,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.Loading, 5));
             Assert.True(RunUntil(() => GameLogic.Instance.State == GameState.Home && UIManager.Instance.GetVisibleScreen() is HomeScreen
                 && AbstractFacade<MapFacade>.Instance.GetStage("desert-stage1")?.State == StageState.Completed, 60));
-            var home = Object.FindObjectOfType<HomeScreen>();
-            Assert.True(RunUntil(() => Object.FindObjectsOfType<CarouselItemView>().Any(i => i.Identifier.Id == "desert"
-                && Mathf.Abs(i.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f), 5));
+            Assert.True(RunUntil(() => CardCentred("desert"), 5));
 
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
             Assert.True(RunUntil(() => GameObject.Find("IslandMap(Clone)/map_1(Clone)/Stages/Stage2/StagesContent(Clone)") != null, 30));

@@ -127,10 +127,13 @@ namespace Game.Tests
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
         }
 
-        protected static bool HypercubeCentred()
+        protected static bool HypercubeCentred() => CardCentred("hypercube");
+
+        // Home's carousel has settled with that card (an island's id, or "hypercube") in its centre.
+        protected static bool CardCentred(string id)
         {
             var home = UnityEngine.Object.FindObjectOfType<HomeScreen>();
-            var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == "hypercube");
+            var card = UnityEngine.Object.FindObjectsOfType<CarouselItemView>().FirstOrDefault(i => i.Identifier.Id == id);
             return home != null && card != null && Mathf.Abs(card.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f;
         }
 

@@ -119,8 +119,7 @@ namespace Game.Tests
             Assert.Equal("Volcano is unlocked!", Label(unlocked.gameObject, "Message"));
             Assert.False(AbstractFacade<MapFacade>.Instance.GetIsland("volcano").IsLocked);
             Program.Run("tap UIManager/Canvas/PopupsContainer/UnlockedGameFeaturePopup/IslandUnlocked/ConfirmButton");
-            Assert.True(RunUntil(() => unlocked == null && UIManager.Instance.GetVisibleScreen() is HomeScreen home && Object.FindObjectsOfType<CarouselItemView>()
-                .Any(i => i.Identifier.Id == "volcano" && Mathf.Abs(i.transform.position.x - home.Carousel.CenterAnchor.position.x) < 0.01f), 15));
+            Assert.True(RunUntil(() => unlocked == null && UIManager.Instance.GetVisibleScreen() is HomeScreen && CardCentred("volcano"), 15));
 
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");
             Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateIslandMap()?.GetIslandId() == "volcano"
