@@ -23,7 +23,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Engine.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "persistent");
-        Console.WriteLine("Commands: tap <object path> | drag <object path> <dx> <dy> | type <object path> <text> | choose <object path> <option index> | touch <x> <y> | shake | back | wait <seconds> | screen | quit");
+        Console.WriteLine("Commands: tap <object path> | drag <object path> <dx> <dy> | type <object path> <text> | choose <object path> <option index> | hold <object path> | touch <x> <y> | shake | back | wait <seconds> | screen | quit");
 
         var logic = StartScene();
         GameState? state = null;
@@ -113,6 +113,11 @@ public static class Program
                     field.DeactivateInputField();
                 }
                 break;
+            case "hold":
+                var held = FindActive(rest);
+                if (held == null) Console.WriteLine("> nothing at " + rest);
+                else Hold(held);
+                break;
             case "choose":
                 var dropdown = FindActive(rest.Split(' ')[0])?.GetComponent<TMP_Dropdown>();
                 if (dropdown == null) Console.WriteLine("> no dropdown at " + rest.Split(' ')[0]);
@@ -194,11 +199,19 @@ public static class Program
         return found.Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy);
     }
 
+    // A finger held on a 3-D object: OnMouseDown, half a second of game time, then OnMouseUp.
+    static void Hold(GameObject target)
+    {
+        gesture.Enqueue(() => TapObject(target, "OnMouseDown"));
+        for (int i = 0; i < 0.5f / Engine.FrameTime; i++) gesture.Enqueue(() => { });
+        gesture.Enqueue(() => TapObject(target, "OnMouseUp"));
+    }
+
     // A tap on a 3-D object: Unity sends OnMouseDown and OnMouseUp to the behaviours of the collider under the pointer.
-    static bool TapObject(GameObject target)
+    static bool TapObject(GameObject target, params string[] messages)
     {
         var handled = false;
-        foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
+        foreach (var message in messages.Length > 0 ? messages : new[] { "OnMouseDown", "OnMouseUp" })
             foreach (var behaviour in target.GetComponents<MonoBehaviour>())
             {
                 MethodInfo method = null;

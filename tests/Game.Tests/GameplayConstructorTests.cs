@@ -64,9 +64,11 @@ namespace Game.Tests
             return GameLogic.Instance.GetGameStateGamePlay().Constructor;
         }
 
-        // A player's tap on the node that faces the given empty position.
+        // A player's tap on the node that faces the given empty position, that voxel's colour picked first from the palette (no automatic colour here).
         static void Tap(GameVoxelConstructor constructor, Vector3 position)
         {
+            var colour = constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position == position).Color;
+            UnityEngine.Object.FindObjectsOfType<Game.Logic.Gameplay.Menu.VoxelColorItemView>().First(i => i.Color == colour).ColorSelectedButton.onClick.Invoke();
             constructor.GetComponentsInChildren<VoxelNodeController>()
                 .First(node => node.Visible && node.isActiveAndEnabled && node.NeighborDefinition.Position == position).OnTap();
             Engine.Step();

@@ -56,6 +56,33 @@ namespace Game.Tests
             Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["grade"].AsInt);
         }
 
+        // Without an automatic colour (autoSelectColor and colorlessModels off) the player picks each colour from the cactus' palette: a cube
+        // of the wrong colour is a mistake, which stays (disableGlitchVoxels off) until a finger held on it removes it, and the server grades it.
+        [Fact]
+        public void WithoutAnAutomaticColourAWrongColourIsAMistakeThatAHoldRemovesAndTheServerGrades()
+        {
+            StartOnTheDesertMap("autoSelectColor=off colorlessModels=off disableGlitchVoxels=off");
+            Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContent(Clone)");
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 60));
+            const string colors = "tap UIManager/Canvas/MainContainer/GameplayScreen/Colors/Items/ListItem(Clone)";
+            Assert.Equal(new[] { "1", "4" }, Object.FindObjectsOfType<Game.Logic.Gameplay.Menu.VoxelColorItemView>().Select(i => Label(i.gameObject, "Stock")).OrderBy(s => s));
+
+            Program.Run(colors + "#2");
+            TapVoxelNodes(1, 0);
+            var wrong = Object.FindObjectsOfType<Game.Logic.Gameplay.Constructor.VoxelController>().Single(v => v.IsVisible);
+            Assert.False(wrong.IsCorrect);
+            RunUntil(() => false, 2);
+            Assert.True(wrong.IsVisible);
+            Program.Run("hold EmptyLevel(Clone)/PlataforAnim/VoxelsContainer/InnerVoxelsContainer/Voxel(Clone)");
+            Assert.True(RunUntil(() => !wrong.IsVisible, 5));
+
+            Program.Run(colors + "#1");
+            var popup = Build(1, 4);
+            Assert.Equal("Errors: 1", Label(popup.gameObject, "Errors"));
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["grade"].AsInt);
+        }
+
         [Fact]
         public void WithAProfileTheWinShowsTheRankingBeforeTheMap()
         {
@@ -127,9 +154,9 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("IslandMap(Clone)/map_2(Clone)/Stages/Stage1/StagesContent(Clone)"));
         }
 
-        void StartOnTheDesertMap()
+        void StartOnTheDesertMap(string serverOptions = "")
         {
-            StartServer();
+            StartServer(serverOptions);
             StartScene();
             Assert.True(RunUntil(() => UIManager.Instance.GetVisibleScreen() is HomeScreen && HUDText("ScTxt") == "500", 60));
             Program.Run("tap UIManager/Canvas/MainContainer/HomeScreen/Carousel/PlayButton");

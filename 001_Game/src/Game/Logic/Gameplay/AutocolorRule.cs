@@ -5,7 +5,8 @@ namespace Game.Logic.Gameplay
         public AutocolorRule(bool enabled, bool tintUncolored)
         {
             Enabled = enabled;
-            TintUncolored = tintUncolored;
+            // Only an automatic colour can leave the cubes uncoloured: without one the player picks each colour from the palette.
+            TintUncolored = enabled && tintUncolored;
         }
 
         public bool Enabled { get; private set; }
