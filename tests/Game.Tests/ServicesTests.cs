@@ -32,8 +32,13 @@ namespace Game.Tests
         {
             readonly ILogHandler console;
             public readonly List<Exception> Exceptions = new List<Exception>();
+            public readonly List<string> Lines = new List<string>();
             public ExceptionCollector(ILogHandler console) { this.console = console; }
-            public void LogFormat(LogType logType, Object context, string format, params object[] args) => console.LogFormat(logType, context, format, args);
+            public void LogFormat(LogType logType, Object context, string format, params object[] args)
+            {
+                Lines.Add(string.Format(format, args));
+                console.LogFormat(logType, context, format, args);
+            }
             public void LogException(Exception exception, Object context) { Exceptions.Add(exception); console.LogException(exception, context); }
         }
 
@@ -94,6 +99,26 @@ namespace Game.Tests
             try { Engine.Quit(); }
             finally { Debug.unityLogger.logHandler = log; }
             Assert.Empty(errors.Exceptions);
+        }
+
+        // Job 36: once the player has a profile (the tutorial's end), the quit schedules the Hypercube's notification with its text.
+        [Fact]
+        public void AtTheQuitAPlayerWithAProfileGetsTheHypercubeNotificationWithItsText()
+        {
+            StartServer();
+            StartScene();
+            Assert.True(RunUntil(AtHome, 60));
+            var done = false;
+            Game.Utils.GameInstances.commandsManager.CreateProfile("Tester", Game.PlayerData.UserGender.FEMALE, 20, Game.PlayerData.UserAvatar.AVATAR_B, null, () => done = true, null);
+            Assert.True(RunUntil(() => done, 30));
+
+            var log = Debug.unityLogger.logHandler;
+            var lines = new ExceptionCollector(log);
+            Debug.unityLogger.logHandler = lines;
+            try { Engine.Quit(); }
+            finally { Debug.unityLogger.logHandler = log; }
+            Assert.Contains(lines.Lines, line => line.StartsWith("Local notification \"All your Hypercube tries are back!\""));
+            Assert.DoesNotContain(lines.Lines, line => line.Contains("no text"));
         }
 
         [Fact]
