@@ -91,7 +91,7 @@ public static class Program
                 var tap = new PointerEventData(EventSystem.current);
                 ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerDownHandler);
                 ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerUpHandler);
-                if (!ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerClickHandler) && !TapObject(target))
+                if (!ExecuteEvents.ExecuteHierarchy(target, tap, ExecuteEvents.pointerClickHandler) && !SendMouseMessages(target, "OnMouseDown", "OnMouseUp"))
                     Console.WriteLine("> nothing handles a tap on " + rest);
                 break;
             case "drag":
@@ -202,16 +202,16 @@ public static class Program
     // A finger held on a 3-D object: OnMouseDown, half a second of game time, then OnMouseUp.
     static void Hold(GameObject target)
     {
-        gesture.Enqueue(() => TapObject(target, "OnMouseDown"));
+        gesture.Enqueue(() => SendMouseMessages(target, "OnMouseDown"));
         for (int i = 0; i < 0.5f / Engine.FrameTime; i++) gesture.Enqueue(() => { });
-        gesture.Enqueue(() => TapObject(target, "OnMouseUp"));
+        gesture.Enqueue(() => SendMouseMessages(target, "OnMouseUp"));
     }
 
-    // A tap on a 3-D object: Unity sends OnMouseDown and OnMouseUp to the behaviours of the collider under the pointer.
-    static bool TapObject(GameObject target, params string[] messages)
+    // Unity's mouse messages to a 3-D object, each sent to the behaviours of the collider under the pointer (a tap: OnMouseDown, OnMouseUp).
+    static bool SendMouseMessages(GameObject target, params string[] messages)
     {
         var handled = false;
-        foreach (var message in messages.Length > 0 ? messages : new[] { "OnMouseDown", "OnMouseUp" })
+        foreach (var message in messages)
             foreach (var behaviour in target.GetComponents<MonoBehaviour>())
             {
                 MethodInfo method = null;

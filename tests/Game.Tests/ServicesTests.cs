@@ -28,12 +28,12 @@ namespace Game.Tests
             public void TagEvent(string eventKey, Properties data) { Events.Add(eventKey + (data.Data.TryGetValue("ad_space", out var space) ? ":" + space : "")); }
         }
 
-        sealed class ExceptionCollector : ILogHandler
+        sealed class LogCollector : ILogHandler
         {
             readonly ILogHandler console;
             public readonly List<Exception> Exceptions = new List<Exception>();
             public readonly List<string> Lines = new List<string>();
-            public ExceptionCollector(ILogHandler console) { this.console = console; }
+            public LogCollector(ILogHandler console) { this.console = console; }
             public void LogFormat(LogType logType, Object context, string format, params object[] args)
             {
                 Lines.Add(string.Format(format, args));
@@ -94,7 +94,7 @@ namespace Game.Tests
             Assert.Single(Object.FindObjectsOfType<NotificationsManager>());
 
             var log = Debug.unityLogger.logHandler;
-            var errors = new ExceptionCollector(log);
+            var errors = new LogCollector(log);
             Debug.unityLogger.logHandler = errors;
             try { Engine.Quit(); }
             finally { Debug.unityLogger.logHandler = log; }
@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => done, 30));
 
             var log = Debug.unityLogger.logHandler;
-            var lines = new ExceptionCollector(log);
+            var lines = new LogCollector(log);
             Debug.unityLogger.logHandler = lines;
             try { Engine.Quit(); }
             finally { Debug.unityLogger.logHandler = log; }

@@ -47,13 +47,11 @@ namespace Game.Tests
         {
             StartOnTheDesertMap();
 
-            Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContent(Clone)");
-            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 60));
+            StartStage(1);
             Engine.RunUntil(() => false, 45);
             var popup = Build(1, 4);
             Assert.True(RunUntil(() => popup.ChallengeDataViewController.GradeViewController.GradesIcons.Count(star => star.transform.localScale == Vector3.one) == 2, 10));
-            var player = AbstractFacade<PlayerFacade>.Instance;
-            Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["grade"].AsInt);
+            Assert.Equal(2, Stage1GradeOnTheServer());
         }
 
         // Without an automatic colour (autoSelectColor and colorlessModels off) the player picks each colour from the cactus' palette: a cube
@@ -62,8 +60,7 @@ namespace Game.Tests
         public void WithoutAnAutomaticColourAWrongColourIsAMistakeThatAHoldRemovesAndTheServerGrades()
         {
             StartOnTheDesertMap("autoSelectColor=off colorlessModels=off disableGlitchVoxels=off");
-            Program.Run("tap IslandMap(Clone)/map_1(Clone)/Stages/Stage1/StagesContent(Clone)");
-            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 60));
+            StartStage(1);
             const string colors = "tap UIManager/Canvas/MainContainer/GameplayScreen/Colors/Items/ListItem(Clone)";
             Assert.Equal(new[] { "1", "4" }, Object.FindObjectsOfType<Game.Logic.Gameplay.Menu.VoxelColorItemView>().Select(i => Label(i.gameObject, "Stock")).OrderBy(s => s));
 
@@ -79,8 +76,7 @@ namespace Game.Tests
             Program.Run(colors + "#1");
             var popup = Build(1, 4);
             Assert.Equal("Errors: 1", Label(popup.gameObject, "Errors"));
-            var player = AbstractFacade<PlayerFacade>.Instance;
-            Assert.Equal(2, ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["grade"].AsInt);
+            Assert.Equal(2, Stage1GradeOnTheServer());
         }
 
         [Fact]
@@ -173,8 +169,21 @@ namespace Game.Tests
 
         WinStagePopup WinStage(int stage, int floorTaps, int innerTaps)
         {
-            Program.Run($"tap IslandMap(Clone)/map_1(Clone)/Stages/Stage{stage}/StagesContent(Clone)");
+            StartStage(stage);
             return Build(floorTaps, innerTaps);
+        }
+
+        // A tap on the desert's stage, its intro dialogue tapped away, until its game plays.
+        static void StartStage(int stage)
+        {
+            Program.Run($"tap IslandMap(Clone)/map_1(Clone)/Stages/Stage{stage}/StagesContent(Clone)");
+            Assert.True(RunUntil(TappingDialogues(() => GameLogic.Instance.GetGameStateGamePlay()?.Constructor?.IsPlaying == true), 60));
+        }
+
+        int Stage1GradeOnTheServer()
+        {
+            var player = AbstractFacade<PlayerFacade>.Instance;
+            return ServerState(player.GetUserId(), player.GetUserToken())["world"]["islands"][0]["stages"][0]["grade"].AsInt;
         }
 
         // The model built as the README types it, then its win popup.

@@ -14,7 +14,7 @@ namespace Game.Logic.Gameplay
 
         public bool UsePalette
         {
-            get { return !(Enabled && TintUncolored); }
+            get { return !TintUncolored; }
         }
     }
 }
