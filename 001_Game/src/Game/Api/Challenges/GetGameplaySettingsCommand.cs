@@ -102,7 +102,7 @@ namespace Game.Api.Challenges
 
         public bool Equals(IGameplayTweakDefinition x, IGameplayTweakDefinition y)
         {
-            return x.Name.Equals(y.Name);
+            return object.Equals(x.Name, y.Name);
         }
 
         public int GetHashCode(IGameplayTweakDefinition obj)
