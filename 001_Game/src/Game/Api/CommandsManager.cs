@@ -401,7 +401,7 @@ namespace Game.Api
 			Action successCallback, Action<string, string> failCallback = null )
 		{
 			Execute( new UsesPowerUpCommand( powerUp ), validationCallback,
-				WrapVoidAction( successCallback ), null );
+				WrapVoidAction( successCallback ), failCallback );
 		}
 
 		public void BuyPowerUp( PowerUp.Domain.PowerUp powerUp, int quantity,
