@@ -67,7 +67,7 @@ namespace Game.Api
 
         public void GetPlayerState(Action<PlayerState> successCallback, Action<string, string> failCallback = null)
         {
-            manager.GetPlayerState(successCallback, null);
+            manager.GetPlayerState(successCallback, failCallback);
         }
 
         public void CreateProfile(string name, UserGender gender, int age, UserAvatar avatar, Action<Validation> validationCallback, Action successCallback, Action<string, string> failCallback)
