@@ -21,7 +21,7 @@ namespace Game.Api
             {
                 while (queue.Count != 0)
                 {
-                    StartCoroutine(queue.Dequeue().Send());
+                    yield return StartCoroutine(queue.Dequeue().Send());
                 }
                 yield return null;
             }
