@@ -211,6 +211,10 @@ namespace Game.Base
                     SendPlaceEvent(item, wasActive, prevModelId);
                     OnPlacedItem(item, true);
                 }
+                else
+                {
+                    IsPlacing = false;
+                }
             });
         }
 
@@ -363,6 +367,10 @@ namespace Game.Base
             {
                 Debug.LogErrorFormat("Error getting blueprint texture {0}: {1} - {2}", blueprintId,
                     getTexture.ErrorCode, getTexture.ErrorMessage);
+                if (showAnim)
+                {
+                    IsPlacing = false;
+                }
             }
 
             _isPlacingItem = false;
