@@ -215,6 +215,7 @@ namespace Game.Blueprints
                     if(texture != null) {
                         result.FillData(texture);
                         StoreTexture(thumbnailId, texture, folder);
+                        yield break;
                     }
                 }
             }
@@ -313,6 +314,7 @@ namespace Game.Blueprints
             Observable.Merge(cachedBlueprints, pendingBlueprints).ToList()
                 .Catch((Exception e) => {
                     Debug.LogError(e.Message);
+                    result.SetError("500", e.Message);
                     return Observable.Empty<IList<List<BlueprintDefinition>>>();
                 })
                 .Subscribe(blueprints => {
