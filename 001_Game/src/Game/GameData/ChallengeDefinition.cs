@@ -133,7 +133,7 @@ namespace Game.GameData
 
         private ChallengeResult CreateChallengeResult(int userPrevXp)
         {
-            return new ChallengeResult(this, true, Effects, userPrevXp);
+            return new ChallengeResult(this, _win, Effects, userPrevXp);
         }
 
         public virtual bool ShouldShowAd()
