@@ -135,8 +135,8 @@ namespace Game.Inputs
                     {
                         if (!IsTouchingUI())
                         {
-                            if (OnMouseDown != null)
-                                OnMouseDown(this, new EventArgs());
+                            if (OnTap != null)
+                                OnTap(this, new EventArgs());
 
                             _targets[target.GetInstanceID()].OnTap();
                         }
