@@ -17,7 +17,7 @@ namespace Game.Loading
 
             GameInstances.commandsManager.GetPlayerState(
                 delegate(PlayerState state) { done = true; },
-                null
+                delegate { done = true; }
             );
 
             while (!done) yield return null;
