@@ -97,7 +97,7 @@ namespace Game.Loading
             GameInstances.commandsManager.SignUpGuest(
                 validation => OnValidation(validation, result),
                 credentials => result.FillData(credentials),
-                null);
+                (code, message) => result.SetError(code, message));
             return result;
         }
 
