@@ -215,8 +215,8 @@ namespace Game.Localization
 			string negTID = NEG_TID.Replace(REPLACE_ID, challengeTextId);
 			string posTID = POS_TID.Replace(REPLACE_ID, challengeTextId);
 
-			List<int> randTexts = Enumerable.Range(1, 70).ToList();
-			randTexts.Sort((a, b) => (new System.Random().Next(2) == 0) ? -1 : 1);
+			System.Random rand = new System.Random();
+			List<int> randTexts = Enumerable.Range(1, 70).OrderBy(x => rand.Next()).ToList();
 
 			for (int i = 0; i < 3; i++)
 			{
