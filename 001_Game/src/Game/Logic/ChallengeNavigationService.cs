@@ -146,7 +146,7 @@ namespace Game.Logic
             TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParams<bool>(true));
 
             var body = "NO_INTERNET";
-            MessagePopup.Show("ERROR", body, (popup, res) => onFailed());
+            MessagePopup.Show("ERROR", body, (popup, res) => { if (onFailed != null) onFailed(); });
         }
 
         public void PlayCustomLevel(string modelId, Action onFailed = null, GameState gameState = GameState.IslandMap)
