@@ -27,7 +27,7 @@ namespace Game.Logic.FreeMode{
                 GameStateFreeModeParameters parameters = new GameStateFreeModeParameters(gameState, result.Data, blueprintId, blueprintDisplayName, openedFrom, blueprintDefinition);
                 GameLogic.SwitchToStateWithLoader(GameState.FreeMode, parameters);
             }else{
-                Debug.LogErrorFormat("Coudn't get FreeModeRules " + result.ErrorCode + " " + result.ErrorMessage);
+                Debug.LogErrorFormat("Coudn't get FreeModeRules {0} {1}", result.ErrorCode, result.ErrorMessage);
                 UIManager.GetActiveScreen("LoaderScreen").Close();
             }
         }
