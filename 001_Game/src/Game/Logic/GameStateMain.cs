@@ -242,7 +242,7 @@ namespace Game.Logic
 
         private bool IsLastPlayedStage()
         {
-            return _gameStateParameters != null && _gameStateParameters.ChallengeResult.ChallengeDefinition is StageChallengeDefinition;
+            return HasChallengeResult() && _gameStateParameters.ChallengeResult.ChallengeDefinition is StageChallengeDefinition;
         }
     }
 }
