@@ -387,7 +387,7 @@ namespace Game.Logic.Gameplay
             float tempHeight = 1f - (realAspect / KEEP_ASPECT);
             tempHeight = tempHeight < 0 ? 0 : tempHeight;
 
-            Rect r = new Rect(0f, tempHeight / 2, 1f, 1f);
+            Rect r = new Rect(0f, tempHeight / 2, 1f, 1f - tempHeight);
             GetComponent<UnityEngine.Camera>().rect = r;
         }
     }
