@@ -182,6 +182,8 @@ namespace Game.Logic.Gameplay.Constructor
 
             Vector3 position = controller.GetPosition();
             position += Voxel.Direction[side] * controller.GetSize(); // Posicion del cubo nuevo
+            if (position.x < 0 || position.y < 0 || position.z < 0 ||
+                position.x >= MAX_X || position.y >= MAX_Y || position.z >= MAX_Z) return false;
             VoxelController neighbourController = VoxelsControllersMatrix[(int)position.x][(int)position.y][(int)position.z];
             return neighbourController == null || !neighbourController.isActiveAndEnabled;
         }
@@ -420,7 +422,10 @@ namespace Game.Logic.Gameplay.Constructor
                 newVoxel = CreateCopyNewVoxel(newVoxelDefinition, newPosition, true);
             }
 
-            _currentVisibleVoxels.Add(newVoxel);
+            if (!_currentVisibleVoxels.Contains(newVoxel))
+            {
+                _currentVisibleVoxels.Add(newVoxel);
+            }
             newVoxel.SetVisibility(true, false, "PlaceVoxel");
         }
 
