@@ -491,7 +491,6 @@ namespace Game.Logic.Gameplay.Constructor
                 
                 completedRule.SetEnabled(false);
                 
-                OnFinish();
                 ChangeState(GameplayState.Finishing);
                 GameplayScreen.HideModules();
                 if (autoColor.TintUncolored)
