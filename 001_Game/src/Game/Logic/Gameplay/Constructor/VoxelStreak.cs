@@ -38,6 +38,7 @@ namespace Game.Logic.Gameplay.Constructor
             _currentStreak = 0;
             _maxStreak = 0;
             _correctVoxels = 0;
+            _lastStreakTime = 0f;
         }
     }
 }
