@@ -222,8 +222,7 @@ namespace Game.Logic.Map
 
             Vector3 targetPosition = Cam.transform.localPosition;
 
-            if (!forceXToZero)
-                targetPosition.x = posX;
+            targetPosition.x = forceXToZero ? 0.0f : posX;
 
             targetPosition.y = Math.Min(ScrollTopLimit, posY);
 
@@ -239,7 +238,7 @@ namespace Game.Logic.Map
         {
             if (Cam.orthographic)
             {
-                var targetSize = MaxSize - (MaxSize - MinSize) * zoomRatio;
+                var targetSize = (MaxSize - MinSize) * zoomRatio + MinSize;
                 TweenOrthographicSize.Begin(Cam.gameObject, duration, targetSize);
             }
             else
