@@ -52,7 +52,12 @@ namespace Game.Logic
             var stageChallenge = (StageChallengeDefinition) challenge;
             var stageData = stageChallenge.Stage;
 
-            if (!AnimateMapPostChallenge(won, stageChallenge.IsRebuild, stageData)) return;
+            if (!AnimateMapPostChallenge(won, stageChallenge.IsRebuild, stageData))
+            {
+                PostChallengeActionsStarted = true;
+                PostChallengeActionsFinished = true;
+                return;
+            }
 
             var unlockedIsland = HasUnlockedIsland(challenge);
 
