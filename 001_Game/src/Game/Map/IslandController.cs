@@ -227,7 +227,7 @@ namespace Game.Map //  IslandController.cs
             }
 
             IOrderedEnumerable<MapPurcheseableGameObject> enabledStagesOrderByheight =
-                enabledStages.OrderByDescending(mapObject => mapObject.transform.position.y);
+                enabledStages.Take(index).OrderByDescending(mapObject => mapObject.transform.position.y);
             int layer = 0;
             foreach (MapPurcheseableGameObject stage in enabledStagesOrderByheight)
             {
