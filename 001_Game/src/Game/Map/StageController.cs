@@ -33,6 +33,7 @@ namespace Game.Map
     private GradeViewController _gradeViewController;
     private SpriteRenderer spriteModel;
     private bool startingLevel;
+    private float? modelBaseScale;
 
     private bool ModelPreviewEnabled => AbstractFacade<PlayerFacade>.Instance.HasCompletedTutorial();
 
@@ -163,7 +164,9 @@ namespace Game.Map
 
     private void FixScale(Texture2D image)
     {
-      float num = 256f * this.spriteModel.transform.localScale.x / (float) image.width;
+      if (!this.modelBaseScale.HasValue)
+        this.modelBaseScale = this.spriteModel.transform.localScale.x;
+      float num = 256f * this.modelBaseScale.Value / (float) image.width;
       this.spriteModel.transform.localScale = (Vector3) new Vector2(num, num);
     }
 
