@@ -443,7 +443,7 @@ namespace Game.Metrics
         {
             return new Dictionary<string, object>
             {
-                { "first_time", PlayerFacade.Instance.GetStats().HasEverTimeSkipped},
+                { "first_time", !PlayerFacade.Instance.GetStats().HasEverTimeSkipped},
                 { "stages_completed", MapFacade.Instance.GetCompletedStages() },
                 { "current_island", MapFacade.Instance.GetMaxIslandReachedIndex() },
                 { "coins_balance", WalletFacade.Instance.GetSoftCurrency()  },
