@@ -245,8 +245,6 @@ namespace Game.Notifications
         {
             if (DateTime.Now > pauseTime.AddSeconds(GameSettings.MinResumeTime))
             {
-                AnalyticsManager.Instance.SendEvent(MetricEvents.EVENT_NAV_LOCAL_NOTI_SHOWN, MetricsDataGenerator.DataForOpenGame());
-
                 DateTime? nextFireDate = NextFireDate;
                 if (nextFireDate.HasValue && nextFireDate.Value < DateTime.Now)
                 {
