@@ -23,8 +23,7 @@ namespace Game.Shop
         };
 
         private IStoreController _controller;
-        private List<ShopProduct> _products;
-        private AsyncResult<List<ShopProduct>> _initResult;
+        private readonly Queue<KeyValuePair<List<ShopProduct>, AsyncResult<List<ShopProduct>>>> _pendingInits = new Queue<KeyValuePair<List<ShopProduct>, AsyncResult<List<ShopProduct>>>>();
         private AsyncResult<Transaction> _purchaseResult;
 
         public bool Supports(Market market)
@@ -34,23 +33,24 @@ namespace Game.Shop
 
         public AsyncResult<List<ShopProduct>> InitProducts(List<ShopProduct> products)
         {
-            _products = products;
-            _initResult = new AsyncResult<List<ShopProduct>>();
+            var initResult = new AsyncResult<List<ShopProduct>>();
+            _pendingInits.Enqueue(new KeyValuePair<List<ShopProduct>, AsyncResult<List<ShopProduct>>>(products, initResult));
             var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             products.ForEach(product => builder.AddProduct(product.PurchaseId, ProductType.Consumable));
             UnityPurchasing.Initialize(this, builder);
-            return _initResult;
+            return initResult;
         }
 
         public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
         {
             _controller = controller;
-            _initResult.FillData(_products.Where(SetupProduct).ToList());
+            var init = _pendingInits.Dequeue();
+            init.Value.FillData(init.Key.Where(SetupProduct).ToList());
         }
 
         public void OnInitializeFailed(InitializationFailureReason error)
         {
-            _initResult.SetError("store.unavailable", error.ToString());
+            _pendingInits.Dequeue().Value.SetError("store.unavailable", error.ToString());
         }
 
         private bool SetupProduct(ShopProduct product)
