@@ -85,7 +85,7 @@ namespace Game.Sound
                 currentClip = SoundManager.Instance.PlayMusicSound(audioClip, volume, fadeOutClip);
                 if (currentClip) {
                     currentClip.FadeIn(fadeTime);
-                    playingSoundChannels.Add(audioClip.name, currentClip);
+                    playingSoundChannels[audioClip.name] = currentClip;
                 }
             }
         }
