@@ -18,7 +18,7 @@ namespace Game.Tasks.CheckState {
         protected override bool CheckState()
         {
             var playerFacade = AbstractFacade<PlayerFacade>.Instance;
-            var xp = TryGetParameterValue<int>("xp", 0);
+            var xp = TryGetParameterValue<int>("xp", -1);
             var minXp = TryGetParameterValue<int>("minXp", 0);
             var maxXp = TryGetParameterValue<int>("maxXp", int.MaxValue);
             var level = TryGetParameterValue<int?>("level", null);
