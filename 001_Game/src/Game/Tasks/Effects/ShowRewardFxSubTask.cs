@@ -53,7 +53,7 @@ namespace Game.Tasks.Effects
 				}
 			}
 
-			if (atlasPath != string.Empty)
+			if (atlasPath != string.Empty && (atlasPath != null || atlasName != null))
 			{
 				var image = instanceTransform.GetComponentInChildren<UnityEngine.UI.Image>();
 				image.sprite = AtlasUtils.GetSprite(atlasName != null? "Atlases/"+atlasName: atlasPath, iconName, false);
