@@ -15,7 +15,7 @@ namespace Game.Tasks.Effects
 		public override IEnumerator Update()
 		{
 			float elapsedTime = 0;
-			Dictionary<Color, Material> materials = new Dictionary<Color, Material>();
+			Dictionary<Material, Color> materials = new Dictionary<Material, Color>();
 			List<Material> materialsList = GetParameterValue<List<Material>>("materialsList");
 			Color toColor = GetParameterValue<Color>("to");
 			float duration = TryGetParameterValue<float>("duration", 1);
@@ -26,22 +26,23 @@ namespace Game.Tasks.Effects
 			foreach(var mat in materialsList)
 			{
 				var materialOriginalColor = mat.GetColor("_Color");
-				materials[materialOriginalColor] = mat;
+				materials[mat] = materialOriginalColor;
 			}
 
 			while( elapsedTime < duration)	
 			{
 				float ratio = elapsedTime / duration;
-				foreach( Color originalColor in materials.Keys )
+				foreach( KeyValuePair<Material, Color> entry in materials )
 				{
+					Color originalColor = entry.Value;
 
 					if (!reverse)
 					{
-						TweenMaterial(materials[originalColor], originalColor, toColor, ratio);
+						TweenMaterial(entry.Key, originalColor, toColor, ratio);
 					}
 					else
 					{
-						TweenMaterial(materials[originalColor], toColor, originalColor, ratio);
+						TweenMaterial(entry.Key, toColor, originalColor, ratio);
 					}
 				}
 				elapsedTime += Time.deltaTime;
@@ -56,15 +57,16 @@ namespace Game.Tasks.Effects
 					float ratio = elapsedTime / durationOut;
 			
 
-					foreach( Color originalColor in materials.Keys )
+					foreach( KeyValuePair<Material, Color> entry in materials )
 					{
+						Color originalColor = entry.Value;
 						if (!reverse)
 						{
-							TweenMaterial(materials[originalColor], toColor, originalColor, ratio);
+							TweenMaterial(entry.Key, toColor, originalColor, ratio);
 						}
 						else
 						{
-							TweenMaterial(materials[originalColor], originalColor, toColor, ratio);
+							TweenMaterial(entry.Key, originalColor, toColor, ratio);
 						}
 					}
 					elapsedTime += Time.deltaTime;
