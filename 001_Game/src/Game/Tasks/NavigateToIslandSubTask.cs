@@ -31,6 +31,10 @@ namespace Game.Tasks
 					complete = true;
 				});
 			}
+			else
+			{
+				complete = true;
+			}
 			while (!complete)
 			{
 				yield return null;
