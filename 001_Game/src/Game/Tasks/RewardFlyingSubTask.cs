@@ -9,10 +9,10 @@ using UnityEngine;
 
 namespace Game.Tasks {
 	public class RewardFlyingSubTask : AbstractSubTask {
-		private static readonly float MaxDistance = GetMaxDistance();
+		private static float MaxDistance => GetMaxDistance();
 		private const float MaximumNormalizedTravelTime = 1.0f;
-		private static readonly float Velocity = MaxDistance/2;
-		private static readonly float PeakBias = MaxDistance/10;
+		private static float Velocity => MaxDistance/2;
+		private static float PeakBias => MaxDistance/10;
 
 		public RewardFlyingSubTask(Dictionary<string, ITaskParameter> parameters) : base(parameters) { }
 
