@@ -26,6 +26,10 @@ namespace Game.Tasks
             bool pause = TryGetParameterValue("pause", false);
 
             BaseBuildingScreen screen = MonoBehaviourSingleton<UIManager>.Instance.GetActiveScreen("BaseBuildingScreen") as BaseBuildingScreen;
+            if(screen == null)
+            {
+                yield break;
+            }
             if(pause)
             {
                 screen.PauseNotifications();
