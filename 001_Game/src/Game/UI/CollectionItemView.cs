@@ -46,6 +46,11 @@ namespace Game.UI
         {
             LockedContainer.gameObject.SetActive(collection == null);
             CollectionContainer.gameObject.SetActive(collection != null);
+            if (_isAnimableComponentRegistered)
+            {
+                UnregisterComponent();
+                _isAnimableComponentRegistered = false;
+            }
             _collection = collection;
 
             if (!HasCollection())
@@ -56,6 +61,7 @@ namespace Game.UI
             _loadingSprite = false;
             _sprite = null;
 
+            CollectionBtn.onClick.RemoveAllListeners();
             CollectionBtn.onClick.AddListener(() =>
             {
                 OnCollectionClicked(_collection.CollectionId);
