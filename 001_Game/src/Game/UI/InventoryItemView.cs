@@ -107,6 +107,11 @@ namespace Game.UI
             
             yield return getTexture;
 
+            if (_item == null || _item.BlueprintId != blueprintId || _item.BlueprintVersion != blueprintVersion)
+            {
+                yield break;
+            }
+
             if (getTexture.Success) 
             {
                 var tex = getTexture.Data;
