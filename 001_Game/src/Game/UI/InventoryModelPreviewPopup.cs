@@ -82,7 +82,7 @@ namespace Game.UI
             BtnPlace.gameObject.SetActive(FeatureService.Instance.IsFreeSpotsEnabled());
             bool modelQtyGreaterThanZero = _modelQty > 0;
 
-            BtnPlace.gameObject.SetActive(modelQtyGreaterThanZero);
+            BtnPlace.gameObject.SetActive(FeatureService.Instance.IsFreeSpotsEnabled() && modelQtyGreaterThanZero);
         }
 
         protected override void GetModelData(string blueprintName)
