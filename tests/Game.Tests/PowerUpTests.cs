@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 15: in a Hypercube game the power-up button is used (its popup's clip consumes it) and counted down on the server; once none is left, its tooltip buys five with gems.
+    // Job 15: in a Hypercube game the power-up button is used (its popup's clip consumes it) and counted down on the server; once none is left, its tooltip, closed by the back key with the game playing on, buys five with gems.
     public class PowerUpTests : HostTest
     {
         const string Button = "UIManager/Canvas/MainContainer/GameplayScreen/PowerUps/PowerUpButton(Clone)";
@@ -34,6 +34,11 @@ namespace Game.Tests
             Assert.True(RunUntil(() => quantity.text == "0" && ServerPowerUp()["quantity"].AsInt == 0, 5));
 
             RunUntil(() => false, ServerPowerUp()["cooldown"].AsInt);
+            Program.Run("tap " + Button);
+            Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<BuyPowerUpTooltip>().Any(), 5));
+            // The back key closes the tooltip and the game, stopped while it is open, plays on.
+            Program.Run("back");
+            Assert.True(RunUntil(() => GameLogic.Instance.GetGameStateGamePlay().Constructor.IsPlaying, 5));
             Program.Run("tap " + Button);
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<BuyPowerUpTooltip>().Any(), 5));
             Program.Run("tap UIManager/Canvas/PopupsContainer/ToolTipPowerUp/Container/BuyButton");

@@ -118,6 +118,7 @@ namespace Game.UI.Popups.Gameplay
 
         public override void OnAndroidBackKey()
         {
+            GameLogic.Instance.GetGameStateGamePlay().Constructor.ResumeGame();
             ClosePopup(UIPopupResult.CANCEL);
         }
     }
