@@ -71,7 +71,7 @@ namespace Game.UI
 
         protected override void SetButtonsEnable()
         {
-            BtnPlace.gameObject.SetActive(_item.Quantity > 0 && FeatureService.Instance.IsFreeSpotsEnabled());
+            BtnPlace.gameObject.SetActive(_item != null && _item.Quantity > 0 && FeatureService.Instance.IsFreeSpotsEnabled());
         }
 
         protected override void GetModelData(string blueprintName)
