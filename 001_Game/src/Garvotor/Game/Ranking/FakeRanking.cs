@@ -37,7 +37,13 @@ namespace Garvotor.Game.Ranking
         {
             int randomOffset = NextRandomOffset(sourceFakePlayers, size);
             var fakePlayers = sourceFakePlayers.GetRange(randomOffset, size);
-            fakePlayers.Sort((a, b) => Random.Range(-1, 1));
+            for (int i = fakePlayers.Count - 1; i > 0; i--)
+            {
+                int j = Random.Range(0, i + 1);
+                var tmp = fakePlayers[i];
+                fakePlayers[i] = fakePlayers[j];
+                fakePlayers[j] = tmp;
+            }
 
             return fakePlayers;
         }
