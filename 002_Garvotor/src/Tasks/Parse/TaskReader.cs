@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Garvotor.Tasks.Model.Definitions;
 using Garvotor.Xml.Utils;
 using Garvotor.Tasks.Settings.Mappers;
@@ -501,7 +502,7 @@ namespace Garvotor.Tasks.Parse
                 {
                     value = intValue;
                 }
-                else if(float.TryParse(parsedVal,out floatValue))
+                else if(float.TryParse(parsedVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue))
                 {
                     value = floatValue;
                 }
