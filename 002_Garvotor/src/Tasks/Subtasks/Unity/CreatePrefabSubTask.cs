@@ -108,8 +108,9 @@ namespace Garvotor.Tasks.Subtasks.Unity
 
 				if (HasParameterValue("rectPosition"))
 				{
-					Vector3 rectSize = TryGetParameterValue<Vector3>("rectPosition", Vector3.zero);
-                    go.GetComponent<RectTransform>().anchoredPosition = rectSize;
+					Vector3 rectPosition = TryGetParameterValue<Vector3>("rectPosition", Vector3.zero);
+					Vector3 rectSize = TryGetParameterValue<Vector3>("rectSize", go.GetComponent<RectTransform>().sizeDelta);
+                    go.GetComponent<RectTransform>().anchoredPosition = rectPosition;
                     go.GetComponent<RectTransform>().sizeDelta = rectSize;
 				}
 
