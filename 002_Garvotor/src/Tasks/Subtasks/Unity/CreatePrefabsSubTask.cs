@@ -34,7 +34,7 @@ namespace Garvotor.Tasks.Subtasks.Unity
             Transform[] children = new Transform[count];
 			for (int i = 0; i < count; i++)
 			{
-				Transform go = AssetsManager.LoadPrefab(prefabName).transform;
+				Transform go = GameObject.Instantiate(AssetsManager.LoadPrefab(prefabName)).transform;
 
 				if (HasParameterValue("initialPositions") || HasParameterValue("initialRotations"))
 				{
