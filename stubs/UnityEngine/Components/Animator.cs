@@ -179,6 +179,9 @@ namespace UnityEngine
             if (!received) Debug.LogError("'" + name + "' AnimationEvent '" + e.function + "' has no receiver!");
         }
 
+        public bool HasState(int layerIndex, int stateID) =>
+            layerIndex == 0 && states != null && states.Any(s => StringToHash(s.name) == stateID || StringToHash(BaseLayerName + "." + s.name) == stateID);
+
         public string GetLayerName(int layerIndex) => layerIndex == 0 ? BaseLayerName : "Layer " + layerIndex;
         public bool IsInTransition(int layerIndex) => false;
 

@@ -58,7 +58,7 @@ namespace Garvotor.Tasks.Subtasks.Unity
 							animator.Play(animationName);
 						}
 
-						if (waitForCompletion)
+						if (waitForCompletion && animator.HasState(0, Animator.StringToHash(animationName)))
 						{
 							//esperar que cambien el GetCurrentAnimatorStateInfo(0) y cuando
 							//terminar de ejecutarse la animacion, deje de ser el estado que buscamos
@@ -67,7 +67,7 @@ namespace Garvotor.Tasks.Subtasks.Unity
 								yield return null;
 							}
 
-							while (animator.GetCurrentAnimatorStateInfo(0).IsName(animationName))
+							while (animator.GetCurrentAnimatorStateInfo(0).IsName(animationName) && animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
 							{
 								yield return null;
 							}
