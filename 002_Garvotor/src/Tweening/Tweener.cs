@@ -146,7 +146,7 @@ namespace Garvotor.Tweening
 					direction = -direction;
 				}
 			}
-			else if (factor >= 1f || factor <= 0f)
+			else if ((direction > 0f && factor >= 1f) || (direction < 0f && factor <= 0f))
 			{
 				factor = Mathf.Clamp01(factor);
 				finished = true;
