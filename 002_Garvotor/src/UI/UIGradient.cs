@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace Garvotor.UI
 {
-	public class UIGradient : MonoBehaviour
+	public class UIGradient : BaseMeshEffect
 	{
 		[SerializeField]
 		private Gradient effectGradient = new Gradient();
@@ -22,7 +22,7 @@ namespace Garvotor.UI
 			}
 		}
 
-		public void ModifyMesh(VertexHelper vh)
+		public override void ModifyMesh(VertexHelper vh)
 		{
 			if (!enabled || vh.currentVertCount == 0) return;
 			UIVertex vertex = new UIVertex();
