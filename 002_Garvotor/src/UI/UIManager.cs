@@ -169,8 +169,10 @@ namespace Garvotor.UI
 			go.transform.SetParent(container != null ? container : PopupsContainer, false);
 			if (popup.UseBlocker)
 			{
-				popup.blocker = new GameObject(name + "Blocker");
+				popup.blocker = new GameObject(name + "Blocker", typeof(RectTransform));
 				popup.blocker.transform.SetParent(go.transform.parent, false);
+				SetRectTransformToFillParent((RectTransform)popup.blocker.transform);
+				popup.blocker.AddComponent<Image>().color = Color.clear;
 				popup.blocker.transform.SetSiblingIndex(go.transform.GetSiblingIndex());
 			}
 			activePopups.Add(popup);
