@@ -21,7 +21,7 @@ namespace Garvotor.Utils
 			Vector3 targetPos = Camera.main.transform.position;
 			if (invert)
 			{
-				targetPos = -targetPos;
+				targetPos = 2f * transform.position - targetPos;
 			}
 			var rotation = Quaternion.LookRotation((targetPos - transform.position).normalized, Vector3.up);
 			var currentRotation = transform.rotation;
