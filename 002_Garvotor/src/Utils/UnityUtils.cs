@@ -2,8 +2,6 @@ using UnityEngine;
 
 public static class UnityUtils
 {
-	private static readonly string[] builtinLayers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
 	public static void AttachToParent(Transform child, Transform parent)
 	{
 		child.SetParent(parent, false);
@@ -16,7 +14,7 @@ public static class UnityUtils
 
 	public static void SetLayerRecursively(GameObject go, string layerName)
 	{
-		int layer = System.Array.IndexOf(builtinLayers, layerName);
+		int layer = LayerMask.NameToLayer(layerName);
 		if (layer < 0 && !int.TryParse(layerName, out layer))
 		{
 			Debug.LogErrorFormat("UnityUtils: unknown layer {0}", layerName);
