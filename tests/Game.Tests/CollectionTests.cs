@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 26: the seed's toys collection (cube, duck) completed by two Hypercube wins is announced on Home; its preview's Build Shiny plays the
+    // The seed's toys collection (cube, duck) completed by two Hypercube wins is announced on Home; its preview's Build Shiny plays the
     // shiny star, whose win claims the collection on the server, puts the star in the inventory and places it on the base's shiny spot.
     public class CollectionTests : HostTest
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 6: desert-stage2 has the Leak mechanic; its game starts building only after the mode selector has spun and closed.
+    // desert-stage2 has the Leak mechanic; its game starts building only after the mode selector has spun and closed.
     public class GameModeTests : HostTest
     {
         [Fact]

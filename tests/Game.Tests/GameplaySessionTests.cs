@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 6 and the quit of job 11: a Hypercube game paused by its Pause button refuses taps; the pause popup's bomb, once confirmed,
+    // A Hypercube game paused by its Pause button refuses taps; the pause popup's bomb, once confirmed,
     // starts the model again, and its exit, once confirmed, ends the challenge on the server and goes back Home.
     public class GameplaySessionTests : HostTest
     {

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 10: a swipe brings Home's Hypercube card to the centre (a tap on it does not), and Play plays the server's random challenge; building its model wins it
+    // A swipe brings Home's Hypercube card to the centre (a tap on it does not), and Play plays the server's random challenge; building its model wins it
     // into the inventory, the next challenge is fetched, and each game spends a try (two left here, set in the game's own storage) until the no-more-tries popup, whose rewarded video gives one more.
     public class HypercubeTests : HostTest
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 15: in a Hypercube game the power-up button is used (its popup's clip consumes it) and counted down on the server; once none is left, its tooltip, closed by the back key with the game playing on, buys five with gems.
+    // In a Hypercube game the power-up button is used (its popup's clip consumes it) and counted down on the server; once none is left, its tooltip, closed by the back key with the game playing on, buys five with gems.
     public class PowerUpTests : HostTest
     {
         const string Button = "UIManager/Canvas/MainContainer/GameplayScreen/PowerUps/PowerUpButton(Clone)";

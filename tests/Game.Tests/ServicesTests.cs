@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.Empty(errors.Exceptions);
         }
 
-        // Job 36: once the player has a profile (the tutorial's end), the quit schedules the Hypercube's notification with its text.
+        // Once the player has a profile (the tutorial's end), the quit schedules the Hypercube's notification with its text.
         [Fact]
         public void AtTheQuitAPlayerWithAProfileGetsTheHypercubeNotificationWithItsText()
         {
