@@ -73,11 +73,11 @@ namespace Game.Map
       {
         {
           "STAGE_NUMBER",
-          (object) this._stage.Number
+          this._stage.Number
         },
         {
           "STAGE_COST",
-          (object) this._stage.Cost.GetScAmount()
+          this._stage.Cost.GetScAmount()
         }
       };
       switch (this._stage.State)
@@ -85,19 +85,19 @@ namespace Game.Map
         case StageState.Deactivated:
           if (this._stage.IsLocked)
           {
-            dictionary.Add("STATE", (object) "LOCKED");
+            dictionary.Add("STATE", "LOCKED");
             break;
           }
-          dictionary.Add("STATE", (object) "INACTIVE");
+          dictionary.Add("STATE", "INACTIVE");
           break;
         case StageState.Activated:
-          dictionary.Add("STATE", (object) "ACTIVE");
+          dictionary.Add("STATE", "ACTIVE");
           break;
         case StageState.Completed:
-          dictionary.Add("STATE", (object) "COMPLETED");
+          dictionary.Add("STATE", "COMPLETED");
           break;
         default:
-          dictionary.Add("STATE", (object) "LOCKED");
+          dictionary.Add("STATE", "LOCKED");
           break;
       }
       LocalizationHelper.RefreshTemplateLabels(this.gameObject, dictionary);
@@ -144,19 +144,19 @@ namespace Game.Map
     private IEnumerator LoadTexture(string blueprintId, int blueprintVersion, string thumbnailUrl)
     {
       AsyncResult<Texture2D> getTexture = MonoBehaviourSingleton<BlueprintsManager>.Instance.GetBlueprintThumbnail(blueprintId, blueprintVersion, thumbnailUrl);
-      yield return (object) getTexture;
-      if (getTexture.Success && !((Object) getTexture.Data == (Object) null))
+      yield return getTexture;
+      if (getTexture.Success && getTexture.Data != null)
         this.SetSprite(getTexture.Data);
       else
-        Debug.LogErrorFormat("Error getting blueprint texture {0}: {1} - {2}", (object) blueprintId, (object) getTexture.ErrorCode, (object) getTexture.ErrorMessage);
+        Debug.LogErrorFormat("Error getting blueprint texture {0}: {1} - {2}", blueprintId, getTexture.ErrorCode, getTexture.ErrorMessage);
     }
 
     private void SetSprite(Texture2D image)
     {
-      if ((Object) this.spriteModel == (Object) null)
+      if (this.spriteModel == null)
         return;
       Texture2D texture = image;
-      Rect rect = new Rect(0.0f, 0.0f, (float) texture.width, (float) texture.height);
+      Rect rect = new Rect(0.0f, 0.0f, texture.width, texture.height);
       Vector2 pivot = new Vector2(0.5f, 0.5f);
       this.spriteModel.sprite = Sprite.Create(texture, rect, pivot);
       this.FixScale(image);
@@ -166,8 +166,8 @@ namespace Game.Map
     {
       if (!this.modelBaseScale.HasValue)
         this.modelBaseScale = this.spriteModel.transform.localScale.x;
-      float num = 256f * this.modelBaseScale.Value / (float) image.width;
-      this.spriteModel.transform.localScale = (Vector3) new Vector2(num, num);
+      float num = 256f * this.modelBaseScale.Value / image.width;
+      this.spriteModel.transform.localScale = new Vector2(num, num);
     }
 
     public void BuyAndPlayLevel()
@@ -236,7 +236,7 @@ namespace Game.Map
         if (validation.Cause == RejectCause.CantAfford)
           this.ShowMessagePopupNoCoins();
         else if (validation.Cause == RejectCause.Locked)
-          TaskConfiguredManager.Instance.Execute("StageLockedMessage", (object) new
+          TaskConfiguredManager.Instance.Execute("StageLockedMessage", new
           {
             stageId = this._stage.Id,
             islandId = this._stage.Island.Id
@@ -255,7 +255,7 @@ namespace Game.Map
 
     private IEnumerator WaitForAnimationAndGoToPlayStage()
     {
-      yield return (object) new WaitForSeconds(1f);
+      yield return new WaitForSeconds(1f);
       this.PlayStoryLevel();
     }
 
@@ -286,11 +286,11 @@ namespace Game.Map
     {
     }
 
-    public void RegisterComponent() => GameTaskTriggersManager.GetInstance().RegisterAnimableComponent(this.ComponentId, (IAnimableComponent) this);
+    public void RegisterComponent() => GameTaskTriggersManager.GetInstance().RegisterAnimableComponent(this.ComponentId, this);
 
     public void UnregisterComponent()
     {
-      if (!((Object) GameTaskTriggersManager.GetInstance() != (Object) null))
+      if (GameTaskTriggersManager.GetInstance() == null)
         return;
       GameTaskTriggersManager.GetInstance().UnregisterAnimableComponent(this.ComponentId);
     }
@@ -309,7 +309,7 @@ namespace Game.Map
       }
       else
       {
-        Debug.Log((object) "Animating Stage");
+        Debug.Log("Animating Stage");
         this.CenteredGrowPingPong(this.gameObject);
       }
     }

@@ -58,7 +58,7 @@ namespace Game.Logic.Gameplay.Menu
     {
       if ((UnityEngine.Object) this._lastFx != (UnityEngine.Object) null)
         UnityEngine.Object.Destroy((UnityEngine.Object) this._lastFx);
-      TaskConfiguredManager.Instance.Execute("ShakeCamera", (object) new
+      TaskConfiguredManager.Instance.Execute("ShakeCamera", new
       {
         intensity = 0.8f
       });
@@ -69,7 +69,7 @@ namespace Game.Logic.Gameplay.Menu
 
     private IEnumerator WaitAndShowGrade(float duration, int grade)
     {
-      yield return (object) new WaitForSeconds(duration);
+      yield return new WaitForSeconds(duration);
       if ((UnityEngine.Object) this._gradeViewController != (UnityEngine.Object) null)
         this._gradeViewController.SetGrade(grade, true);
     }
