@@ -166,8 +166,8 @@ namespace Game.Map
     {
       if (!this.modelBaseScale.HasValue)
         this.modelBaseScale = this.spriteModel.transform.localScale.x;
-      float num = 256f * this.modelBaseScale.Value / image.width;
-      this.spriteModel.transform.localScale = new Vector2(num, num);
+      float scale = 256f * this.modelBaseScale.Value / image.width;
+      this.spriteModel.transform.localScale = new Vector2(scale, scale);
     }
 
     public void BuyAndPlayLevel()
