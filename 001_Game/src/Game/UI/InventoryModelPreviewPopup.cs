@@ -79,7 +79,6 @@ namespace Game.UI
 
         protected override void SetButtonsEnable()
         {
-            BtnPlace.gameObject.SetActive(FeatureService.Instance.IsFreeSpotsEnabled());
             bool modelQtyGreaterThanZero = _modelQty > 0;
 
             BtnPlace.gameObject.SetActive(FeatureService.Instance.IsFreeSpotsEnabled() && modelQtyGreaterThanZero);
