@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using Game.Loading;
+using Game.Facades;
 using Game.Loading.Tasks;
+using Game.Settings;
 using Game.Utils;
 using Game.Utils.Http;
 using Xunit;
@@ -12,9 +14,11 @@ namespace Game.Tests
     {
         readonly TestServer server = new TestServer();
         readonly List<string> order = new List<string>();
+        readonly string previousPlatformUrl = GameSettings.PlatformUrl;
 
         public override void Dispose()
         {
+            typeof(GameSettings).GetProperty("PlatformUrl").SetValue(null, previousPlatformUrl);
             GameInstances.availableFeatures = null;
             server.Dispose();
             base.Dispose();
@@ -79,6 +83,23 @@ namespace Game.Tests
             Assert.Equal(1f, container.Progress);
             Assert.False(FeatureService.Instance.IsRushModeEnabled());
             Assert.False(FeatureService.Instance.IsFeatureEnable("camera_ar"));
+        }
+
+        // The boot's features request answered with a server error (not a connection error) is not sent again, and the boot goes on.
+        [Fact]
+        public void FeaturesAnsweredWithAServerErrorAreAskedOnceAndTheLoadingGoesOn()
+        {
+            typeof(GameSettings).GetProperty("PlatformUrl").SetValue(null, server.Url + "platform");
+            PlayerFacade.Instance.SignUp("user-1", "token-1", Game.Social.SocialNetwork.PlayGames);
+            server.Answer = r => new TestServer.Reply { Status = 500, Body = "{\"error\":\"internal\"}" };
+            var completed = false;
+            var container = new LoadingTaskContainer(() => completed = true);
+            container.AddTask("features", new LoadAvailableFeaturesTask(1f));
+
+            container.Execute();
+            TestServer.Pump(() => completed, 5000);
+
+            Assert.Equal("/platform/games/VOX/users/user-1/features", Assert.Single(server.Requests).Path);
         }
     }
 }

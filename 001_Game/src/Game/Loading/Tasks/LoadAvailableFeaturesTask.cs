@@ -51,9 +51,9 @@ namespace Game.Loading.Tasks
                     }
                     else
                     {
+                        retry = false;
                         if (HttpUtils.IsSuccessCode(response.StatusCode))
                         {
-                            retry = false;
                             var availableFeatures = _mapper.MakeAvaibleFeatures(response.Text);
                             GameInstances.availableFeatures = availableFeatures;
                         }
