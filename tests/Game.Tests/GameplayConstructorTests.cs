@@ -77,7 +77,9 @@ namespace Game.Tests
         [Fact]
         public void PlacingEveryObligatoryVoxelWinsTheModelWithoutItsOptionalOnes()
         {
-            var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":60}}]");
+            // A palette colour that no voxel uses gets no item in the colours menu.
+            var constructor = EnterGameplay("[{\"id\":\"TIME_TRIAL\",\"properties\":{\"time\":60}}]", Blueprint.Replace("\"#00FF00\"]", "\"#00FF00\",\"#0000FF\"]"));
+            Assert.Equal(new[] { "#00FF00", "#FF0000" }, UnityEngine.Object.FindObjectsOfType<Game.Logic.Gameplay.Menu.VoxelColorItemView>().Select(i => i.Color).OrderBy(c => c));
             var data = constructor.GameStateData;
             Assert.Equal(GameplayState.Playing, data.State);
 

@@ -21,11 +21,11 @@ namespace Game.Logic.Gameplay.Menu
 
             foreach (var color in paletteOrder)
             {
-                var listItem = Instantiate(AssetsManager.LoadPrefab("Prefabs/Screens/Gameplay/ListItem"), ColorItemsContainer);
                 var colorStock = stock[color];
                 if (colorStock <= 0)
                     continue;
 
+                var listItem = Instantiate(AssetsManager.LoadPrefab("Prefabs/Screens/Gameplay/ListItem"), ColorItemsContainer);
                 listItem.GetComponent<VoxelColorItemView>().SetupInfo(color, colorStock, this);
                 _items.Add(listItem.GetComponent<VoxelColorItemView>());
             }
