@@ -186,5 +186,19 @@ namespace Game.Tests
             Assert.Equal(50, WalletFacade.Instance.GetSoftCurrency());
             Assert.NotEqual(StageState.Activated, MapFacade.Instance.GetStage("desert-stage2").State);
         }
+
+        // The chest's claim refused by the server reaches the claim's fail callback, which unblocks the chest for the next tap.
+        [Fact]
+        public void APeriodicRewardClaimRefusedByTheServerReachesItsFailCallback()
+        {
+            LoadState();
+            server.Answer = r => new TestServer.Reply { Status = 409, Body = "{\"error\":\"not_ready\",\"message\":\"Not yet\"}" };
+            var failed = false;
+
+            new Game.PeriodicReward.ClaimPeriodicReward(GameInstances.commandsManager).Do(reward => { }, () => failed = true);
+            TestServer.Pump(() => failed, 5000);
+
+            Assert.Equal("/api/users/user-1/claim-periodic-reward", Assert.Single(server.Requests).Path);
+        }
     }
 }

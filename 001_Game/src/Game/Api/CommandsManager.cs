@@ -379,10 +379,11 @@ namespace Game.Api
 				null, successCallback );
 		}
 
-		public virtual void ClaimPeriodicReward( Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback )
+		public virtual void ClaimPeriodicReward( Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback,
+			Action<string, string> failCallback = null )
 		{
 			Execute( new ClaimPeriodicRewardCommand(),
-				null, successCallback );
+				null, successCallback, failCallback );
 		}
 		
 		public void ActivateDailyReward( Action<Void> successCallback )

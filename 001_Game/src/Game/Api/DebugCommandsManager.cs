@@ -325,9 +325,9 @@ namespace Game.Api
             manager.ClaimDailyReward(reward, successCallback);
         }
 
-        public void ClaimPeriodicReward(Action<global::Game.PeriodicReward.Domain.PeriodicReward> successCallback)
+        public void ClaimPeriodicReward(Action<global::Game.PeriodicReward.Domain.PeriodicReward> successCallback, Action<string, string> failCallback = null)
         {
-            manager.ClaimPeriodicReward(successCallback);
+            manager.ClaimPeriodicReward(successCallback, failCallback);
         }
 
         public void ActivateDailyReward(Action<Garvotor.Utils.Void> successCallback)

@@ -69,7 +69,7 @@ namespace Game.Api
         void GetPlayerPresetsStatus(string presetsId, Action<string> successCallback, Action<string, string> failCallback);
         void ClaimCollection(string collectionId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
         void ShareModel(string modelId, Action<List<IEffect>> successCallback, Action<string, string> failCallback = null);
-        void ClaimPeriodicReward(Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback);
+        void ClaimPeriodicReward(Action<Game.PeriodicReward.Domain.PeriodicReward> successCallback, Action<string, string> failCallback = null);
         void ActivateDailyReward(Action<Void> successCallback);
         void CreateProfile(string name, UserGender gender, int age, UserAvatar avatar, Action<Validation> validationCallback = null, Action successCallback = null, Action<string, string> failCallback = null);
         void StartSpot(string spotId, string modelId, ModelType modelType, Action<Validation> validationCallback, Action successCallback = null, Action<string, string> failCallback = null);

@@ -15,7 +15,7 @@ namespace Game.PeriodicReward
 
 		public void Do(Action<Domain.PeriodicReward> successCallback, Action failCallback)
 		{
-			_commandsManager.ClaimPeriodicReward(successCallback);
+			_commandsManager.ClaimPeriodicReward(successCallback, (code, message) => failCallback());
 		}
 	}
 }
