@@ -68,8 +68,8 @@ namespace Game.Tasks
                 if (IsStageStateAsExpected(stage))
                 {
                     Completed = true;
+                    UnbindCallbacks();
                 }
-                UnbindCallbacks();
             }
             else if (args is CompleteStageEventArgs)
             {
@@ -77,8 +77,8 @@ namespace Game.Tasks
                 if (IsStageStateAsExpected(stage))
                 {
                     Completed = true;
+                    UnbindCallbacks();
                 }
-                UnbindCallbacks();
             }
         }
 
