@@ -162,9 +162,44 @@ namespace Game.Tests
             var target = new GameObject("target");
             var broken = Tasks.Execute("BreakOnSecondFrame", new TaskParams<GameObject>(target));
             Engine.Step(3);
-            Assert.False(broken.Succeeded);
+            Assert.True(broken.Failed);
+            Assert.Empty(MonoBehaviourSingleton<TaskManager>.Instance.Running);
             Assert.Equal("target", target.name);
             Assert.Contains(errors, e => e.Contains("BreakOnSecondFrame") && e.Contains("active"));
+        }
+
+        // A task that holds the "ui" resource until it is cancelled.
+        private class UiTask : AbstractTask
+        {
+            public UiTask(string id)
+            {
+                Id = id;
+                Require("ui");
+            }
+
+            public override IEnumerator Update()
+            {
+                while (true) yield return null;
+            }
+        }
+
+        // Clearing a scope cancels its running task, whose resource goes to one queued task only, and drops its queued tasks.
+        [Fact]
+        public void ClearingAScopeHandsItsResourceToOneQueuedTaskAndDropsTheScopesQueuedTasks()
+        {
+            var manager = MonoBehaviourSingleton<TaskManager>.Instance;
+            manager.Execute(new UiTask("popup"), "map");
+            manager.Execute(new UiTask("next"));
+            manager.Execute(new UiTask("last"));
+            manager.Execute(new UiTask("map's queued"), "map");
+
+            manager.ClearAllScopeTasks("map");
+            Assert.Equal(new object[] { "next" }, manager.Running.ConvertAll(t => t.Id));
+
+            manager.Running[0].Cancel();
+            Assert.Equal(new object[] { "last" }, manager.Running.ConvertAll(t => t.Id));
+            manager.Running[0].Cancel();
+            Assert.Empty(manager.Running);
         }
 
         [Fact]

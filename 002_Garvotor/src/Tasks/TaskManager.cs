@@ -156,8 +156,8 @@ namespace Garvotor.Tasks
 		private void RemoveTask(ITask task)
 		{
 			UnregisterTask(task);
-			running.Remove(task);
-			UnlockResources(task);
+			if (running.Remove(task))
+				UnlockResources(task);
 		}
 		
 		private void RegisterTask(ITask task)
@@ -303,7 +303,10 @@ namespace Garvotor.Tasks
 			foreach (ITask task in pendingTasks)
 			{
 				if (task.GetStatus().Scope == scope)
+				{
 					UnregisterTask(task);
+					DequeueTask(task);
+				}
 			}
 		}
 
@@ -338,6 +341,10 @@ namespace Garvotor.Tasks
 				    }
 				    else {
 				    	Debug.LogErrorFormat("Error updating task with id '{0}', Exception: {1}. \nStackTrace: {2}", (currentTask.Item1.Id == null ? "NULL" : currentTask.Item1.Id), e.Message, e.StackTrace);
+				    }
+				    if (currentTask.Item1.GetStatus().Running) {
+				    	currentTask.Item1.GetStatus().State = TaskState.Failed;
+				    	OnHandleTaskError(currentTask.Item1);
 				    }
 			    }
 		    }
