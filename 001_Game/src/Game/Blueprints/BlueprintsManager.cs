@@ -467,10 +467,11 @@ namespace Game.Blueprints
                 Observable.Return(storedVersion).Where(version => version > 0),
                 GetVersionFromFile(blueprintId))
             .First().Where(version => version < currentVersion)
-            .Subscribe(_ => {
+            .Do(_ => {
+                StoredBlueprints.SetStoredVersion(blueprintId, 0);
                 DeleteFileIfExists(Path.Combine(baseFolderPath, blueprintId + ".png"));
                 DeleteFile(Path.Combine(baseFolderPath, blueprintId + ".json"));
-            });
+            }).ToList().Wait();
         }
 
         private IObservable<int> GetVersionFromFile(string blueprintId)
