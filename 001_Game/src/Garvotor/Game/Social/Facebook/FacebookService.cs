@@ -56,7 +56,7 @@ namespace Garvotor.Game.Social.Facebook
                 List<string> permissions = new List<string>() { "user_friends" };
                 global::Facebook.Unity.FB.LogInWithReadPermissions(permissions, result => AuthCallback(result, onSuccess, onError));
             }
-            else
+            else if (onError != null)
             {
                 onError();
             }
