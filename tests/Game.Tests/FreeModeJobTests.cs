@@ -129,6 +129,10 @@ namespace Game.Tests
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<InventoryPersonalModelPreviewPopup>().Any(), 5));
             Program.Run("tap " + Preview + "BtnDuplicate");
             Assert.True(RunUntil(() => EditorShows(5), 30));
+            // Moved a cell along x, the model keeps its five cubes once the move's frames have passed.
+            GameLogic.Instance.GetGameStateFreeMode().Constructor.MoveModel(UnityEngine.Vector3.right);
+            RunUntil(() => false, 3);
+            Assert.True(EditorShows(5));
             Program.Run("tap " + Editor + "SaveButton");
             Program.Run("tap " + Editor + "SaveButton");
             Assert.True(RunUntil(() => UIManager.Instance.GetActivePopups().OfType<SaveModelPopup>().Any(), 5));

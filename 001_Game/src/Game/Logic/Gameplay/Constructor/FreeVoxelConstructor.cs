@@ -370,7 +370,7 @@ namespace Game.Logic.Gameplay.Constructor
 
             _undoRedoManager.SaveState(_currentVisibleVoxels);
             var currentVoxelsDef = _currentVisibleVoxels.Where(voxel => voxel.IsVisible).Select(voxel => voxel.Definition).ToList();
-            ResetAll();
+            _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
             var movedPositions = _modelMovementCalculator.CalculateMovement(currentVoxelsDef, dir);
             foreach (var newvoxel in movedPositions)
             {
@@ -387,7 +387,7 @@ namespace Game.Logic.Gameplay.Constructor
 
             _undoRedoManager.SaveState(_currentVisibleVoxels);
             var currentVoxelsDef = _currentVisibleVoxels.Where(voxel => voxel.IsVisible).Select(voxel => voxel.Definition).ToList();
-            ResetAll();
+            _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
             List<VoxelDefinition> movedPositions = _modelFlipCalculator.CalculateFlip(currentVoxelsDef, dir);
             foreach (var newvoxel in movedPositions)
             {
@@ -502,7 +502,7 @@ namespace Game.Logic.Gameplay.Constructor
             var def = _undoRedoManager.Undo();
             if (def != null)
             {
-                ResetAll();
+                _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
                 foreach (var def1 in def)
                 {
                     CreateOrReuseVoxel(def1, def1.Position);
