@@ -51,14 +51,14 @@ namespace Game.Tasks
                                                     (CompleteStageResponse result) => { 
                                                         _completed = true;
                                                     },
-                                                    null);              
+                                                    (code, message) => { _completed = true; });              
         }
 
         void ActivateStage(string stageId) {
             GameInstances.commandsManager.ActivateStage(stageId,
                 (Validation v) => { },
                 () => { CompleteStage(stageId); },
-                null);
+                (code, message) => { _completed = true; });
         }
     }
 }
