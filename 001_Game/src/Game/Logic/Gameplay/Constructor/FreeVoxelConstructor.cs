@@ -284,6 +284,11 @@ namespace Game.Logic.Gameplay.Constructor
             _currentVisibleVoxels.Remove(controller);
         }
 
+        private void HideAndRemoveAllVoxels()
+        {
+            _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
+        }
+
         public void ReplaceAllVoxelsColor(string prev, string current)
         {
             _undoRedoManager.SaveState(_currentVisibleVoxels);
@@ -370,7 +375,7 @@ namespace Game.Logic.Gameplay.Constructor
 
             _undoRedoManager.SaveState(_currentVisibleVoxels);
             var currentVoxelsDef = _currentVisibleVoxels.Where(voxel => voxel.IsVisible).Select(voxel => voxel.Definition).ToList();
-            _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
+            HideAndRemoveAllVoxels();
             var movedPositions = _modelMovementCalculator.CalculateMovement(currentVoxelsDef, dir);
             foreach (var newvoxel in movedPositions)
             {
@@ -387,7 +392,7 @@ namespace Game.Logic.Gameplay.Constructor
 
             _undoRedoManager.SaveState(_currentVisibleVoxels);
             var currentVoxelsDef = _currentVisibleVoxels.Where(voxel => voxel.IsVisible).Select(voxel => voxel.Definition).ToList();
-            _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
+            HideAndRemoveAllVoxels();
             List<VoxelDefinition> movedPositions = _modelFlipCalculator.CalculateFlip(currentVoxelsDef, dir);
             foreach (var newvoxel in movedPositions)
             {
@@ -502,7 +507,7 @@ namespace Game.Logic.Gameplay.Constructor
             var def = _undoRedoManager.Undo();
             if (def != null)
             {
-                _currentVisibleVoxels.ToList().ForEach(voxel => HideAndRemoveVoxel(voxel, false));
+                HideAndRemoveAllVoxels();
                 foreach (var def1 in def)
                 {
                     CreateOrReuseVoxel(def1, def1.Position);
